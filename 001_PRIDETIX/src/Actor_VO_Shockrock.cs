@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Actor_VO.
+/// </summary>
+public class Actor_VO_Shockrock : Actor_VO
+{
+}

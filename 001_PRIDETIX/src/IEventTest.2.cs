@@ -1,0 +1,10 @@
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Deriving from IEventSystemHandler lets ExecuteEvents target this interface on a GameObject.
+/// </summary>
+public interface IEventTest : IEventSystemHandler 
+{
+    void Message1(string s);
+    void Message2(string s);
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using PRIDETIX.Common.GameEvents;
+using UnityEngine;
+using System.Linq;
+
+public class Interactable_PlayerBased : Interactable
+{
+    [SerializeField] private List<GameEventTrigger> _gameEventsToTrigger = default;
+
+    protected override void Interact(Actor sourceActor)
+    {
+        base.Interact(sourceActor);
+
+        // Any actor other than player zero is treated as player 1.
+        int playerIndex = Actor_Player.players[0] == sourceActor ? 0 : 1;
+        foreach (var gameEventTrigger in _gameEventsToTrigger)
+        {
+            // The "playerIndex" entry is added once per trigger and then never updated, so later
+            // interactions keep the index of the first player who used it.
+            if (gameEventTrigger.ints.Select(i => i.id).Where(i => i == "playerIndex").Count() == 0)
+            {
+                gameEventTrigger.ints.Add(new()
+                {
+                    id = "playerIndex",
+                    value = playerIndex,
+                });
+            }
+        }
+        GameEventManager.Execute(_gameEventsToTrigger);
+    }
+}

@@ -1,0 +1,6 @@
+using PRIDETIX.Common.Utility;
+
+/// <summary>
+/// SecureEvent with Interactable as its type argument. It adds no members of its own.
+/// </summary>
+public class InteractionEvent : SecureEvent<Interactable> { }

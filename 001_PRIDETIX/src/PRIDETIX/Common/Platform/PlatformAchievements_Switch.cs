@@ -1,0 +1,14 @@
+namespace PRIDETIX.Common.Platform
+{
+    /// <summary>
+    /// Empty implementation; only the base class behaviour applies.
+    /// </summary>
+    public class PlatformAchievements_Switch : PlatformAchievements
+    {
+
+        protected override void Initialized()
+        {
+ 
+        }
+    }
+}

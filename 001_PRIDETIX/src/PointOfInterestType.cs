@@ -1,0 +1,11 @@
+/// <summary>
+/// Serialized by index; reordering changes the type saved in placed objects.
+/// </summary>
+public enum PointOfInterestType
+{
+    VoidCamp,
+    Record,
+    Trinket,
+    StatOrb,
+    DecibelDoor
+}
