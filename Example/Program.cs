@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    /// <summary>
+    /// The start: plays the game as the Unity player would, on the stand-in engine. Reads keys from standard
+    /// input, one a line ("Return", or "W 30" to hold W for 30 frames; "Wait 60" runs 60 frames).
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Scenes.Register();
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+            EngineHost.Boot(typeof(PRIDETIX.Common.Utility.Logster).Assembly, "Splash");
+            EngineHost.Frame();
+            string line;
+            while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)
+            {
+                string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length == 0) continue;
+                int frames = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+                bool isKey = Enum.TryParse(parts[0], true, out KeyCode key) && !parts[0].Equals("Wait", StringComparison.OrdinalIgnoreCase);
+                if (isKey) Input.SetKey(key, true);
+                for (int i = 0; i < frames; i++) Step();
+                if (isKey) Input.SetKey(key, false);
+                Step();
+            }
+            Console.WriteLine(EngineHost.quitRequested ? "quit" : "end of input");
+        }
+
+        private static void Step()
+        {
+            EngineHost.Frame();
+            if (Time.frameCount % 60 == 0) Scenes.Report();
+        }
+    }
+}
