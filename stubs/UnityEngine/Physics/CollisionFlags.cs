@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.CollisionFlags (outside code: Unity engine).
+namespace UnityEngine
+{
+    [System.Flags]
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+}
