@@ -51,14 +51,14 @@ namespace UnityEngine
                 touched.Add(Hit(wall, wall.bounds.ClosestPoint(b.center), n, motion));
             }
 
-            // Upwards and downwards: stop under the lowest ceiling or on the highest top.
+            // Upwards and downwards: stop under the lowest ceiling, or on the highest top, stepping up onto one within step height.
             float dy = motion.y;
             Collider landed = null;
             foreach (Collider c in solids)
             {
                 Bounds o = c.bounds;
                 if (o.max.x <= b.min.x || o.min.x >= b.max.x || o.max.z <= b.min.z || o.min.z >= b.max.z) continue;
-                if (motion.y < 0f && o.max.y <= b.min.y + 0.01f && o.max.y >= b.min.y + dy)
+                if (motion.y < 0f && o.max.y <= b.min.y + Mathf.Max(stepOffset, 0.01f) && o.max.y >= b.min.y + dy)
                 {
                     dy = o.max.y - b.min.y;
                     landed = c;

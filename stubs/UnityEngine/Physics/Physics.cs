@@ -26,6 +26,7 @@ namespace UnityEngine
             if (ignore) { _ignoredPairs.Add((collider1, collider2)); _ignoredPairs.Add((collider2, collider1)); }
             else { _ignoredPairs.Remove((collider1, collider2)); _ignoredPairs.Remove((collider2, collider1)); }
         }
+        internal static void ForgetDestroyed() { _ignoredPairs.RemoveWhere(p => !Object.IsAlive(p.Item1) || !Object.IsAlive(p.Item2)); }
         public static bool GetIgnoreCollision(Collider collider1, Collider collider2) { return _ignoredPairs.Contains((collider1, collider2)); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {

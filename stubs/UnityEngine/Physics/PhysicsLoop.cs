@@ -58,6 +58,7 @@ namespace UnityEngine
             }
             _contacts.Clear();
             _contacts.UnionWith(now);
+            Physics.ForgetDestroyed();
         }
 
         private static bool Moving(Collider c)
