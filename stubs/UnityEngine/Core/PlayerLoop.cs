@@ -22,6 +22,7 @@ namespace UnityEngine
 
         static partial void PhysicsFixedStep();
         static partial void PhysicsContacts();
+        static partial void MediaUpdate();
         private static int phase;
 
         internal static void Reset()
@@ -252,6 +253,7 @@ namespace UnityEngine
             phase = 2;
             RunStarts();
             RunMessage(m => m.Update);
+            MediaUpdate();
             RunInvokes();
             RunRoutines("update");
             RunMessage(m => m.LateUpdate);

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.AnimatorOverrideController (outside code: Unity engine).
+namespace UnityEngine
+{
+    /// <summary>A controller that replaces clips of another controller by the original clip's name.</summary>
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        private ValueTable<AnimationClip> _overrides = new ValueTable<AnimationClip>();
+
+        public AnimatorOverrideController() { }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimationClip this[string name] { get { return _overrides.Get(name); } set { _overrides[name] = value; } }
+        public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
+    }
+}

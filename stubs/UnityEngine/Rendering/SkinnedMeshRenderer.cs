@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.SkinnedMeshRenderer (outside code: Unity engine).
+namespace UnityEngine
+{
+    /// <summary>Draws a mesh deformed by bones; keeps its mesh and local bounds.</summary>
+    public class SkinnedMeshRenderer : Renderer
+    {
+        [SerializeField] private Mesh _sharedMesh;
+        [SerializeField] private Bounds _localBounds;
+
+        public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; } }
+        public Bounds localBounds { get { return _localBounds; } set { _localBounds = value; } }
+        public Transform[] bones { get; set; } = new Transform[0];
+    }
+}

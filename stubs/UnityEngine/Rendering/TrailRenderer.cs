@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.TrailRenderer (outside code: Unity engine).
+namespace UnityEngine
+{
+    /// <summary>Draws a trail behind a moving object; keeps its settings.</summary>
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public bool emitting { get; set; } = true;
+        public void Clear() { }
+    }
+}
