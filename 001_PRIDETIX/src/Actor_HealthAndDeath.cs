@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PRIDETIX.Common.Utility;
 
-[System.Serializable]
-public class DamageInfoEvent : UnityEngine.Events.UnityEvent<DamageInfo>
-{
-
-}
-
 /// <summary>
 /// Health that recharges after a quiet period, with stagger, death, revive and events for each.
 /// Hits arrive through the hitbox roots' hit events.

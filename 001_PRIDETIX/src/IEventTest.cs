@@ -2,6 +2,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Custom event-system message interface.
+/// Deriving from IEventSystemHandler lets ExecuteEvents target this interface on a GameObject.
 /// </summary>
 public interface IEventTest : IEventSystemHandler
 {

@@ -1,0 +1,72 @@
+using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Utility;
+using UnityEngine;
+
+/// <summary>
+/// The one asset (Resources/GlobalReferences) that holds the game-wide event channels, the common
+/// triggers that raise them, and shared prefabs.
+/// </summary>
+public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
+{
+    /// <summary>
+    /// Imported by name in the menus; the fades themselves are the fade triggers below.
+    /// </summary>
+    public class CameraFade { }
+
+    #region Event channels
+    public GameEventData quitToMenuEvent;
+    public GameEventData changeSceneEvent;
+    public GameEventData teleportPlayerToObjectEvent;
+    public GameEventData teleportPlayerToPositionEvent;
+    public GameEventData letterboxEvent;
+    public GameEventData cellPhoneCallEvent;
+    public GameEventData platformResumedEvent;
+    public GameEventData progressAchievementEvent;
+    public GameEventData FMODEvent;
+    public GameEventData FMODEvent3D;
+    public GameEventData FMODParameterEvent;
+    public GameEventData playParticlesEvent;
+    public GameEventData lightFlammableEvent;
+    public GameEventData putOutFlammableEvent;
+    public GameEventData gainItemEvent;
+    public GameEventData removeItemEvent;
+    public GameEventData useItemEvent;
+    public GameEventData closeMerchantEvent;
+    public GameEventData openFastTravelEvent;
+    public GameEventData acceptFastTravelEvent;
+    public GameEventData chaseStartEvent;
+    public GameEventData chaseResetEvent;
+    public GameEventData decibelStartEvent;
+    public GameEventData decibelCompleteEvent;
+    public GameEventData decibelQuitEvent;
+    public GameEventData missionGiveEvent;
+    public GameEventData missionSetSelectedEvent;
+    public GameEventData missionStartEvent;
+    public GameEventData missionSetStepEvent;
+    public GameEventData missionCompleteEvent;
+    public GameEventData missionQuitEvent;
+    public GameEventData missionQuitCurrentEvent;
+    #endregion
+
+    #region Triggers
+    public GameEventTrigger fadeToBlackTrigger;
+    public GameEventTrigger fadeFromBlackTrigger;
+    public GameEventTrigger fadeToBlackFastTrigger;
+    public GameEventTrigger fadeFromBlackFastTrigger;
+    public GameEventTrigger fadeToBlackFastP1Trigger;
+    public GameEventTrigger fadeFromBlackFastP1Trigger;
+    public GameEventTrigger fadeToBlackFastP2Trigger;
+    public GameEventTrigger fadeFromBlackFastP2Trigger;
+    public GameEventTrigger pauseGameTrigger;
+    public GameEventTrigger unpauseGameTrigger;
+    public GameEventTrigger newGameStartedTrigger;
+    public GameEventTrigger passiveMissionTutorialPopupTrigger;
+    public GameEventTrigger controllerDisconnectPopupTrigger;
+    public GameEventTrigger genericSuspendedPopupTrigger;
+    #endregion
+
+    #region Prefabs
+    public GameObject fullScreenPromptUIPrefab;
+    public GameObject trailerToolsPrefab;
+    #endregion
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace PRIDETIX.Common.Utility
+{
+	/// <summary>
+	/// Small geometry helpers.
+	/// </summary>
+	public static class ExtensionFunctions
+	{
+		/// <summary>
+		/// The point of the segment start..end nearest to point.
+		/// </summary>
+		public static Vector3 NearestPointOnLine(Vector3 point, Vector3 start, Vector3 end)
+		{
+			Vector3 line = end - start;
+			float lengthSquared = line.sqrMagnitude;
+			if (lengthSquared < Mathf.Epsilon)
+			{
+				return start;
+			}
+			float t = Mathf.Clamp01(Vector3.Dot(point - start, line) / lengthSquared);
+			return start + line * t;
+		}
+
+		/// <summary>
+		/// The flat unit direction of a heading in degrees about the up axis (0 is forward, 90 is right).
+		/// </summary>
+		public static Vector3 AngleToVector3Direction(float angle)
+		{
+			return Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace PRIDETIX.Common.Utility
+{
+	/// <summary>
+	/// Maths helpers that Mathf lacks.
+	/// </summary>
+	public static class ExtraMath
+	{
+		/// <summary>
+		/// Maps value from the range from1..to1 onto from2..to2, unclamped (a reversed range maps
+		/// backwards). An empty source range gives from2.
+		/// </summary>
+		public static float Map(float value, float from1, float to1, float from2, float to2)
+		{
+			if (Mathf.Approximately(from1, to1))
+			{
+				return from2;
+			}
+			return from2 + (value - from1) / (to1 - from1) * (to2 - from2);
+		}
+
+		/// <summary>
+		/// Remainder that stays in 0..divisor-1 for negative values too, so -1 wraps to the last index.
+		/// </summary>
+		public static int Modulus(int value, int divisor)
+		{
+			int remainder = value % divisor;
+			return remainder < 0 ? remainder + divisor : remainder;
+		}
+
+		public static bool RandomBool()
+		{
+			return Random.Range(0, 2) == 1;
+		}
+
+		/// <summary>
+		/// Turns point by angle degrees about axis through the origin.
+		/// </summary>
+		public static Vector3 RotatePointAroundAxis(Vector3 point, float angle, Vector3 axis)
+		{
+			return Quaternion.AngleAxis(angle, axis) * point;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace PRIDETIX.Common.Utility
+{
+	/// <summary>
+	/// SecureEvent carrying a float.
+	/// </summary>
+	public class FloatEvent : SecureEvent<float> { }
+}
