@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Rendering.PostProcessing parameter overrides (outside code: Unity Post Processing package).
+using System;
+
+namespace UnityEngine.Rendering.PostProcessing
+{
+    /// <summary>A setting of an effect: its value and whether the profile overrides it.</summary>
+    [Serializable]
+    public abstract class ParameterOverride
+    {
+        public bool overrideState;
+    }
+
+    [Serializable]
+    public class ParameterOverride<T> : ParameterOverride
+    {
+        public T value;
+
+        public ParameterOverride() : this(default(T), false) { }
+        public ParameterOverride(T value) : this(value, false) { }
+        public ParameterOverride(T value, bool overrideState) { this.value = value; this.overrideState = overrideState; }
+
+        /// <summary>Sets the value and marks it overridden.</summary>
+        public void Override(T x) { overrideState = true; value = x; }
+
+        public static implicit operator T(ParameterOverride<T> prop) { return prop.value; }
+    }
+
+    [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
+    [Serializable] public sealed class IntParameter : ParameterOverride<int> { }
+    [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
+    [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
+    [Serializable] public sealed class Vector2Parameter : ParameterOverride<Vector2> { }
+}

@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.Canvas, CanvasGroup and RenderMode (outside code: Unity UI module).
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    /// <summary>The root of a UI hierarchy: keeps how and in which order it is drawn.</summary>
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public int sortingOrder { get; set; }
+        public float planeDistance { get; set; } = 100f;
+        public bool overrideSorting { get; set; }
+        public bool isRootCanvas { get { Transform p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
+    }
+
+    /// <summary>Fades and blocks a UI subtree as one.</summary>
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+
+        private float _alpha = 1f;
+    }
+}
