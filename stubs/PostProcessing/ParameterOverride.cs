@@ -5,9 +5,12 @@ namespace UnityEngine.Rendering.PostProcessing
 {
     /// <summary>A setting of an effect: its value and whether the profile overrides it.</summary>
     [Serializable]
-    public abstract class ParameterOverride
+    public abstract class ParameterOverride : ICloneable
     {
         public bool overrideState;
+
+        /// <summary>A copy, so that an instantiated effect does not share its parameters.</summary>
+        public object Clone() { return MemberwiseClone(); }
     }
 
     [Serializable]

@@ -28,7 +28,6 @@ namespace TMPro
         public int maxVisibleCharacters { get { return m_maxVisibleCharacters; } set { m_maxVisibleCharacters = value; } }
         public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 
-        public void SetText(string sourceText) { text = sourceText; }
         /// <summary>Nothing is drawn, so there is no mesh to update.</summary>
         public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }

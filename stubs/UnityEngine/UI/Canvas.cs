@@ -10,9 +10,6 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public int sortingOrder { get; set; }
-        public float planeDistance { get; set; } = 100f;
-        public bool overrideSorting { get; set; }
-        public bool isRootCanvas { get { Transform p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
     }
 
     /// <summary>Fades and blocks a UI subtree as one.</summary>
@@ -21,7 +18,6 @@ namespace UnityEngine
         public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
 
         private float _alpha = 1f;
     }

@@ -7,6 +7,5 @@ namespace UnityEngine.EventSystems
     /// <summary>The base of every UI component.</summary>
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 }

@@ -20,8 +20,5 @@ namespace UnityEngine.UI
     /// <summary>A Graphic that a Mask can clip.</summary>
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 }
