@@ -9,8 +9,6 @@ public class GameEventReceiver : MonoBehaviour
 {
     [SerializeField] private GameEventData _gameEventData;
 
-    public GameEventData gameEventData { get { return _gameEventData; } }
-
     protected virtual void Awake()
     {
         if (_gameEventData != null)

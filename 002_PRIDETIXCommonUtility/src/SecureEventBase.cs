@@ -15,8 +15,6 @@ namespace PRIDETIX.Common.Utility
 	{
 		private readonly List<TDelegate> _listeners = new List<TDelegate>();
 
-		public int listenerCount { get { return _listeners.Count; } }
-
 		public void AddListener(TDelegate listener)
 		{
 			if (listener != null && !_listeners.Contains(listener))

@@ -41,9 +41,6 @@ namespace PRIDETIX.Common.GameEvents
 
 		public bool HasObject(string id) { return _objects.ContainsKey(id); }
 		public bool HasInt(string id) { return _ints.ContainsKey(id); }
-		public bool HasFloat(string id) { return _floats.ContainsKey(id); }
-		public bool HasString(string id) { return _strings.ContainsKey(id); }
-		public bool HasBool(string id) { return _bools.ContainsKey(id); }
 
 		private static T Get<T>(Dictionary<string, T> values, string id)
 		{

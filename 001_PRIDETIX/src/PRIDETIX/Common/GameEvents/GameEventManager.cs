@@ -26,11 +26,6 @@ namespace PRIDETIX.Common.GameEvents
 			gameEventData.AddListener(listener);
 		}
 
-		public static void RemoveListener(GameEventData gameEventData, UnityAction<GameEventInfo> listener)
-		{
-			gameEventData.RemoveListener(listener);
-		}
-
 		/// <summary>
 		/// Raises the channel with an empty info.
 		/// </summary>
