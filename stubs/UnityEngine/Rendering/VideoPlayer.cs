@@ -29,6 +29,7 @@ namespace UnityEngine.Video
         public float playbackSpeed { get; set; } = 1f;
         public RenderTexture targetTexture { get; set; }
         public Camera targetCamera { get; set; }
+        public Renderer targetMaterialRenderer { get; set; }
 
         public event EventHandler loopPointReached;
         public event EventHandler prepareCompleted;
