@@ -36,6 +36,16 @@ public static class Saving
     private static readonly HashSet<string> _loadedKeys = new HashSet<string>();
     private static PlatformSerialization _serialization;
 
+    /// <summary>
+    /// Starts each run with no chunks; their owners register from their own start-up hooks.
+    /// </summary>
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+    private static void Initialize()
+    {
+        _saveChunks.Clear();
+        _loadedKeys.Clear();
+    }
+
     public static void AddSaveChunk(SaveChunk saveChunk)
     {
         if (saveChunk != null && !_saveChunks.Contains(saveChunk))
@@ -83,7 +93,14 @@ public static class Saving
             return;
         }
 
+        // A chunk not registered yet still receives its own load (platforms that answer at once).
+        bool registered = _saveChunks.Contains(saveChunk);
+        AddSaveChunk(saveChunk);
         _serialization.Load(new[] { activeSlot.GetChunkKey(saveChunk.id) });
+        if (!registered)
+        {
+            RemoveSaveChunk(saveChunk);
+        }
     }
 
     /// <summary>
