@@ -29,5 +29,21 @@ namespace PRIDETIX.Common.Utility
 		{
 			return Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
 		}
+
+		/// <summary>
+		/// x, y and z as an array, the form save data keeps a position in.
+		/// </summary>
+		public static float[] ToFloatArray(this Vector3 vector)
+		{
+			return new[] { vector.x, vector.y, vector.z };
+		}
+
+		/// <summary>
+		/// Back from ToFloatArray; missing entries read as 0.
+		/// </summary>
+		public static Vector3 ToVector3(this float[] values)
+		{
+			return new Vector3(values.Length > 0 ? values[0] : 0f, values.Length > 1 ? values[1] : 0f, values.Length > 2 ? values[2] : 0f);
+		}
 	}
 }
