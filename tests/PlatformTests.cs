@@ -93,6 +93,16 @@ namespace PRIDETIX.Tests
             Assert.True(engagement.engaged);
             Assert.True(engagement.CanChangeUserMidGame());
             Assert.Equal(TextSystems.UserPresenceState.Online, state);
+
+            // The user is lost: back to the main menu, quitting the game.
+            int quits = 0, signedOut = 0;
+            GlobalReferences.instance.quitToMenuEvent.AddListener(info => quits++);
+            PlatformUserEngagement_Xbox.noUserSignedIn.AddListener(() => signedOut++);
+            engagement.Test_ReturnToMainMenu();
+            EngineHost.Frames(3);
+            Assert.Equal(1, quits);
+            Assert.Equal(1, signedOut);
+            Assert.False(engagement.engaged);
             Users.UsersManager.SetAppCurrentUser(null);
         }
     }

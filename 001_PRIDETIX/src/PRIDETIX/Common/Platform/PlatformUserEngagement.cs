@@ -1,4 +1,4 @@
-using PRIDETIX.Common.Utility;
+using System.Collections.Generic;
 
 namespace PRIDETIX.Common.Platform
 {
@@ -8,9 +8,6 @@ namespace PRIDETIX.Common.Platform
 	/// </summary>
 	public abstract class PlatformUserEngagement : PlatformFeature
 	{
-		public SecureEvent userEngagedEvent { get; private set; } = new SecureEvent();
-		public SecureEvent returnToMainMenuEvent { get; private set; } = new SecureEvent();
-
 		public bool engaged { get; protected set; }
 
 		protected override void Initialized()
@@ -20,7 +17,6 @@ namespace PRIDETIX.Common.Platform
 		protected virtual void Engage()
 		{
 			engaged = true;
-			userEngagedEvent?.Invoke();
 		}
 
 		public virtual bool CanChangeUserMidGame()
@@ -33,13 +29,19 @@ namespace PRIDETIX.Common.Platform
 		}
 
 		/// <summary>
-		/// A lost user sends the game back to the main menu, where a user is engaged again.
+		/// A lost user quits the game to the main menu, where a user is engaged again.
 		/// </summary>
 		protected virtual void ReturnToMainMenu()
 		{
 			engaged = false;
-			returnToMainMenuEvent?.Invoke();
-			Quitting.QuitToMenu();
+			GlobalReferences.instance.quitToMenuEvent?.Invoke();
+			SceneTransition.Transition(new SceneTransitionRequest
+			{
+				loadScenes = new List<string> { "MainMenu" },
+				unloadScenes = new List<string> { "Game" },
+				activeSceneName = "MainMenu",
+				useLoadingScreen = true
+			});
 		}
 
 		/// <summary>
