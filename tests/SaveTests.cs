@@ -78,16 +78,22 @@ namespace PRIDETIX.Tests
         public void OptionSavedInOptionsChunkIsReadBack()
         {
             Boot();
-            GameOptions.optionsSavedEvent.AddListener(values => values?.SetInt("music", Settings.musicVolume));
-            GameOptions.optionsLoadedEvent.AddListener(values => Settings.musicVolume = values.GetInt("music"));
+            // What OptionsElement_Music does as the options page saves and loads.
+            UnityEngine.Events.UnityAction<SaveChunk.SavableValues> save = values => values.SetInt("music", Settings.musicVolume);
+            UnityEngine.Events.UnityAction<SaveChunk.SavableValues> load = values => Settings.musicVolume = values.GetInt("music");
+            GameOptions.optionsSavedEvent.AddListener(save);
+            GameOptions.optionsLoadedEvent.AddListener(load);
             Settings.musicVolume = 3;
             GameOptions.Save();
 
             Settings.musicVolume = 9;
             EngineHost.Boot(typeof(Saving).Assembly, null);
 
+            GameOptions.optionsSavedEvent.RemoveListener(save);
+            GameOptions.optionsLoadedEvent.RemoveListener(load);
             Assert.Equal(3, Settings.musicVolume);
             Assert.True(GameOptions.saveChunk.savableValues.HasInt("music"));
+            Settings.musicVolume = 9;
         }
 
         [Fact]
