@@ -13,8 +13,10 @@ namespace Example
         public static void Main(string[] args)
         {
             Scenes.Register();
-            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
             EngineHost.Boot(typeof(PRIDETIX.Common.Utility.Logster).Assembly, "Splash");
+            Console.WriteLine("scene loaded: " + SceneManager.GetActiveScene().name);
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
+            SceneManager.sceneUnloaded += scene => Console.WriteLine("scene unloaded: " + scene.name);
             EngineHost.Frame();
             string line;
             while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using FMODUnity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Video;
+using Xunit;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>Jobs 1 and 2: the start, from the splash screen through the main menu.</summary>
+    public class StartTests : EngineTest
+    {
+        private readonly List<string> _loaded = new List<string>();
+
+        private void Boot()
+        {
+            Example.Scenes.Register();
+            EngineHost.Boot(typeof(SplashScreenController).Assembly, "Splash");
+            SceneManager.sceneLoaded += (scene, mode) => _loaded.Add(scene.name);
+        }
+
+        [Fact]
+        public void SplashPlaysItsVideosInOrderFadesAndLoadsTheLegalScene()
+        {
+            RuntimeManager.startedEvents.Clear();
+            Boot();
+            VideoPlayer[] players = Object.FindObjectsOfType<VideoPlayer>();
+            Assert.Equal(2, players.Length);
+
+            EngineHost.Frame();
+            Assert.Equal(new[] { "event:/Splash/Publisher" }, RuntimeManager.startedEvents);
+            Assert.Equal(new List<string> { "CameraFade" }, _loaded);
+
+            EngineHost.Seconds(0.5f);
+            Assert.Equal(new List<string> { "CameraFade", "Legal" }, _loaded);
+            Assert.False(SceneManager.GetSceneByName("Splash").isLoaded);
+            Assert.NotNull(CameraFadeUI.instance);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void TransitionsRunOneAfterAnotherAndSetTheActiveScene()
+        {
+            Boot();
+            SceneTransition.Transition(new SceneTransitionRequest { loadScenes = new List<string> { "A" }, activeSceneName = "A" });
+            SceneTransition.Transition(new SceneTransitionRequest { loadScenes = new List<string> { "B" }, unloadScenes = new List<string> { "A" } });
+            Assert.True(SceneTransition.transitioning);
+
+            EngineHost.Frames(10);
+            Assert.False(SceneTransition.transitioning);
+            Assert.Contains("A", _loaded);
+            Assert.True(SceneManager.GetSceneByName("B").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("A").isLoaded);
+        }
+    }
+}
