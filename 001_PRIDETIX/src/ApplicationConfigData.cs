@@ -34,7 +34,7 @@ public class ApplicationConfigData : ScriptableObjectSingleton<ApplicationConfig
     /// <summary>
     /// Consoles use the platform's own device; on PC the choice follows the current input mode.
     /// </summary>
-    public InputDeviceData GetCurrentInputDevice(bool leadPlayer)
+    public InputDeviceData GetCurrentInputDevice(bool leadPlayer = true)
     {
         if (Application.isConsolePlatform)
         {

@@ -1,4 +1,5 @@
 using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Input;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 
@@ -65,8 +66,14 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
     public GameEventTrigger genericSuspendedPopupTrigger;
     #endregion
 
+    #region Input devices
+    public InputDeviceData keyboardDevice;
+    public InputDeviceData xInputDevice;
+    #endregion
+
     #region Prefabs
     public GameObject fullScreenPromptUIPrefab;
     public GameObject trailerToolsPrefab;
+    public GameObject secondPlayerPrefab;
     #endregion
 }

@@ -37,7 +37,19 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return _axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        /// <summary>A set axis wins; else "Horizontal" and "Vertical" follow the keys of Unity's default input
+        /// manager (A/D and the arrows, W/S and the arrows), unsmoothed.</summary>
+        public static float GetAxis(string axisName)
+        {
+            if (_axes.TryGetValue(axisName, out float v) && v != 0f) return v;
+            if (axisName == "Horizontal") return KeyAxis(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
+            if (axisName == "Vertical") return KeyAxis(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
+            return 0f;
+        }
+        private static float KeyAxis(KeyCode plus, KeyCode plus2, KeyCode minus, KeyCode minus2)
+        {
+            return (GetKey(plus) || GetKey(plus2) ? 1f : 0f) - (GetKey(minus) || GetKey(minus2) ? 1f : 0f);
+        }
         public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0f ? 1f : v < 0f ? -1f : 0f; }
     }
 
