@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Marks an actor as a player. Players are listed in the order they joined; the first one is the
-/// lead player, whose device, camera and saves come first.
+/// lead player, whose device, camera and saves come first. (Aggro lives in Actor_Player.Aggro.cs,
+/// which needs the enemy classes.)
 /// </summary>
-public class Actor_Player : ActorBehaviour
+public partial class Actor_Player : ActorBehaviour
 {
     public static List<Actor> players { get; private set; } = new List<Actor>();
 
