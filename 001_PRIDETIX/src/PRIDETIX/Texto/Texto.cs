@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using PRIDETIX.Common.Utility;
 
@@ -50,7 +51,8 @@ namespace PRIDETIX.Texto
         /// </summary>
         public static TextoData GetTableLine(string id)
         {
-            if (_table == null)
+            // Built once, and again if the engine has unloaded the lines it holds.
+            if (_table == null || _table.Values.Any(line => line == null))
             {
                 _table = new Dictionary<string, TextoData>();
                 foreach (TextoData line in Resources.LoadAll<TextoData>("Texto"))
