@@ -1,3 +1,4 @@
+using PRIDETIX.Common.Input;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 using UnityEngine.UI;
