@@ -84,7 +84,7 @@ public class GameMenu_Options : GameMenuPage
         // In release builds debug subpages are disabled and removed, walking backwards so RemoveAt
         // keeps the remaining indices valid. The fixed indices used below and by the elements
         // assume this list layout.
-        if (Utility.ScriptableObjectSingleton<ApplicationConfigData>.instance.releaseMode)
+        if (PRIDETIX.Common.Utility.ScriptableObjectSingleton<ApplicationConfigData>.instance.releaseMode)
         {
             for (int i = _subpages.Count - 1; i >= 0; i--)
             {

@@ -23,7 +23,7 @@ namespace PRIDETIX.Common.Utility
 		/// <summary>
 		/// Remainder that stays in 0..divisor-1 for negative values too, so -1 wraps to the last index.
 		/// </summary>
-		public static int Modulus(int value, int divisor)
+		public static int Modulus(this int value, int divisor)
 		{
 			int remainder = value % divisor;
 			return remainder < 0 ? remainder + divisor : remainder;
