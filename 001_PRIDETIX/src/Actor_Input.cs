@@ -146,13 +146,13 @@ public class Actor_Input : ActorBehaviour
     /// A new call replaces any remaining count rather than adding to it. Input is disabled at once,
     /// so the rest of the current frame is blocked too.
     /// </summary>
-    public void DisableCharacterInputForFrames(int frames)
+    public void DisableCharacterInputForFrames(int frames = 2)
     {
         _characterInputDisabledFrames = frames;
         _inputSystem_Character.disabled = true;
     }
 
-    public void DisableMenuInputForFrames(int frames)
+    public void DisableMenuInputForFrames(int frames = 2)
     {
         _menuInputDisabledFrames = frames;
         _inputSystem_Menu.disabled = true;

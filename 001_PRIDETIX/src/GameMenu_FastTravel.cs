@@ -27,7 +27,7 @@ public class GameMenu_FastTravel : MonoBehaviour
     private List<GameEventTrigger> _closeTriggers;
 
     [SerializeField]
-    private AchievementData _fastTravelAchievement;
+    private PRIDETIX.Common.AchievementData _fastTravelAchievement;
 
     /// <summary>
     /// Listeners are registered at load without a scene instance, because opening and travelling
