@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Input;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static PRIDETIX.Tests.MenuTests;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>Job 27: the player HUD and its letterbox, popups and full-screen prompts.</summary>
+    public class HudTests : EngineTest
+    {
+        /// <summary>A lead player whose menu buttons the test presses.</summary>
+        internal static Actor Player(out InputSystem_Menu menu)
+        {
+            GameObject go = Inactive("Player", typeof(Actor), typeof(Actor_Player), typeof(Actor_Input), typeof(InputSystem_Character), typeof(InputSystem_Menu));
+            menu = go.GetComponent<InputSystem_Menu>();
+            Set(go.GetComponent<Actor_Input>(), "_inputSystem_Menu", menu);
+            Set(go.GetComponent<Actor_Input>(), "_inputSystem_Character", go.GetComponent<InputSystem_Character>());
+            go.SetActive(true);
+            EngineHost.Frame();
+            return go.GetComponent<Actor>();
+        }
+
+        /// <summary>A prefab: active itself under an inactive holder, so it never wakes but its clones do.</summary>
+        internal static GameObject Prefab(string name, params System.Type[] components)
+        {
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var go = new GameObject(name);
+            go.transform.SetParent(holder.transform);
+            foreach (System.Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        internal static void Press(InputButton button)
+        {
+            button.UpdateButton(true);
+            EngineHost.Frame();
+            button.UpdateButton(false);
+        }
+
+        /// <summary>A player HUD canvas holding one element of type T, woken as its scene would.</summary>
+        internal static HUD Hud<T>(out T element) where T : HUD_Element
+        {
+            GameObject go = Inactive("HUD", typeof(Canvas), typeof(HUD));
+            Set(go.GetComponent<HUD>(), "_canvas", go.GetComponent<Canvas>());
+            var child = new GameObject(typeof(T).Name);
+            child.transform.SetParent(go.transform);
+            element = child.AddComponent<T>();
+            go.SetActive(true);
+            return go.GetComponent<HUD>();
+        }
+
+        [Fact]
+        public void LetterboxEventSetsCutsceneFlagAndFillsBars()
+        {
+            Actor player = Player(out _);
+            HUD hud = Hud(out HUD_Letterbox letterbox);
+            var top = new GameObject("Top").AddComponent<Image>();
+            Set(letterbox, "_topBar", top);
+            Set(letterbox, "_bottomBar", new GameObject("Bottom").AddComponent<Image>());
+            EngineHost.Frame();
+            Assert.Same(hud, HUD.playerHUDs[player]);
+            Assert.Same(letterbox, hud.GetElement<HUD_Letterbox>());
+
+            var trigger = new GameEventTrigger { gameEventData = GlobalReferences.instance.letterboxEvent };
+            trigger.bools.Add(new GameEventTrigger.BoolIDPair { id = "Enable", value = true });
+            trigger.Trigger();
+            EngineHost.Seconds(1f);
+            Assert.True(Cutscenes.inCutscene);
+            Assert.Equal(1f, top.fillAmount);
+
+            trigger.bools[0].value = false;
+            trigger.Trigger();
+            EngineHost.Seconds(1f);
+            Assert.False(Cutscenes.inCutscene);
+            Assert.Equal(0f, top.fillAmount);
+        }
+
+        [Fact]
+        public void ChoicePopupFreezesTimeAndRunsChosenEvents()
+        {
+            Player(out InputSystem_Menu menu);
+            HUD hud = Hud(out HUD_PopupController controller);
+            var open = ScriptableObject.CreateInstance<GameEventData>();
+            var yes = ScriptableObject.CreateInstance<GameEventData>();
+            var chosen = new List<string>();
+            yes.AddListener(info => chosen.Add("yes"));
+
+            GameObject prefab = Prefab("Popup", typeof(HUD_ChoicePopup));
+            Set(prefab.GetComponent<HUD_ChoicePopup>(), "_eventsOnYes", new List<GameEventTrigger> { new GameEventTrigger { gameEventData = yes } });
+            Set(controller, "_popups", new List<HUD_PopupController.Popup> { new HUD_PopupController.Popup { popupEvent = open, popupPrefab = prefab } });
+            controller.SendMessage("Awake");
+            EngineHost.Frame();
+
+            open.Invoke();
+            open.Invoke();
+            Assert.True(controller.popupPresent);
+            Assert.True(GameTime.TimeFrozen());
+            Assert.Single(Object.FindObjectsOfType<HUD_ChoicePopup>());
+
+            Press(menu.confirm);
+            Assert.Empty(chosen);
+            EngineHost.Seconds(0.4f);
+            Press(menu.confirm);
+            Press(menu.confirm);
+            Assert.Equal(new[] { "yes" }, chosen);
+
+            EngineHost.Seconds(0.6f);
+            Assert.False(controller.popupPresent);
+            Assert.True(HUD.currentPopup == null);
+            Assert.False(GameTime.TimeFrozen());
+        }
+
+        [Fact]
+        public void FullScreenPromptPausesUntilConfirmed()
+        {
+            Player(out InputSystem_Menu menu);
+            GameObject pause = Inactive("Pause", typeof(PauseReceiver));
+            Set(pause.GetComponent<PauseReceiver>(), "_gameEventData", GlobalReferences.instance.pauseGameTrigger.gameEventData);
+            pause.SetActive(true);
+            GameObject prefab = Prefab("Prompt", typeof(Animator), typeof(FullScreenPromptUI));
+            var ui = prefab.GetComponent<FullScreenPromptUI>();
+            Set(ui, "_pauseTrigger", GlobalReferences.instance.pauseGameTrigger);
+            Set(ui, "_unpauseTrigger", GlobalReferences.instance.unpauseGameTrigger);
+            Set(ui, "_uiAnimator", prefab.GetComponent<Animator>());
+            Set(ui, "_titleText", new GameObject("Title").AddComponent<TextMeshProUGUI>());
+            Set(ui, "_textText", new GameObject("Text").AddComponent<TextMeshProUGUI>());
+            GlobalReferences.instance.fullScreenPromptUIPrefab = prefab;
+
+            FullScreenPromptUI.OpenUI(Actor_Player.players[0], "Tip", "Press to go on");
+            EngineHost.Frame();
+            Assert.True(GameTime.TimeFrozen());
+
+            EngineHost.Seconds(1f);
+            Assert.True(GameTime.TimeFrozen());
+            Press(menu.confirm);
+            EngineHost.Seconds(0.6f);
+            Assert.False(GameTime.TimeFrozen());
+            Assert.Empty(Object.FindObjectsOfType<FullScreenPromptUI>());
+        }
+    }
+}
