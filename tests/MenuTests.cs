@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using FMODUnity;
+using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Input;
+using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +31,89 @@ namespace PRIDETIX.Tests
             T row = go.GetComponent<T>();
             Set(row, "_savableValuesId", id);
             return row;
+        }
+
+        private static GameObject Ui(string name, Transform parent = null)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null) go.transform.SetParent(parent);
+            return go;
+        }
+
+        /// <summary>The GameMenu scene as it is built: a canvas, three pages side by side and their headers.</summary>
+        private static List<RectTransform> BuildGameMenuScene()
+        {
+            GameObject root = Ui("GameMenu");
+            root.SetActive(false);
+            var canvasRect = (RectTransform)root.transform;
+            canvasRect.sizeDelta = new Vector2(1920, 1080);
+            GameMenu menu = root.AddComponent<GameMenu>();
+            var pages = new List<GameMenuPage>();
+            var pageRects = new List<RectTransform>();
+            var headers = new List<RectTransform>();
+            var headerTexts = new List<TextMeshProUGUI>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject page = Ui("Page" + i, root.transform);
+                GameMenuPage gameMenuPage = page.AddComponent<GameMenuPage>();
+                Set(gameMenuPage, "_pageParent", page.transform);
+                pages.Add(gameMenuPage);
+                pageRects.Add((RectTransform)page.transform);
+                GameObject header = Ui("Header" + i, root.transform);
+                headers.Add((RectTransform)header.transform);
+                headerTexts.Add(header.AddComponent<TextMeshProUGUI>());
+            }
+            Set(menu, "_canvas", root.AddComponent<Canvas>());
+            Set(menu, "_canvasTransform", canvasRect);
+            Set(menu, "_gameMenuPages", pages);
+            Set(menu, "_headerTransforms", headers);
+            Set(menu, "_headerSelectionTransform", Ui("Selection", root.transform).transform);
+            Set(menu, "_headerTexts", headerTexts);
+            Set(menu, "_resumeEvent", ScriptableObject.CreateInstance<GameEventData>());
+            Set(menu, "_tabFmodEvent", root.AddComponent<StudioEventEmitter>());
+            Set(menu, "_backFmodEvent", root.AddComponent<StudioEventEmitter>());
+            Set(menu, "_tutorialRoot", Ui("Tutorial", root.transform));
+            Set(menu, "_pagesScaler", root.AddComponent<CanvasScaler>());
+            Set(menu, "_headerScaler", root.AddComponent<CanvasScaler>());
+            GameObject background = Ui("Background", root.transform);
+            Set(menu, "_bgCanvas", background.AddComponent<Canvas>());
+            root.SetActive(true);
+            return pageRects;
+        }
+
+        [Fact]
+        public void PauseMenuOpensSlidesBetweenPagesAndResumes()
+        {
+            HudTests.Player(out InputSystem_Menu input);
+            List<RectTransform> pages = null;
+            EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
+            GameObject receiver = Inactive("GameMenuReceiver", typeof(GameMenuReceiver));
+            var openMenu = ScriptableObject.CreateInstance<GameEventData>();
+            Set(receiver.GetComponent<GameMenuReceiver>(), "_gameEventData", openMenu);
+            receiver.SetActive(true);
+
+            openMenu.Invoke();
+            openMenu.Invoke();
+            EngineHost.Seconds(1f);
+            Assert.True(SceneManager.GetSceneByName("GameMenu").isLoaded);
+            Assert.True(GameMenu.open);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<GameMenu>());
+            Assert.Equal(0f, pages[1].anchoredPosition.x, 1);
+
+            HudTests.Press(input.tabRight);
+            EngineHost.Seconds(1f);
+            Assert.Equal(0f, pages[2].anchoredPosition.x, 1);
+            Assert.Equal(-2880f, pages[1].anchoredPosition.x, 1);
+            HudTests.Press(input.tabRight);
+            EngineHost.Seconds(1f);
+            Assert.Equal(0f, pages[0].anchoredPosition.x, 1);
+
+            HudTests.Press(input.back);
+            EngineHost.Seconds(1f);
+            Assert.False(SceneManager.GetSceneByName("GameMenu").isLoaded);
+            Assert.False(GameMenu.open);
+            Assert.False(GameTime.TimeFrozen());
+            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
