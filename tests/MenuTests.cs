@@ -84,6 +84,7 @@ namespace PRIDETIX.Tests
         [Fact]
         public void PauseMenuOpensSlidesBetweenPagesAndResumes()
         {
+            EngineHost.Boot(typeof(GameMenu).Assembly, null);
             HudTests.Player(out InputSystem_Menu input);
             List<RectTransform> pages = null;
             EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
