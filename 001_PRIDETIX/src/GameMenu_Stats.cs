@@ -1,4 +1,4 @@
-using Stats = AbilityTreeElement_StatUpgrade.Stats;
+using Stats = Stats;
 using UI = UnityEngine.UI;
 using Vector2 = UnityEngine.Vector2;
 using PRIDETIX.Common.Gameplay;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using TMPro;
 
-using ItemData = Item2.ItemData;
+using ItemData = ItemData;
 
 public class GridMenu_Inventory : GridMenu
 {

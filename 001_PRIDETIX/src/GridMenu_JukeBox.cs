@@ -1,7 +1,7 @@
 using UnityEngine;
 using TMPro;
 
-using ItemData = Item2.ItemData;
+using ItemData = ItemData;
 using Time = UnityEngine.Time;
 using GameObject = UnityEngine.GameObject;
 using System.Collections.Generic;

@@ -1,0 +1,2 @@
+// Imported by Coin; nothing of the namespace is used.
+namespace PRIDETIX.Interface.Popup { }
