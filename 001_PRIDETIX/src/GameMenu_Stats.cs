@@ -1,4 +1,3 @@
-using Stats = Stats;
 using UI = UnityEngine.UI;
 using Vector2 = UnityEngine.Vector2;
 using PRIDETIX.Common.Gameplay;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-using ItemData = ItemData;
 
 public class GridMenu_Inventory : GridMenu
 {

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+
+namespace PRIDETIX.Common.Platform
+{
+	/// <summary>
+	/// Base for the platform's user engagement: which user plays, and whether it can change
+	/// mid-game. Once initialized the user is engaged.
+	/// </summary>
+	public abstract class PlatformUserEngagement : PlatformFeature
+	{
+		public bool engaged { get; protected set; }
+
+		protected override void Initialized()
+		{
+		}
+
+		protected virtual void Engage()
+		{
+			engaged = true;
+		}
+
+		public virtual bool CanChangeUserMidGame()
+		{
+			return false;
+		}
+
+		public virtual void ChangeUser()
+		{
+		}
+
+		/// <summary>
+		/// A lost user quits the game to the main menu, where a user is engaged again.
+		/// </summary>
+		protected virtual void ReturnToMainMenu()
+		{
+			engaged = false;
+			GlobalReferences.instance.quitToMenuEvent?.Invoke();
+			SceneTransition.Transition(new SceneTransitionRequest
+			{
+				loadScenes = new List<string> { "MainMenu" },
+				unloadScenes = new List<string> { "Game" },
+				activeSceneName = "MainMenu",
+				useLoadingScreen = true
+			});
+		}
+
+		/// <summary>
+		/// Debug entry point that simulates losing the user.
+		/// </summary>
+		public void Test_ReturnToMainMenu()
+		{
+			ReturnToMainMenu();
+		}
+	}
+}
