@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.Reflection;
+using PRIDETIX.Common.GameEvents;
+using UnityEngine;
+using Xunit;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>Jobs 21-23: inventory and consumables, the merchant, collectables; the rules under them.</summary>
+    public class ItemTests : EngineTest
+    {
+        public ItemTests()
+        {
+            EngineHost.Boot(typeof(Inventory).Assembly, null);
+            Quitting.QuitToMenu();
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            System.Type type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static ItemData Item(int cost = 0)
+        {
+            var item = ScriptableObject.CreateInstance<ItemData>();
+            item.cost = cost;
+            return item;
+        }
+
+        private static void Raise(GameEventData channel, ItemData item, int count = 1)
+        {
+            var trigger = new GameEventTrigger { gameEventData = channel };
+            trigger.objects.Add(new GameEventTrigger.ObjectIDPair { id = "Item", value = item });
+            trigger.ints.Add(new GameEventTrigger.IntIDPair { id = "Count", value = count });
+            trigger.Trigger(true);
+        }
+
+        private static Actor_Player Player()
+        {
+            return new GameObject("Player").AddComponent<Actor_Player>();
+        }
+
+        [Fact]
+        public void GainedPowerItemStacksUsesAndRunsOut()
+        {
+            var refs = GlobalReferences.instance;
+            ItemData power = Item();
+            refs.powerConsumableItem = power;
+            GameObject userObject = Inactive("ItemUser", typeof(ItemUser_Consumables));
+            Set(userObject.GetComponent<ItemUser_Consumables>(), "_supportedItems", new List<ItemData> { power });
+            userObject.SetActive(true);
+            Player();
+            EngineHost.Frame();
+
+            Raise(refs.gainItemEvent, power);
+            Raise(refs.gainItemEvent, power);
+            Assert.Equal(2, Inventory.ItemCount(power));
+
+            Raise(refs.useItemEvent, power);
+            Assert.Equal(4, Consumables.powerStrength);
+            Assert.Equal(Stats.powerRaw + 4, Stats.power);
+            Assert.False(Consumables.CanUseConsumable(power));
+
+            EngineHost.Seconds(121f);
+            Assert.Equal(0, Consumables.powerStrength);
+            Assert.True(Consumables.CanUseConsumable(power));
+
+            Raise(refs.removeItemEvent, power, 2);
+            Assert.False(Inventory.HasItem(power));
+            Assert.Empty(Inventory.inventoryItems);
+        }
+
+        [Fact]
+        public void XLItemsGiveLongerStrongerHealthAndLuckBuffs()
+        {
+            var refs = GlobalReferences.instance;
+            refs.xlHealthConsumableItem = Item();
+            refs.luckConsumableItem = Item();
+
+            Consumables.UseConsumable(refs.xlHealthConsumableItem);
+            Consumables.UseConsumable(refs.luckConsumableItem);
+
+            Assert.Equal(7, Consumables.healthStrength);
+            Assert.Equal(200f, Consumables.healthMaxTime);
+            Assert.Equal(4, Consumables.luckStrength);
+            Assert.Equal(120f, Consumables.luckMaxTime);
+        }
+
+        private static Merchant Shop(params MerchantListItem[] stock)
+        {
+            GameObject go = Inactive("Merchant", typeof(Merchant));
+            Merchant merchant = go.GetComponent<Merchant>();
+            Set(merchant, "_merchantID", "Shop");
+            Set(merchant, "_stock", new List<MerchantListItem>(stock));
+            go.SetActive(true);
+            merchant.Open();
+            return merchant;
+        }
+
+        [Fact]
+        public void MerchantSellsForCoinsAndLowersFiniteStock()
+        {
+            ItemData potion = Item(30), map = Item(5);
+            Merchant merchant = Shop(new MerchantListItem { itemData = potion, count = 2 }, new MerchantListItem { itemData = map, infinite = true });
+            Coins.AddCoins(100);
+
+            List<MerchantListItem> listed = Merchant.allMerchants[Merchant.currentMerchant.merchantID];
+            Assert.Equal(new[] { potion, map }, listed.ConvertAll(x => x.itemData));
+
+            Assert.True(merchant.Buy(0, 1));
+            Assert.Equal(70, Coins.coins);
+            Assert.Equal(1, listed[0].count);
+            Assert.Equal(1, Inventory.ItemCount(potion));
+            Assert.True(merchant.Buy(1, 1));
+            Assert.True(listed[1].infinite);
+        }
+
+        [Fact]
+        public void MerchantRefusesWithoutEnoughCoinsOrStock()
+        {
+            ItemData potion = Item(30);
+            Merchant merchant = Shop(new MerchantListItem { itemData = potion, count = 1 });
+            Coins.AddCoins(20);
+
+            Assert.False(merchant.Buy(0, 1));
+            Assert.Equal(20, Coins.coins);
+            Assert.Equal(1, Merchant.allMerchants["Shop"][0].count);
+
+            Coins.AddCoins(100);
+            Assert.False(merchant.Buy(0, 2));
+            Assert.True(merchant.Buy(0, 1));
+            Assert.False(merchant.Buy(0, 1));
+            Assert.Equal(90, Coins.coins);
+        }
+
+        [Fact]
+        public void CollectablesAreOwnedOnceAndCounted()
+        {
+            var coin = new GameObject("Coin").AddComponent<Coin>();
+            coin.ActivateEffect(null);
+            Assert.Equal(1, Coins.coins);
+
+            var orb = ScriptableObject.CreateInstance<StatOrbData>();
+            orb.zone = MissionData.MissionZone.Forest;
+            Assert.True(Stats.GainStat(Stats.StatType.Luck, orb));
+            Assert.False(Stats.GainStat(Stats.StatType.Luck, orb));
+            Assert.Equal(1, Stats.luckRaw);
+            Assert.Equal(1, Stats.statsInForest);
+
+            var trinket = ScriptableObject.CreateInstance<TrinketData>();
+            var record = ScriptableObject.CreateInstance<RecordData>();
+            Assert.True(Trinkets.CollectTrinket(trinket));
+            Assert.False(Trinkets.CollectTrinket(trinket));
+            Assert.True(Records.CollectRecord(record));
+            Assert.False(Records.CollectRecord(record));
+            Assert.Single(Trinkets.ownedTrinkets);
+            Assert.Single(Records.ownedRecords);
+        }
+
+        [Fact]
+        public void JukeBoxPlaysAnOwnedRecord()
+        {
+            var record = ScriptableObject.CreateInstance<RecordData>();
+            record.fmodEvent = "event:/Music/Record1";
+            Records.CollectRecord(record);
+            var jukeBox = new GameObject("JukeBox").AddComponent<GridMenu_JukeBox>();
+            jukeBox.GatherObjectData();
+
+            jukeBox.PlayRecord(Records.ownedRecords[0]);
+
+            Assert.Contains("event:/Music/Record1", FMODUnity.RuntimeManager.startedEvents);
+        }
+
+        [Fact]
+        public void StatZoneCountsCompletedTrinketsAndRecordsPerZone()
+        {
+            var forestTrinket = ScriptableObject.CreateInstance<TrinketData>();
+            forestTrinket.trinketZone = MissionData.MissionZone.Forest;
+            var cityTrinket = ScriptableObject.CreateInstance<TrinketData>();
+            cityTrinket.trinketZone = MissionData.MissionZone.City;
+            TrinketDatabase.instance.databaseEntries.Add(new TrinketDatabase.DatabaseEntry { id = "a", trinketData = forestTrinket });
+            TrinketDatabase.instance.databaseEntries.Add(new TrinketDatabase.DatabaseEntry { id = "b", trinketData = cityTrinket });
+            Trinkets.CollectTrinket(forestTrinket);
+
+            var zone = new GameObject("Forest").AddComponent<GameMenu_StatZone>();
+            var trinkets = new GameObject("Trinkets").AddComponent<GameMenu_StatsElement>();
+            Set(zone, "_trinkets", trinkets);
+            Set(zone, "_currentZone", MissionData.MissionZone.Forest);
+            typeof(GameMenu_StatZone).GetMethod("PopulateTrinkets", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(zone, null);
+
+            Assert.Equal("1/1", ((TMPro.TextMeshProUGUI)typeof(GameMenu_StatsElement).GetField("_completion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trinkets)).text);
+        }
+    }
+}
