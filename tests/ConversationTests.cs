@@ -1,4 +1,5 @@
-using PRIDETIX.Common.Utility;
+using System.Collections.Generic;
+using System.Reflection;
 using PRIDETIX.Texto;
 using UnityEngine;
 using UnityEngine.Events;
@@ -16,6 +17,89 @@ namespace PRIDETIX.Tests
             var line = ScriptableObject.CreateInstance<TextoData>();
             JsonUtility.FromJsonOverwrite(json, line);
             return line;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new System.MissingFieldException(field);
+        }
+
+        private static Actor Character(string name, CharacterData data, Vector3 position, bool player)
+        {
+            GameObject go = Inactive(name, typeof(Actor));
+            go.transform.position = position;
+            if (player)
+            {
+                go.AddComponent<Actor_Player>();
+                go.AddComponent<Actor_Interaction>();
+                go.AddComponent<Actor_ButtonPrompt>();
+            }
+            Set(go.AddComponent<Actor_Conversation>(), "_characterData", data);
+            go.SetActive(true);
+            return go.GetComponent<Actor>();
+        }
+
+        private static T Action<T>(GameObject conversation, float duration) where T : ConversationAction
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.SetParent(conversation.transform);
+            T action = go.AddComponent<T>();
+            Set(action, "_duration", duration);
+            return action;
+        }
+
+        [Fact]
+        public void LeadPlayerTalksToNpcThroughItsConversation()
+        {
+            Texto.SetLanguage(TextoLanguage.English);
+            var ben = ScriptableObject.CreateInstance<CharacterData>();
+            var max = ScriptableObject.CreateInstance<CharacterData>();
+            Actor lead = Character("Ben", ben, Vector3.zero, true);
+            Actor second = Character("Kevin", ScriptableObject.CreateInstance<CharacterData>(), new Vector3(0f, 0f, 1f), true);
+            Actor npc = Character("Max", max, new Vector3(1f, 0f, 0f), false);
+
+            var prefab = new GameObject("TalkToMax");
+            Set(prefab.AddComponent<Conversation>(), "_actions", new List<ConversationAction>
+            {
+                Action<ConAct_Speak>(prefab, 1f), Action<ConAct_Wait>(prefab, 0.5f), Action<ConAct_TutorialPrompt>(prefab, 0.5f),
+            });
+            Set(prefab.GetComponent<Conversation>().actions[0], "_characterData", max);
+            Set(prefab.GetComponent<Conversation>().actions[0], "_line", Line("{\"_lines\":[\"Hey Ben!\"]}"));
+            GameObject talkObject = Inactive("MaxTalk", typeof(Interactable_Talk), typeof(BoxCollider));
+            talkObject.transform.SetParent(npc.transform, false);
+            talkObject.GetComponent<BoxCollider>().isTrigger = true;
+            Set(talkObject.GetComponent<Interactable_Talk>(), "_conversationPrefab", prefab);
+            talkObject.SetActive(true);
+
+            var heard = new List<string>();
+            npc.GetComponent<Actor_Conversation>().conversationActionEvent.AddListener(a => heard.Add(a is ConAct_Speak ? ((ConAct_Speak)a).line.GetLine() : a.GetType().Name));
+            EngineHost.Frames(2);
+
+            Actor_Interaction interaction = lead.GetBehaviour<Actor_Interaction>();
+            Assert.Same(talkObject.GetComponent<Interactable_Talk>(), interaction.hoverInteractable);
+            Assert.Equal("Character.Interact", lead.GetBehaviour<Actor_ButtonPrompt>().currentButtonPrompt.buttonID);
+            Assert.Null(second.GetBehaviour<Actor_Interaction>().hoverInteractable);
+            Assert.False(second.GetBehaviour<Actor_ButtonPrompt>().buttonActive);
+            Assert.False(talkObject.GetComponent<Interactable_Talk>().InteractWith(second));
+
+            interaction.Interact(interaction.hoverInteractable);
+            Actor_Conversation conversation = lead.GetBehaviour<Actor_Conversation>();
+            Assert.True(conversation.gameplayStopped);
+            Assert.True(npc.GetBehaviour<Actor_Conversation>().conversing);
+            EngineHost.Frames(1);
+            Assert.False(lead.GetBehaviour<Actor_ButtonPrompt>().buttonActive);
+
+            EngineHost.Seconds(2.5f);
+
+            Assert.Equal(new[] { "Hey Ben!", "ConAct_Wait", "ConAct_TutorialPrompt" }, heard);
+            Assert.False(conversation.conversing);
+            Assert.False(conversation.gameplayStopped);
+            Assert.False(npc.GetBehaviour<Actor_Conversation>().conversing);
         }
 
         [Fact]

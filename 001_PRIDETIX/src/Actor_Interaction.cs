@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Finds the nearest interactable within reach that accepts this actor and, on the interact
 /// button, uses it. The actor counts as interacting for a short time afterwards, which blocks
-/// attacks, dodges and abilities.
+/// attacks, dodges and abilities. While it can interact, the interact button is prompted at the
+/// interactable.
 /// </summary>
 public class Actor_Interaction : ActorBehaviour
 {
@@ -12,6 +13,8 @@ public class Actor_Interaction : ActorBehaviour
 
     private Actor_Input _input;
     private Actor_Conversation _conversation;
+    private Actor_ButtonPrompt _buttonPrompt;
+    private ButtonPrompt _interactPrompt;
     private float _interactTimer;
 
     public Interactable hoverInteractable { get; private set; }
@@ -23,6 +26,7 @@ public class Actor_Interaction : ActorBehaviour
         base.AssignActorReferences(newActor);
         _input = GetBehaviour<Actor_Input>();
         _conversation = GetBehaviour<Actor_Conversation>();
+        _buttonPrompt = GetBehaviour<Actor_ButtonPrompt>();
     }
 
     public override void UpdateBehaviour()
@@ -38,8 +42,32 @@ public class Actor_Interaction : ActorBehaviour
 
         hoverInteractable = FindInteractable();
 
+        UpdateButtonPrompt();
+
         if (CanInteract() && _input != null && _input.inputSystem_Character.interact.onDown)
             Interact(hoverInteractable);
+    }
+
+    private void UpdateButtonPrompt()
+    {
+        if (_buttonPrompt == null)
+            return;
+
+        if (CanInteract())
+        {
+            Vector3 position = hoverInteractable.transform.TransformPoint(hoverInteractable.uiOffset);
+            if (_interactPrompt == null || _interactPrompt.destroyed)
+            {
+                _interactPrompt = new ButtonPrompt("Interact", ButtonPromptPriorityLevel.Interaction, "Character.Interact", position);
+                _buttonPrompt.AddButtonPrompt(_interactPrompt);
+            }
+            _interactPrompt.UpdatePosition(position);
+        }
+        else if (_interactPrompt != null)
+        {
+            _interactPrompt.Destroy();
+            _interactPrompt = null;
+        }
     }
 
     public override void TerminateBehaviour()
