@@ -15,12 +15,13 @@ public class ButtonPrompt
     public Vector3 position;
     public bool spammer;
     public bool stickToScreenEdge;
+    public bool immediateDisplay;
     public PRIDETIX.Common.Utility.SecureEvent buttonPressedEvent = new PRIDETIX.Common.Utility.SecureEvent();
 
     /// <summary>
     /// Creates a fresh destroy event, replacing the one from the field initializer.
     /// </summary>
-    public ButtonPrompt(string newTag, ButtonPromptPriorityLevel newPriorityLevel, string newButtonID, Vector3 newPosition, bool newSpammer = false, bool newStickToScreenEdge = false)
+    public ButtonPrompt(string newTag, ButtonPromptPriorityLevel newPriorityLevel, string newButtonID, Vector3 newPosition, bool newSpammer = false, bool newStickToScreenEdge = false, bool immediateDisplay = false)
     {
         destroyEvent = new ButtonPrompt.ButtonPromptEvent();
         tag = newTag;
@@ -29,6 +30,7 @@ public class ButtonPrompt
         position = newPosition;
         spammer = newSpammer;
         stickToScreenEdge = newStickToScreenEdge;
+        this.immediateDisplay = immediateDisplay;
     }
 
     public void Destroy()
