@@ -22,7 +22,7 @@ public class FMODTest : MonoBehaviour
 	private void StopEvent()
 	{
 		// Stops every registered instance of this event, not only the last one started.
-		EventInstance[] eventInstances = FMODEventManager.GetEventInstances(_event);
+		var eventInstances = FMODEventManager.GetEventInstances(_event);
 		foreach(EventInstance eventInstance in eventInstances)
 		{
 			eventInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
