@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Reflection;
 using FMODUnity;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace PRIDETIX.Tests
@@ -28,13 +30,46 @@ namespace PRIDETIX.Tests
             base.Dispose();
         }
 
+        private static void Set(object target, string field, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+        }
+
         private static T With<T>(string field, object value) where T : MonoBehaviour
         {
             GameObject go = Inactive(typeof(T).Name, typeof(T));
             T component = go.GetComponent<T>();
-            typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
+            Set(component, field, value);
             go.SetActive(true);
             return component;
+        }
+
+        private static StudioParameterTrigger ZoneTrigger(GameObject go, StudioEventEmitter emitter, float zone)
+        {
+            var trigger = go.AddComponent<StudioParameterTrigger>();
+            trigger.Emitters = new[] { new EmitterRef { Target = emitter, Params = new[] { new ParamRef { Name = "Zone", Value = zone } } } };
+            return trigger;
+        }
+
+        private static T Slider<T>() where T : OptionsElement_Slider
+        {
+            GameObject go = Inactive(typeof(T).Name, typeof(T));
+            var images = new List<Image>();
+            for (int i = 0; i <= 9; i++) images.Add(new GameObject("Step").AddComponent<Image>());
+            Set(go.GetComponent<T>(), "_maxValue", 9);
+            Set(go.GetComponent<T>(), "_sliderImages", images);
+            go.SetActive(true);
+            return go.GetComponent<T>();
+        }
+
+        private static float VcaVolume(string path)
+        {
+            RuntimeManager.GetVCA(path).getVolume(out float volume, out _);
+            return volume;
         }
 
         [Fact]
@@ -72,11 +107,16 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void BinaryParameterSwitchesItsRegionOthersOffAndReachesThePlayingEvent()
+        public void EnteringABinaryZoneSwitchesItsRegionsOthersOffOnThePlayingEvent()
         {
             CustomValues.SetCustomValue("AssistingGrandpa.Complete", 1);
-            Music.UpdateBinaryParameter("Forest_Camp", true, Forest);
-            Music.UpdateBinaryParameter("Forest_Swamp", true, Forest);
+            Actor actor = new GameObject("Player").AddComponent<Actor>();
+            foreach (string id in new[] { "Forest_Camp", "Forest_Swamp" })
+            {
+                Music_BinaryCollider zone = With<Music_BinaryCollider>("_eventPath", Forest);
+                Set(zone, "_parameterID", id);
+                zone.Trigger(actor);
+            }
             Music.BeginGameMusic();
             EngineHost.Seconds(1.1f);
 
@@ -105,6 +145,52 @@ namespace PRIDETIX.Tests
             parameter.floats.Add(new GameEventTrigger.FloatIDPair { id = "Value", value = 0.7f });
             parameter.Trigger();
             Assert.Equal(new[] { new RuntimeManager.ParameterChange("event:/Ambience/Wind", "Strength", 0.7f) }, RuntimeManager.parameterChanges);
+        }
+    
+        [Fact]
+        public void FmodTriggerZonesRestoreThePreviousZoneAndTheGeneralOneAfterTheDelay()
+        {
+            var emitter = new GameObject("Ambience").AddComponent<StudioEventEmitter>();
+            emitter.Event = "event:/Ambience/Forest";
+            emitter.Play();
+            GameObject root = Inactive("Zones", typeof(FMOD_TriggerEvent));
+            Set(root.GetComponent<FMOD_TriggerEvent>(), "_fmodTrigger", ZoneTrigger(root, emitter, 0f));
+            Set(root.GetComponent<FMOD_TriggerEvent>(), "_playerAfterSeconds", 0.5f);
+            var zones = new TriggerObject_FmodAction[2];
+            for (int i = 0; i < 2; i++)
+            {
+                var child = new GameObject("Zone" + (i + 1));
+                child.transform.SetParent(root.transform);
+                zones[i] = child.AddComponent<TriggerObject_FmodAction>();
+                Set(zones[i], "_fmodTrigger", ZoneTrigger(child, emitter, i + 1));
+            }
+            root.SetActive(true);
+            Actor actor = new GameObject("Player").AddComponent<Actor>();
+
+            zones[0].Trigger(actor);
+            zones[1].Trigger(actor);
+            zones[1].ResetTrigger(actor);
+            zones[0].ResetTrigger(actor);
+            Assert.Equal(new[] { 1f, 2f, 1f }, RuntimeManager.parameterChanges.ConvertAll(c => c.value));
+            EngineHost.Seconds(0.6f);
+            Assert.Equal(new[] { 1f, 2f, 1f, 0f }, RuntimeManager.parameterChanges.ConvertAll(c => c.value));
+        }
+
+        [Fact]
+        public void VolumeOptionsReachTheBuses()
+        {
+            Settings.musicVolume = 9;
+            Settings.soundFXVolume = 3;
+            OptionsElement_Music music = Slider<OptionsElement_Music>();
+            Slider<OptionsElement_SoundFX>();
+            EngineHost.Frame();
+            music.ReceiveLeft();
+
+            Assert.Equal(8f / 9f, VcaVolume("vca:/Music"), 4);
+            Assert.Equal(3f / 9f, VcaVolume("vca:/SFX"), 4);
+            Assert.Equal(3f / 9f, VcaVolume("vca:/Dialog"), 4);
+            Assert.Equal(8, Settings.musicVolume);
+            Settings.musicVolume = Settings.soundFXVolume = 9;
         }
     }
 }
