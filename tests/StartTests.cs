@@ -16,6 +16,7 @@ namespace PRIDETIX.Tests
         private void Boot()
         {
             Example.Scenes.Register();
+            MainMenu.hasLoaded = false;
             EngineHost.Boot(typeof(SplashScreenController).Assembly, "Splash");
             SceneManager.sceneLoaded += (scene, mode) => _loaded.Add(scene.name);
         }
@@ -36,6 +37,49 @@ namespace PRIDETIX.Tests
             Assert.Equal(new List<string> { "CameraFade", "Legal" }, _loaded);
             Assert.False(SceneManager.GetSceneByName("Splash").isLoaded);
             Assert.NotNull(CameraFadeUI.instance);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        private static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineHost.Frame();
+            Input.SetKey(key, false);
+            EngineHost.Frames(2);
+        }
+
+        private static bool Selected(string entry) { return GameObject.Find(entry + "Selector") != null; }
+
+        [Fact]
+        public void MainMenuRefusesContinueWithoutASaveAndNewGameReachesTheGameScene()
+        {
+            Boot();
+            EngineHost.Seconds(6f);
+            var menu = Object.FindObjectOfType<MainMenu>();
+            Assert.Equal(MainMenu.MenuMode.TitleScreen, menu.menuMode);
+
+            Press(KeyCode.Return);
+            Assert.Equal(MainMenu.MenuMode.MainMenu, menu.menuMode);
+            Assert.True(Selected("NewGame"));
+            Press(KeyCode.UpArrow);
+            Assert.True(Selected("Quit"));
+            Press(KeyCode.DownArrow);
+            Assert.False(Selected("Continue"));
+            Assert.True(Selected("NewGame"));
+
+            PRIDETIX.Common.Platform.Platform.serialization.Save(LoadSlotReceiver.chunkName, "{}");
+            EngineHost.Frame();
+            Press(KeyCode.UpArrow);
+            Assert.True(Selected("Continue"));
+            Press(KeyCode.DownArrow);
+
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Assert.True(SceneManager.GetSceneByName("Cinematic").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("MainMenu").isLoaded);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Empty(EngineHost.exceptions);
         }
 

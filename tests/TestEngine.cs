@@ -9,6 +9,8 @@ namespace PRIDETIX.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Save();
         }
 
         public virtual void Dispose()

@@ -105,17 +105,19 @@ public class Actor : MonoBehaviour
     }
 
     /// <summary>
-    /// Behaviours added while initializing are picked up too, until none is left.
+    /// Behaviours added while initializing are picked up too, until none is left. Each is asked once:
+    /// a behaviour may finish its initialization later (in a coroutine).
     /// </summary>
     private void InitializePendingBehaviours()
     {
+        var asked = new HashSet<ActorBehaviour>();
         bool found = true;
         while (found)
         {
             found = false;
             foreach (ActorBehaviour behaviour in _actorBehaviours.ToArray())
             {
-                if (behaviour != null && !behaviour.initialized && _actorBehaviours.Contains(behaviour))
+                if (behaviour != null && !behaviour.initialized && _actorBehaviours.Contains(behaviour) && asked.Add(behaviour))
                 {
                     found = true;
                     if (behaviour.actor != this)
