@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-using ItemData = Item2.ItemData;
 using Time = UnityEngine.Time;
 using GameObject = UnityEngine.GameObject;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using PRIDETIX.Common.Utility;
 using FMODUnity;
 
-using RecordData = RecordData;
 using PRIDETIX.Common.Audio;
 using PRIDETIX.Common.GameEvents;
 
