@@ -67,12 +67,6 @@ namespace PRIDETIX.Tests
             Assert.False(Selected("Continue"));
             Assert.True(Selected("NewGame"));
 
-            PRIDETIX.Common.Platform.Platform.serialization.Save(LoadSlotReceiver.chunkName, "{}");
-            EngineHost.Frame();
-            Press(KeyCode.UpArrow);
-            Assert.True(Selected("Continue"));
-            Press(KeyCode.DownArrow);
-
             Press(KeyCode.Return);
             EngineHost.Seconds(1.5f);
             Assert.True(SceneManager.GetSceneByName("Cinematic").isLoaded);
@@ -81,6 +75,21 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(1.5f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void ContinueWithASaveLoadsTheGameFromTheSlot()
+        {
+            Boot();
+            PRIDETIX.Common.Platform.Platform.serialization.Save(LoadSlotReceiver.chunkName, "{}");
+            EngineHost.Seconds(6f);
+            Press(KeyCode.Return);
+            Assert.True(Selected("Continue"));
+
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Assert.True(LoadSlotReceiver.loadFromSlot);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

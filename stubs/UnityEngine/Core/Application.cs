@@ -50,7 +50,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in PlayerLoop.behaviours.ToArray()) PlayerLoop.Call(mb, mb.messages.OnApplicationQuit);
             quitting?.Invoke();
         }
-        internal static void Reset() { quitRequested = false; _persistentDataPath = null; }
+        internal static void Reset() { quitRequested = false; _persistentDataPath = null; platform = RuntimePlatform.WindowsPlayer; systemLanguage = SystemLanguage.English; }
         public static void OpenURL(string url) { }
     }
 
