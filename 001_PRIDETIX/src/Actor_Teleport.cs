@@ -94,6 +94,14 @@ public class Actor_Teleport : ActorBehaviour
         }
     }
 
+    /// <summary>
+    /// Keeps the actor's current facing.
+    /// </summary>
+    public void Teleport(Vector3 position)
+    {
+        Teleport(position, actor.transform.eulerAngles.y);
+    }
+
     public void Teleport(Vector3 position, float angle, bool useEvent = true, bool useDelay = false)
     {
         if (useEvent)

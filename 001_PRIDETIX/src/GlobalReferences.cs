@@ -66,6 +66,10 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
     public GameEventTrigger genericSuspendedPopupTrigger;
     #endregion
 
+    #region Places
+    public PositionData gameStartPosition;
+    #endregion
+
     #region Input devices
     public InputDeviceData keyboardDevice;
     public InputDeviceData xInputDevice;

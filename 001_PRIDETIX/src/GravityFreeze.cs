@@ -3,13 +3,13 @@
 /// </summary>
 public class GravityFreeze
 {
-    public string name;
+    public string tag;
 
     public bool destroyed { get; private set; }
 
-    public GravityFreeze(string name)
+    public GravityFreeze(string tag)
     {
-        this.name = name;
+        this.tag = tag;
     }
 
     public void Destroy()

@@ -16,17 +16,17 @@ public class MovementSource
     public Transform relativeTransform;
     public MovementPriorityLevel priority;
     public MotionType motionType;
-    public string name;
+    public string tag;
 
     public bool destroyed { get; private set; }
 
-    public MovementSource(Vector3 movement, Transform relativeTransform, MovementPriorityLevel priority, MotionType motionType, string name)
+    public MovementSource(Vector3 movement, Transform relativeTransform, MovementPriorityLevel priority, MotionType motionType, string tag)
     {
         this.movement = movement;
         this.relativeTransform = relativeTransform;
         this.priority = priority;
         this.motionType = motionType;
-        this.name = name;
+        this.tag = tag;
     }
 
     public Vector3 worldMovement

@@ -10,7 +10,7 @@ public class MovementSourceGroup
 {
     private readonly List<MovementSource> _sources = new List<MovementSource>();
 
-    public List<MovementSource> sources { get { RemoveDestroyed(); return _sources; } }
+    public List<MovementSource> movementSources { get { RemoveDestroyed(); return _sources; } }
 
     public void AddMovementSource(MovementSource source)
     {
@@ -20,14 +20,7 @@ public class MovementSourceGroup
 
     public Vector3 GetFinalMovement()
     {
-        RemoveDestroyed();
-
-        MovementSource top = null;
-        foreach (MovementSource source in _sources)
-        {
-            if (source.motionType == MovementSource.MotionType.Override && (top == null || source.priority >= top.priority))
-                top = source;
-        }
+        MovementSource top = GetTopOverride();
 
         Vector3 finalMovement = top != null ? top.worldMovement : Vector3.zero;
         foreach (MovementSource source in _sources)
@@ -36,6 +29,33 @@ public class MovementSourceGroup
                 finalMovement += source.worldMovement;
         }
         return finalMovement;
+    }
+
+    /// <summary>
+    /// Whether the source counts in the final movement now: it is the top Override source, or an
+    /// Additive one that no higher Override source shuts out.
+    /// </summary>
+    public bool HasInfluence(MovementSource source)
+    {
+        MovementSource top = GetTopOverride();
+        if (source == null || !_sources.Contains(source))
+            return false;
+        if (source.motionType == MovementSource.MotionType.Override)
+            return source == top;
+        return top == null || source.priority >= top.priority;
+    }
+
+    private MovementSource GetTopOverride()
+    {
+        RemoveDestroyed();
+
+        MovementSource top = null;
+        foreach (MovementSource source in _sources)
+        {
+            if (source.motionType == MovementSource.MotionType.Override && (top == null || source.priority >= top.priority))
+                top = source;
+        }
+        return top;
     }
 
     private void RemoveDestroyed()

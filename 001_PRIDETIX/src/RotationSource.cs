@@ -6,16 +6,16 @@ public class RotationSource
 {
     public float rotation;
     public RotationPriorityLevel priority;
-    public string name;
+    public string tag;
     public float smoothing;
 
     public bool destroyed { get; private set; }
 
-    public RotationSource(float rotation, RotationPriorityLevel priority, string name, float smoothing = 10f)
+    public RotationSource(float rotation, RotationPriorityLevel priority, string tag, float smoothing = 10f)
     {
         this.rotation = rotation;
         this.priority = priority;
-        this.name = name;
+        this.tag = tag;
         this.smoothing = smoothing;
     }
 

@@ -12,7 +12,7 @@ namespace PRIDETIX.Common.Utility
 		private const int CircleSegments = 32;
 
 		#region Debug
-		public static void DebugPoint(Vector3 position, Color color, float scale = 1f, float duration = 0f, bool depthTest = true)
+		public static void DebugPoint(this Vector3 position, Color color, float scale = 1f, float duration = 0f, bool depthTest = true)
 		{
 			Point(position, scale, (a, b) => Debug.DrawLine(a, b, color, duration, depthTest));
 		}

@@ -45,5 +45,22 @@ namespace PRIDETIX.Common.Utility
 		{
 			return new Vector3(values.Length > 0 ? values[0] : 0f, values.Length > 1 ? values[1] : 0f, values.Length > 2 ? values[2] : 0f);
 		}
+
+		/// <summary>
+		/// The ground-plane part of a position: x and z as a Vector2.
+		/// </summary>
+		public static Vector2 XZ(this Vector3 vector)
+		{
+			return new Vector2(vector.x, vector.z);
+		}
+
+		/// <summary>
+		/// The heading in degrees of a ground-plane direction (x, z), measured like
+		/// AngleToVector3Direction: 0 along +z, 90 along +x.
+		/// </summary>
+		public static float AngleInDegrees(this Vector2 direction)
+		{
+			return Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg;
+		}
 	}
 }

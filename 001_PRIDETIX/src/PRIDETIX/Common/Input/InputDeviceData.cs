@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.Common.Input
@@ -9,5 +11,23 @@ namespace PRIDETIX.Common.Input
     [CreateAssetMenu(fileName = "InputDevice", menuName = "PRIDETIX/Input Device", order = 0)]
     public class InputDeviceData : ScriptableObject
     {
+        [Serializable]
+        public class ButtonIcon
+        {
+            public string id;
+            public Sprite icon;
+        }
+
+        [SerializeField] private List<ButtonIcon> _buttonIcons;
+
+        /// <summary>
+        /// The icon this device shows for a control such as "Character.Interact"; null if it has
+        /// none.
+        /// </summary>
+        public Sprite GetDeviceButtonIcon(string id)
+        {
+            ButtonIcon buttonIcon = _buttonIcons.Find(b => b.id == id);
+            return buttonIcon != null ? buttonIcon.icon : null;
+        }
     }
 }
