@@ -29,7 +29,8 @@ public static class Multiplayer
         if (multiplayer && Actor_Player.players.Count == 1 && prefab != null)
         {
             Transform lead = Actor_Player.players[0].transform;
-            Object.Instantiate(prefab, lead.position + lead.right * 1.5f, lead.rotation);
+            GameObject secondPlayer = Object.Instantiate(prefab, lead.position + lead.right * 1.5f, lead.rotation);
+            secondPlayer.SetActive(true);
         }
     }
 

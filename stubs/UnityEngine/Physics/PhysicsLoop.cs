@@ -12,7 +12,10 @@ namespace UnityEngine
     {
         private static readonly HashSet<(Collider, Collider)> _contacts = new HashSet<(Collider, Collider)>();
 
-        /// <summary>Non-kinematic rigidbodies gain gravity when they use it, then move by their velocity.</summary>
+        /// <summary>Non-kinematic rigidbodies gain gravity when they use it, then move by their velocity. A body with
+        /// a solid collider is stopped by the boxes of other solid colliders, as Unity's contacts would: it rests on
+        /// the top below it, stops under a ceiling and does not move sideways into a box (that part of its velocity
+        /// is lost).</summary>
         static partial void PhysicsFixedStep()
         {
             float dt = Time.fixedDeltaTime;
@@ -22,8 +25,50 @@ namespace UnityEngine
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb == null || rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += Physics.gravity * dt;
-                go.transform.position += rb.velocity * dt;
+                Collider body = go.GetComponents<Collider>().FirstOrDefault(c => c.isActive && !c.isTrigger);
+                go.transform.position += body == null ? rb.velocity * dt : Blocked(rb, body, rb.velocity * dt);
             }
+        }
+
+        private static Vector3 Blocked(Rigidbody rb, Collider body, Vector3 motion)
+        {
+            List<Collider> solids = Physics.Colliders(Physics.AllLayers, QueryTriggerInteraction.Ignore).FindAll(c => c.gameObject != body.gameObject && Physics.CanTouch(body, c));
+            Bounds b = body.bounds;
+            Vector3 velocity = rb.velocity;
+            for (int axis = 0; axis < 3; axis += 2)
+            {
+                Bounds moved = b;
+                moved.center += axis == 0 ? new Vector3(motion.x, 0f, 0f) : new Vector3(0f, 0f, motion.z);
+                if (motion[axis] != 0f && solids.Exists(c => !Overlap(b, c.bounds) && Overlap(moved, c.bounds)))
+                {
+                    motion[axis] = 0f;
+                    velocity[axis] = 0f;
+                }
+                else b = moved;
+            }
+            foreach (Collider c in solids)
+            {
+                Bounds o = c.bounds;
+                if (o.max.x <= b.min.x || o.min.x >= b.max.x || o.max.z <= b.min.z || o.min.z >= b.max.z) continue;
+                if (motion.y < 0f && o.max.y <= b.min.y + 0.01f && o.max.y >= b.min.y + motion.y)
+                {
+                    motion.y = o.max.y - b.min.y;
+                    velocity.y = 0f;
+                }
+                else if (motion.y > 0f && o.min.y >= b.max.y - 0.01f && o.min.y < b.max.y + motion.y)
+                {
+                    motion.y = Mathf.Max(o.min.y - b.max.y, 0f);
+                    velocity.y = 0f;
+                }
+            }
+            rb.velocity = velocity;
+            return motion;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            const float e = 0.001f;
+            return a.min.x < b.max.x - e && a.max.x > b.min.x + e && a.min.y < b.max.y - e && a.max.y > b.min.y + e && a.min.z < b.max.z - e && a.max.z > b.min.z + e;
         }
 
         /// <summary>

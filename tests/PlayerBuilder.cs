@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Reflection;
+using PRIDETIX.Common.GameEvents;
+using PRIDETIX.OpenWorld.RegionLoading;
+using UnityEngine;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>
+    /// Builds the objects of the game's scenes as their prefabs hold them: the player (behaviours, character
+    /// controller, input, camera rig) and plain level geometry. Built inactive, so SetActive(true) wakes them as a
+    /// scene load would; an inactive player also serves as the prefab that Multiplayer clones.
+    /// </summary>
+    public static class PlayerBuilder
+    {
+        public static GameObject Player(string name, Vector3 position)
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            root.layer = LayerMask.NameToLayer("Actor");
+            root.transform.position = position;
+
+            var rigidbody = root.AddComponent<Rigidbody>();
+            rigidbody.useGravity = false;
+            var capsule = root.AddComponent<CapsuleCollider>();
+            capsule.height = 2f;
+            capsule.radius = 0.4f;
+            capsule.center = new Vector3(0f, 1f, 0f);
+            var controller = root.AddComponent<CustomCharacterController>();
+            Set(controller, "_rigidbody", rigidbody);
+            Set(controller, "_capsuleCollider", capsule);
+            Set(controller, "_groundedStepHeight", 0.3f);
+            Set(controller, "_inAirStepHeight", 0.1f);
+
+            root.AddComponent<Actor>();
+            root.AddComponent<Actor_Player>();
+            var input = root.AddComponent<Actor_Input>();
+            var movement = root.AddComponent<Actor_Movement>();
+            var movementControl = root.AddComponent<Actor_PlayerMovementControl>();
+            var camera2 = root.AddComponent<Actor_Camera2>();
+            var playerCamera = root.AddComponent<Actor_PlayerCamera>();
+            var teleport = root.AddComponent<Actor_Teleport>();
+            var water = root.AddComponent<Actor_Water>();
+            root.AddComponent<Actor_SafeGroundDetection>();
+            var triggerObjects = root.AddComponent<Actor_TriggerObjects>();
+            var tether = root.AddComponent<Actor_MultiplayerTether>();
+
+            Set(movement, "_customCharacterController", controller);
+            Set(movement, "_gravity", -30f);
+            Set(movementControl, "_jumpPower", 10f);
+            Set(movementControl, "_walkSpeed", 3f);
+            Set(movementControl, "_runSpeed", 7f);
+
+            // Input: the systems the behaviours read and the keyboard controllers that feed them.
+            GameObject inputObject = Child(root, "Input", Vector3.zero);
+            var characterInput = inputObject.AddComponent<InputSystem_Character>();
+            var menuInput = inputObject.AddComponent<InputSystem_Menu>();
+            var keyboardCharacter = inputObject.AddComponent<InputController_Keyboard_Character>();
+            Set(keyboardCharacter, "_inputDevice", GlobalReferences.instance.keyboardDevice);
+            Set(keyboardCharacter, "_inputSystem_Character", characterInput);
+            var keyboardMenu = inputObject.AddComponent<InputController_Keyboard_Menu>();
+            Set(keyboardMenu, "_inputDevice", GlobalReferences.instance.keyboardDevice);
+            Set(keyboardMenu, "_inputSystemMenu", menuInput);
+            Set(input, "_inputSystem_Character", characterInput);
+            Set(input, "_inputSystem_Menu", menuInput);
+
+            // Camera: the orbit rig that makes the free-roam source, and the camera that blends the sources.
+            GameObject orbit = Child(root, "Orbit", new Vector3(0f, 1.6f, 0f));
+            GameObject pitch = Child(orbit, "Pitch", Vector3.zero);
+            GameObject orbitHolder = Child(pitch, "OrbitHolder", new Vector3(0f, 0f, -5f));
+            Set(playerCamera, "_yawRotator", orbit.transform);
+            Set(playerCamera, "_pitchRotator", pitch.transform);
+            Set(playerCamera, "_cameraHolder", orbitHolder.transform);
+            Set(playerCamera, "_sensitivity", new Vector2(120f, 120f));
+
+            GameObject holder = Child(root, "CameraHolder", new Vector3(0f, 1.6f, -5f));
+            var gameCamera = holder.AddComponent<Camera>();
+            var lodCamera = Child(holder, "LODCamera", Vector3.zero).AddComponent<Camera>();
+            var lodEffect = holder.AddComponent<LODEffect>();
+            foreach (string material in new[] { "_materialSinglePlayer", "_materialMultiplayer1", "_materialMultiplayer2" })
+                Set(lodEffect, material, new Material((Shader)null));
+            foreach (string texture in new[] { "_rtSinglePlayer", "_rtMultiplayer1", "_rtMultiplayer2" })
+                Set(lodEffect, texture, new RenderTexture(16, 16, 16));
+            Set(lodEffect, "_lodCamera", lodCamera);
+            Set(lodEffect, "_gameCamera", gameCamera);
+            GameObject regionAgent = Child(holder, "RegionAgent", Vector3.zero);
+            regionAgent.AddComponent<RegionAgent>();
+            Set(camera2, "_cameraHolder", holder.transform);
+            Set(camera2, "_gameCamera", gameCamera);
+            Set(camera2, "_lodCamera", lodCamera);
+            Set(camera2, "_raycastSource", Child(root, "RaycastSource", new Vector3(0f, 1.6f, 0f)).transform);
+            Set(camera2, "_lodEffect", lodEffect);
+            Set(camera2, "_yawRotator", Child(root, "CameraYaw", Vector3.zero).transform);
+            Set(camera2, "_cameraRenderEvents", holder.AddComponent<CameraRenderEvents>());
+            Set(camera2, "_screenShakeEvent", ScriptableObject.CreateInstance<GameEventData>());
+            Set(camera2, "_regionAgent", regionAgent);
+            Set(camera2, "_fmodListener", holder.AddComponent<FMODUnity.StudioListener>());
+
+            GameObject playerAgent = Child(root, "PlayerRegionAgent", Vector3.zero);
+            Set(teleport, "_regionAgent", playerAgent.AddComponent<RegionAgent>());
+            Set(teleport, "_teleportBeacon", Child(root, "TeleportBeacon", Vector3.zero).transform);
+            Set(water, "_waterRipples", Child(root, "WaterRipples", Vector3.zero).AddComponent<ParticleSystem>());
+            var triggerBox = Child(root, "TriggerBox", Vector3.zero).AddComponent<BoxCollider>();
+            triggerBox.isTrigger = true;
+            triggerBox.center = new Vector3(0f, 1f, 0f);
+            triggerBox.size = new Vector3(0.8f, 2f, 0.8f);
+            Set(triggerObjects, "_boxCollider", triggerBox);
+            Set(tether, "_warningRadius", 12f);
+            Set(tether, "_teleportRadius", 20f);
+            return root;
+        }
+
+        /// <summary>A solid box on the Ground layer whose top face is at the given height.</summary>
+        public static GameObject Ground(Vector3 topCentre, Vector3 size)
+        {
+            var ground = new GameObject("Ground");
+            ground.layer = LayerMask.NameToLayer("Ground");
+            ground.transform.position = topCentre - new Vector3(0f, size.y / 2f, 0f);
+            ground.AddComponent<BoxCollider>().size = size;
+            return ground;
+        }
+
+        private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            child.transform.localPosition = localPosition;
+            return child;
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new System.MissingFieldException(target.GetType().Name + "." + field);
+        }
+    }
+}
