@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-using ItemData = Item2.ItemData;
 
 public class GridMenu_Inventory : GridMenu
 {

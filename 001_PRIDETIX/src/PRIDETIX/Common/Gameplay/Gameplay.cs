@@ -1,0 +1,2 @@
+// Imported by GameMenu_Stats; nothing of the namespace is used.
+namespace PRIDETIX.Common.Gameplay { }
