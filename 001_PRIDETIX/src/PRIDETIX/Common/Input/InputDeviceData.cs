@@ -20,6 +20,9 @@ namespace PRIDETIX.Common.Input
 
         [SerializeField] private List<ButtonIcon> _buttonIcons;
 
+        /// <summary>The device's button glyphs for inline sprites in text (tutorials, alerts).</summary>
+        public TMPro.TMP_SpriteAsset tmpSpriteAsset;
+
         /// <summary>
         /// The icon this device shows for a control such as "Character.Interact"; null if it has
         /// none.
