@@ -37,7 +37,7 @@ namespace PRIDETIX.Common.Utility
 		/// <summary>
 		/// Turns point by angle degrees about axis through the origin.
 		/// </summary>
-		public static Vector3 RotatePointAroundAxis(Vector3 point, float angle, Vector3 axis)
+		public static Vector3 RotatePointAroundAxis(this Vector3 point, float angle, Vector3 axis)
 		{
 			return Quaternion.AngleAxis(angle, axis) * point;
 		}
