@@ -80,14 +80,13 @@ namespace PRIDETIX.Tests
             Assert.Equal(0f, top.fillAmount);
         }
 
-        [Fact]
-        public void ChoicePopupFreezesTimeAndRunsChosenEvents()
+        /// <summary>A HUD popup controller that opens a yes/no popup on the returned event.</summary>
+        private static GameEventData PopupSetup(out HUD_PopupController controller, out InputSystem_Menu menu, List<string> chosen)
         {
-            Player(out InputSystem_Menu menu);
-            HUD hud = Hud(out HUD_PopupController controller);
+            Player(out menu);
+            Hud(out controller);
             var open = ScriptableObject.CreateInstance<GameEventData>();
             var yes = ScriptableObject.CreateInstance<GameEventData>();
-            var chosen = new List<string>();
             yes.AddListener(info => chosen.Add("yes"));
 
             GameObject prefab = Prefab("Popup", typeof(HUD_ChoicePopup));
@@ -95,6 +94,14 @@ namespace PRIDETIX.Tests
             Set(controller, "_popups", new List<HUD_PopupController.Popup> { new HUD_PopupController.Popup { popupEvent = open, popupPrefab = prefab } });
             controller.SendMessage("Awake");
             EngineHost.Frame();
+            return open;
+        }
+
+        [Fact]
+        public void ChoicePopupFreezesTimeAndRunsChosenEvents()
+        {
+            var chosen = new List<string>();
+            GameEventData open = PopupSetup(out HUD_PopupController controller, out InputSystem_Menu menu, chosen);
 
             open.Invoke();
             open.Invoke();
@@ -114,6 +121,24 @@ namespace PRIDETIX.Tests
             Assert.True(HUD.currentPopup == null);
             Assert.False(GameTime.TimeFrozen());
             Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void PopupTakesNoAnswerWhilePlatformIsSuspended()
+        {
+            PRIDETIX.Common.Platform.Platform.Initialize();
+            var chosen = new List<string>();
+            GameEventData open = PopupSetup(out HUD_PopupController controller, out InputSystem_Menu menu, chosen);
+            open.Invoke();
+            EngineHost.Seconds(0.4f);
+
+            PRIDETIX.Common.Platform.Platform.suspension.SuspendTest();
+            Press(menu.confirm);
+            Assert.Empty(chosen);
+
+            PRIDETIX.Common.Platform.Platform.suspension.ResumeTest();
+            Press(menu.confirm);
+            Assert.Equal(new[] { "yes" }, chosen);
         }
 
         [Fact]

@@ -15,6 +15,8 @@ public class HUD_PlatformPopupController : HUD_PopupController
         get { return _globalPlatform != null ? _globalPlatform.actor : null; }
     }
 
+    protected override bool suspendsWithPlatform { get { return false; } }
+
     protected override void Awake()
     {
         instance = this;

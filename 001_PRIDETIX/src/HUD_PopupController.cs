@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Platform;
 using UnityEngine;
 
 /// <summary>
 /// Opens a popup prefab under this HUD when its event is raised, one at a time, and tells the
-/// popup which actor answers it.
+/// popup which actor answers it. While the platform is suspended its popup takes no answer.
 /// </summary>
 public class HUD_PopupController : HUD_Element
 {
@@ -29,6 +30,9 @@ public class HUD_PopupController : HUD_Element
     /// <summary>The actor whose input answers the popups.</summary>
     protected virtual Actor popupActor { get { return _currentActor; } }
 
+    /// <summary>False for the controller whose popups report the suspension itself.</summary>
+    protected virtual bool suspendsWithPlatform { get { return true; } }
+
     protected virtual void Awake()
     {
         foreach (Popup popup in _popups)
@@ -42,6 +46,12 @@ public class HUD_PopupController : HUD_Element
             popup.popupEvent.AddListener(listener);
             _listeners.Add((popup.popupEvent, listener));
         }
+
+        if (suspendsWithPlatform && Platform.suspension != null)
+        {
+            Platform.suspension.platformSuspendedEvent.AddListener(SuspendPopup);
+            Platform.suspension.platformResumedEvent.AddListener(ResumePopup);
+        }
     }
 
     protected virtual void OnDestroy()
@@ -51,6 +61,34 @@ public class HUD_PopupController : HUD_Element
             pair.data.RemoveListener(pair.listener);
         }
         _listeners.Clear();
+
+        if (suspendsWithPlatform && Platform.suspension != null)
+        {
+            Platform.suspension.platformSuspendedEvent.RemoveListener(SuspendPopup);
+            Platform.suspension.platformResumedEvent.RemoveListener(ResumePopup);
+        }
+    }
+
+    private void SuspendPopup()
+    {
+        if (popupPresent)
+        {
+            foreach (ISuspendable suspendable in _currentPopup.GetComponentsInChildren<ISuspendable>())
+            {
+                suspendable.Suspend();
+            }
+        }
+    }
+
+    private void ResumePopup()
+    {
+        if (popupPresent)
+        {
+            foreach (ISuspendable suspendable in _currentPopup.GetComponentsInChildren<ISuspendable>())
+            {
+                suspendable.Resume();
+            }
+        }
     }
 
     /// <summary>
