@@ -43,13 +43,14 @@ namespace PRIDETIX.Tests
         }
 
         /// <summary>A player HUD canvas holding one element of type T, woken as its scene would.</summary>
-        internal static HUD Hud<T>(out T element) where T : HUD_Element
+        internal static HUD Hud<T>(out T element, System.Action<T> setup = null) where T : HUD_Element
         {
             GameObject go = Inactive("HUD", typeof(Canvas), typeof(HUD));
             Set(go.GetComponent<HUD>(), "_canvas", go.GetComponent<Canvas>());
             var child = new GameObject(typeof(T).Name);
             child.transform.SetParent(go.transform);
             element = child.AddComponent<T>();
+            setup?.Invoke(element);
             go.SetActive(true);
             return go.GetComponent<HUD>();
         }
@@ -84,15 +85,13 @@ namespace PRIDETIX.Tests
         private static GameEventData PopupSetup(out HUD_PopupController controller, out InputSystem_Menu menu, List<string> chosen)
         {
             Player(out menu);
-            Hud(out controller);
             var open = ScriptableObject.CreateInstance<GameEventData>();
             var yes = ScriptableObject.CreateInstance<GameEventData>();
             yes.AddListener(info => chosen.Add("yes"));
 
             GameObject prefab = Prefab("Popup", typeof(HUD_ChoicePopup));
             Set(prefab.GetComponent<HUD_ChoicePopup>(), "_eventsOnYes", new List<GameEventTrigger> { new GameEventTrigger { gameEventData = yes } });
-            Set(controller, "_popups", new List<HUD_PopupController.Popup> { new HUD_PopupController.Popup { popupEvent = open, popupPrefab = prefab } });
-            controller.SendMessage("Awake");
+            Hud(out controller, c => Set(c, "_popups", new List<HUD_PopupController.Popup> { new HUD_PopupController.Popup { popupEvent = open, popupPrefab = prefab } }));
             EngineHost.Frame();
             return open;
         }
