@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.Common.Utility
@@ -28,6 +29,14 @@ namespace PRIDETIX.Common.Utility
 		public static Vector3 AngleToVector3Direction(float angle)
 		{
 			return Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
+		}
+
+		/// <summary>
+		/// A random element of a list or array.
+		/// </summary>
+		public static T Random<T>(this IList<T> list)
+		{
+			return list[UnityEngine.Random.Range(0, list.Count)];
 		}
 
 		/// <summary>
