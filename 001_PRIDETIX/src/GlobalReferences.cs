@@ -71,6 +71,22 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
     public InputDeviceData xInputDevice;
     #endregion
 
+    #region Mission markers
+    public Sprite mainMissionWaypointSprite;
+    public Sprite mainMissionArrowSprite;
+    public TMPro.VertexGradient mainMissionVertexGradient;
+    public Sprite sideMissionWaypointSprite;
+    public Sprite sideMissionArrowSprite;
+    public TMPro.VertexGradient sideMissionVertexGradient;
+    public Sprite activityMissionWaypointSprite;
+    public Sprite activityMissionArrowSprite;
+    public TMPro.VertexGradient activityMissionVertexGradient;
+    public Sprite mainMissionMapMarkerSprite;
+    public Sprite sideMissionMapMarkerSprite;
+    public Sprite activityMissionMapMarkerSprite;
+    public Sprite missionNotStartedSprite;
+    #endregion
+
     #region Prefabs
     public GameObject fullScreenPromptUIPrefab;
     public GameObject trailerToolsPrefab;

@@ -25,7 +25,7 @@ namespace PRIDETIX.Common.Utility
 		/// <summary>
 		/// The flat unit direction of a heading in degrees about the up axis (0 is forward, 90 is right).
 		/// </summary>
-		public static Vector3 AngleToVector3Direction(float angle)
+		public static Vector3 AngleToVector3Direction(this float angle)
 		{
 			return Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
 		}
