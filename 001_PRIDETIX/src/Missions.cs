@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Utility;
+using PRIDETIX.Common;
 using PRIDETIX.OpenWorld;
+using RegionLoading = PRIDETIX.OpenWorld.RegionLoading;
 
 /// <summary>
 /// Static registry of every mission the player holds. The log is ordered newest-given first, with
@@ -371,7 +373,7 @@ public class Missions
 			{
 				AchievementSender sender = new AchievementSender();
 				// Achievement ID sent for every side mission completion.
-				sender.Send("20", 1.0f);
+				sender.Send("20", 1);
 			}
 
 			missionCompleteEvent.Invoke(missionData);

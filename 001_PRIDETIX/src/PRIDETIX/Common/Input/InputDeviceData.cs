@@ -9,5 +9,7 @@ namespace PRIDETIX.Common.Input
     [CreateAssetMenu(fileName = "InputDevice", menuName = "PRIDETIX/Input Device", order = 0)]
     public class InputDeviceData : ScriptableObject
     {
+        /// <summary>The button sprites that text shows for this device.</summary>
+        public TMPro.TMP_SpriteAsset tmpSpriteAsset;
     }
 }
