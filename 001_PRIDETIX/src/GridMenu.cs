@@ -8,7 +8,6 @@ using ExtraMath = PRIDETIX.Common.Utility.ExtraMath;
 using Action = System.Action;
 using GameObject = UnityEngine.GameObject;
 using Image = UnityEngine.UI.Image;
-using ItemData = Item2.ItemData;
 using Mathf = UnityEngine.Mathf;
 using Object = UnityEngine.Object;
 using RectOffset = UnityEngine.RectOffset;

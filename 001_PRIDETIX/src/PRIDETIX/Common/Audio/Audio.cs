@@ -1,0 +1,2 @@
+// Imported by GameMenu_Stats and GridMenu_JukeBox; nothing of the namespace is used.
+namespace PRIDETIX.Common.Audio { }
