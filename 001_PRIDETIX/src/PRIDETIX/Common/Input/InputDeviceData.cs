@@ -29,5 +29,8 @@ namespace PRIDETIX.Common.Input
             ButtonIcon buttonIcon = _buttonIcons.Find(b => b.id == id);
             return buttonIcon != null ? buttonIcon.icon : null;
         }
+
+        /// <summary>The button sprites that text shows for this device.</summary>
+        public TMPro.TMP_SpriteAsset tmpSpriteAsset;
     }
 }
