@@ -91,6 +91,15 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
     public Sprite missionNotStartedSprite;
     #endregion
 
+    #region Items
+    public ItemData healthConsumableItem;
+    public ItemData luckConsumableItem;
+    public ItemData powerConsumableItem;
+    public ItemData xlHealthConsumableItem;
+    public ItemData xlLuckConsumableItem;
+    public ItemData xlPowerConsumableItem;
+    #endregion
+
     #region Prefabs
     public GameObject fullScreenPromptUIPrefab;
     public GameObject trailerToolsPrefab;
