@@ -20,9 +20,6 @@ namespace PRIDETIX.Common.Input
 
         [SerializeField] private List<ButtonIcon> _buttonIcons;
 
-        /// <summary>The device's button glyphs for inline sprites in text (tutorials, alerts).</summary>
-        public TMPro.TMP_SpriteAsset tmpSpriteAsset;
-
         /// <summary>
         /// The icon this device shows for a control such as "Character.Interact"; null if it has
         /// none.
@@ -32,5 +29,8 @@ namespace PRIDETIX.Common.Input
             ButtonIcon buttonIcon = _buttonIcons.Find(b => b.id == id);
             return buttonIcon != null ? buttonIcon.icon : null;
         }
+
+        /// <summary>The button sprites that text shows for this device.</summary>
+        public TMPro.TMP_SpriteAsset tmpSpriteAsset;
     }
 }
