@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Jobs 3 (option rows) and 5 (pause menu): rows step, wrap and flip into Settings.</summary>
+    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (cash now): the menu scene, its pages and rows.</summary>
     public class MenuTests : EngineTest
     {
         internal static void Set(object target, string field, object value)
@@ -41,7 +41,7 @@ namespace PRIDETIX.Tests
         }
 
         /// <summary>The GameMenu scene as it is built: a canvas, three pages side by side and their headers.</summary>
-        private static List<RectTransform> BuildGameMenuScene()
+        private static List<RectTransform> BuildGameMenuScene(List<OptionsElement> optionRows = null)
         {
             GameObject root = Ui("GameMenu");
             root.SetActive(false);
@@ -55,7 +55,7 @@ namespace PRIDETIX.Tests
             for (int i = 0; i < 3; i++)
             {
                 GameObject page = Ui("Page" + i, root.transform);
-                GameMenuPage gameMenuPage = page.AddComponent<GameMenuPage>();
+                GameMenuPage gameMenuPage = (i == 2 && optionRows != null) ? OptionsPage(page, root, optionRows) : page.AddComponent<GameMenuPage>();
                 Set(gameMenuPage, "_pageParent", page.transform);
                 pages.Add(gameMenuPage);
                 pageRects.Add((RectTransform)page.transform);
@@ -81,6 +81,65 @@ namespace PRIDETIX.Tests
             return pageRects;
         }
 
+        /// <summary>The options page: seven subpages, the first holding the given rows.</summary>
+        private static GameMenuPage OptionsPage(GameObject page, GameObject root, List<OptionsElement> rows)
+        {
+            GameMenu_Options options = page.AddComponent<GameMenu_Options>();
+            var subpages = new List<GameMenu_Options.Subpage>();
+            for (int i = 0; i < 7; i++)
+            {
+                subpages.Add(new GameMenu_Options.Subpage { parentObject = Ui("Subpage" + i, page.transform), optionsElements = i == 0 ? rows : new List<OptionsElement>() });
+            }
+            Set(options, "_subpages", subpages);
+            Set(options, "_multiplayerElement", Ui("Multiplayer", root.transform));
+            Set(options, "_controlIconsToDisable", new GameObject[0]);
+            foreach (OptionsElement row in rows) row.transform.SetParent(subpages[0].parentObject.transform);
+            return options;
+        }
+
+        private static GameMenuReceiver MenuReceiver(GameEventData openMenu)
+        {
+            GameObject receiver = Inactive("GameMenuReceiver", typeof(GameMenuReceiver));
+            Set(receiver.GetComponent<GameMenuReceiver>(), "_gameEventData", openMenu);
+            receiver.SetActive(true);
+            return receiver.GetComponent<GameMenuReceiver>();
+        }
+
+        [Fact]
+        public void CashNowRowGrantsCoinsAndResumes()
+        {
+            EngineHost.Boot(typeof(GameMenu).Assembly, null);
+            HudTests.Player(out InputSystem_Menu input);
+            var coinText = new GameObject("CoinText").AddComponent<TextMeshProUGUI>();
+            HUD hud = HudTests.Hud<HUD_Coins>(out _, c =>
+            {
+                Set(c, "_coinText", coinText);
+                Set(c, "_coinBox", Ui("CoinBox").transform);
+                Set(c, "_saveIcon", Ui("SaveIcon").transform);
+                Set(c, "_motionCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            });
+            GameObject cashRow = Inactive("CashNow", typeof(OptionsElement_CashNow));
+            Set(cashRow.GetComponent<OptionsElement_CashNow>(), "_hoverObject", new GameObject("Hover"));
+            EngineHost.RegisterScene("GameMenu", () => BuildGameMenuScene(new List<OptionsElement> { cashRow.GetComponent<OptionsElement_CashNow>() }));
+            var openMenu = ScriptableObject.CreateInstance<GameEventData>();
+            MenuReceiver(openMenu);
+            int coinsBefore = Coins.coins;
+
+            openMenu.Invoke();
+            EngineHost.Seconds(1f);
+            Assert.False(hud.isActive);
+            HudTests.Press(input.tabRight);
+            HudTests.Press(input.confirm);
+            HudTests.Press(input.confirm);
+            EngineHost.Seconds(1.5f);
+
+            Assert.Equal(coinsBefore + 1000000, Coins.coins);
+            Assert.False(GameMenu.open);
+            Assert.True(hud.isActive);
+            Assert.Equal(Coins.coins.ToString(), coinText.text);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
         [Fact]
         public void PauseMenuOpensSlidesBetweenPagesAndResumes()
         {
@@ -88,10 +147,8 @@ namespace PRIDETIX.Tests
             HudTests.Player(out InputSystem_Menu input);
             List<RectTransform> pages = null;
             EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
-            GameObject receiver = Inactive("GameMenuReceiver", typeof(GameMenuReceiver));
             var openMenu = ScriptableObject.CreateInstance<GameEventData>();
-            Set(receiver.GetComponent<GameMenuReceiver>(), "_gameEventData", openMenu);
-            receiver.SetActive(true);
+            MenuReceiver(openMenu);
 
             openMenu.Invoke();
             openMenu.Invoke();
