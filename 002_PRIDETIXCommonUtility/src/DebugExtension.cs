@@ -64,7 +64,7 @@ namespace PRIDETIX.Common.Utility
 			Gizmos.color = previous;
 		}
 
-		public static void DrawCircle(Vector3 position, Color color, float radius = 1f)
+		public static void DrawCircle(this Vector3 position, Color color, float radius = 1f)
 		{
 			DrawCircle(position, Vector3.up, color, radius);
 		}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.Common.Utility
@@ -31,7 +32,7 @@ namespace PRIDETIX.Common.Utility
 
 		public static bool RandomBool()
 		{
-			return Random.Range(0, 2) == 1;
+			return UnityEngine.Random.Range(0, 2) == 1;
 		}
 
 		/// <summary>
@@ -40,6 +41,30 @@ namespace PRIDETIX.Common.Utility
 		public static Vector3 RotatePointAroundAxis(Vector3 point, float angle, Vector3 axis)
 		{
 			return Quaternion.AngleAxis(angle, axis) * point;
+		}
+
+		/// <summary>
+		/// True when value lies between range.x and range.y, both ends included.
+		/// </summary>
+		public static bool InRange(this Vector2 range, float value)
+		{
+			return value >= range.x && value <= range.y;
+		}
+
+		/// <summary>
+		/// A random value between range.x and range.y.
+		/// </summary>
+		public static float RandomBetween(this Vector2 range)
+		{
+			return UnityEngine.Random.Range(range.x, range.y);
+		}
+
+		/// <summary>
+		/// A random element of the list; default for an empty list.
+		/// </summary>
+		public static T Random<T>(this IList<T> list)
+		{
+			return list.Count == 0 ? default(T) : list[UnityEngine.Random.Range(0, list.Count)];
 		}
 	}
 }
