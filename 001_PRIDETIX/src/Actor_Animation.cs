@@ -115,7 +115,7 @@ public class Actor_Animation : ActorBehaviour
 
 		if (_movement != null)
 		{
-			if (_movement.movementSpeedType == Actor_Movement.MovementSpeedType.None || Cutscenes.inCutscene)
+			if (_movement.movementSpeedType == Actor_Movement.MovementSpeedType.Idle || Cutscenes.inCutscene)
 				targetSpeed = 0;
 			else if (_movement.movementSpeedType == Actor_Movement.MovementSpeedType.Walk)
 				targetSpeed = 0.5f;

@@ -100,7 +100,7 @@ public class Actor_Animation_Enemy : ActorBehaviour
     {
         if (_movement != null)
         {
-            if (_movement.movementSpeedType == Actor_Movement.MovementSpeedType.Still)
+            if (_movement.movementSpeedType == Actor_Movement.MovementSpeedType.Idle)
             {
                 // Eases toward 0, 0.5 or 1 at rate 8 per second; other speed types keep the last
                 // value.

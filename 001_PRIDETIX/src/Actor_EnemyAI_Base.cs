@@ -181,7 +181,7 @@ public class Actor_EnemyAI_Base : ActorBehaviour
         _currentStateRoutine = null;
     }
 
-    protected virtual void MoveTowardsTarget(float speed, bool dontClump, bool wigglyMovement)
+    protected virtual void MoveTowardsTarget(float speed, bool dontClump = false, bool wigglyMovement = false)
     {
         //Check for ledges and do not move towards target if off a ledge
         if (_aboutToWalkOffLedge)

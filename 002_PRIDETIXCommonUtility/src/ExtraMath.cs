@@ -52,6 +52,14 @@ namespace PRIDETIX.Common.Utility
 		}
 
 		/// <summary>
+		/// The value halfway between range.x and range.y.
+		/// </summary>
+		public static float Midpoint(this Vector2 range)
+		{
+			return (range.x + range.y) * 0.5f;
+		}
+
+		/// <summary>
 		/// A random value between range.x and range.y.
 		/// </summary>
 		public static float RandomBetween(this Vector2 range)
