@@ -114,7 +114,13 @@ namespace UnityEngine
 
         internal static void QueueDestroy(Object obj, float t)
         {
-            if (obj.destroyQueued) return;
+            // A second Destroy with a sooner time brings the destruction forward, as in Unity.
+            int queued = _destroyQueue.FindIndex(e => ReferenceEquals(e.obj, obj));
+            if (queued >= 0)
+            {
+                if (Time.time + t < _destroyQueue[queued].due) _destroyQueue[queued] = (obj, Time.time + t);
+                return;
+            }
             obj.destroyQueued = true;
             _destroyQueue.Add((obj, Time.time + t));
         }
