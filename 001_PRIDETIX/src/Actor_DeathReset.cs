@@ -247,7 +247,7 @@ public class Actor_DeathReset : ActorBehaviour
 
                         // Places the player one unit up and one unit to the ally's right, facing
                         // the way the ally faces, without a visual effect.
-                        _teleport.Teleport(_ally.transform.position + Vector3.up + _ally.transform.right, _ally.transform.eulerAngles.y, visual: false, automatic: false);
+                        _teleport.Teleport(_ally.transform.position + Vector3.up + _ally.transform.right, _ally.transform.eulerAngles.y, useEvent: false, useDelay: false);
                     }
                 }
             }
@@ -365,7 +365,7 @@ public class Actor_DeathReset : ActorBehaviour
             diff = diff.normalized;
             float headingAngle = Mathf.Atan2(diff.x, diff.z) * Mathf.Rad2Deg;
 
-            _teleport.Teleport(resetPosition + Vector3.up, headingAngle + 180f, visual: true, automatic: false);
+            _teleport.Teleport(resetPosition + Vector3.up, headingAngle + 180f, useEvent: true, useDelay: false);
 
             _healthAndDeath.Revive();
         }
