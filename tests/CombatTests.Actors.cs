@@ -42,6 +42,8 @@ namespace PRIDETIX.Tests
             Set(hurtbox, "_damageAmount", damage);
             Set(hurtbox, "_force", 5f);
             Set(hurtbox, "_damageTeam", team);
+            // Active like a prefab asset, so its clones run; the prefab itself is never played.
+            go.SetActive(true);
             return go.GetComponent<Attack>();
         }
 
