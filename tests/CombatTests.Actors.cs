@@ -168,5 +168,111 @@ namespace PRIDETIX.Tests
             Assert.True(enemyHealth.dead);
             Assert.Equal(coinsBefore + 3, Object.FindObjectsOfType<Transform>().Length);
         }
+
+        [Fact]
+        public void Job31_HexLeavesTheShieldStageAndIsRevivedIntoTheStairsStage()
+        {
+            CustomValues.ClearAllValues();
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            PlayerBuilder.Player("Player", new Vector3(0f, 0f, -20f)).SetActive(true);
+            GameObject hex = Inactive("Hex", typeof(CharacterController), typeof(Actor), typeof(Actor_Movement_Hex), typeof(Actor_Enemy), typeof(Actor_Attack), typeof(Actor_EnemyAI_Hex));
+            hex.transform.position = new Vector3(0f, 3f, 0f);
+            Set(hex.GetComponent<Actor_Movement_Hex>(), "_characterController", hex.GetComponent<CharacterController>());
+            Set(hex.GetComponent<Actor_Attack>(), "_yawRotator", hex.transform);
+            Set(hex.GetComponent<Actor_EnemyAI_Hex>(), "_runSpeed", 5f);
+            Actor_HealthAndDeath health = AddHealth(hex, DamageTeam.Enemy, 100f);
+            GameObject arena = Inactive("HexAttack", typeof(HexFight_HexAttack));
+            var hexAttack = arena.GetComponent<HexFight_HexAttack>();
+            var fightStart = new GameObject("FightStart").transform;
+            fightStart.position = new Vector3(10f, 3f, 0f);
+            Set(hexAttack, "_hexAi", hex.GetComponent<Actor_EnemyAI_Hex>());
+            Set(hexAttack, "_hexHealth", health);
+            Set(hexAttack, "_projectileParent", new GameObject("Projectiles"));
+            Set(hexAttack, "_fightStartPos", fightStart);
+            hex.SetActive(true);
+            arena.SetActive(true);
+            int stairs = 0;
+            hexAttack.stairsEvent.AddListener(() => stairs++);
+            EngineHost.Seconds(0.5f);
+            Assert.Equal(Actor_EnemyAI_Hex.HexStage.Stage1_Traversal, hex.GetComponent<Actor_EnemyAI_Hex>().stage);
+
+            CustomValues.SetCustomValue("HexFight_Stage2_CrystalsSmashed", 3);
+            EngineHost.Seconds(3f);
+            Assert.True(Vector3.Distance(fightStart.position, hex.transform.position) < 0.5f, "at " + hex.transform.position);
+
+            health.hitboxRoot.Hit(new DamageInfo { amount = 1000f, damageTeam = DamageTeam.Player1 });
+
+            Assert.False(health.dead);
+            Assert.Equal(100f, health.currentHealth, 3);
+            Assert.Equal(Actor_EnemyAI_Hex.HexStage.Stage3_Stairs, hex.GetComponent<Actor_EnemyAI_Hex>().stage);
+            Assert.Equal(1, stairs);
+            CustomValues.ClearAllValues();
+        }
+
+        [Fact]
+        public void Job12_AggroedEnemyAttacksWithAProjectileThatHurtsThePlayer()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject player = PlayerBuilder.Player("Player", new Vector3(0f, 0f, -8f));
+            Actor_HealthAndDeath playerHealth = AddHealth(player, DamageTeam.Player1, 100f, 10f);
+
+            // The bolt prefab waits far below the level; its clones fire on Start.
+            GameObject bolt = Inactive("Bolt", typeof(Projectile_Straight), typeof(ProjectileHit_Damage));
+            bolt.transform.position = Vector3.down * 500f;
+            Set(bolt.GetComponent<Projectile>(), "_fireOnStart", true);
+            Set(bolt.GetComponent<Projectile>(), "_speed", 20f);
+            Set(bolt.GetComponent<Projectile>(), "_size", new Vector2(0.2f, 0.2f));
+            Set(bolt.GetComponent<Projectile>(), "_damageTeam", DamageTeam.Enemy);
+            Set(bolt.GetComponent<ProjectileHit_Damage>(), "_projectile", bolt.GetComponent<Projectile>());
+            Set(bolt.GetComponent<ProjectileHit_Damage>(), "_damage", 10f);
+            bolt.SetActive(true);
+            GameObject shoot = Inactive("Shoot", typeof(Attack));
+            Set(shoot.GetComponent<Attack>(), "_length", 1f);
+            var spawner = new GameObject("Spawner").AddComponent<AttackAction_Projectile>();
+            spawner.transform.SetParent(shoot.transform, false);
+            spawner.transform.localPosition = new Vector3(0f, 1.5f, 1f);
+            Set(spawner, "_eventTime", 0.1f);
+            Set(spawner, "_prefab", bolt);
+            shoot.SetActive(true);
+
+            GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy), typeof(Actor_Attack), typeof(Actor_EnemyAttackControl));
+            Set(enemy.GetComponent<Actor_Attack>(), "_yawRotator", enemy.transform);
+            Set(enemy.GetComponent<Actor_EnemyAttackControl>(), "_attackPrefabs", new List<Attack> { shoot.GetComponent<Attack>() });
+            AddHealth(enemy, DamageTeam.Enemy, 20f);
+            var attacks = 0;
+            enemy.GetComponent<Actor_Attack>().attackStartEvent.AddListener(a => attacks++);
+            player.SetActive(true);
+            enemy.SetActive(true);
+
+            // The attack control rests 2-4 s between bursts, and a burst can fall in the first 0.3 s
+            // while the fresh enemy still counts as staggered.
+            EngineHost.Seconds(6f);
+
+            Assert.True(attacks > 0);
+            Assert.True(playerHealth.currentHealth <= 90f, "health " + playerHealth.currentHealth);
+        }
+
+        [Fact]
+        public void HitStaggersCancelsTheSwingAndBlocksAttacksUntilTheStaggerEnds()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(50f, 1f, 50f));
+            var light = new List<Attack> { SwingPrefab("Light1", 10f, DamageTeam.Player1), SwingPrefab("Light2", 10f, DamageTeam.Player1) };
+            GameObject player = FighterPlayer(light, new List<Attack>());
+            player.SetActive(true);
+            EngineHost.Seconds(0.5f);
+            var attack = player.GetComponent<Actor_Attack>();
+            var health = player.GetComponent<Actor_HealthAndDeath>();
+            Click(0);
+            Assert.True(attack.attacking);
+
+            health.hitboxRoot.Hit(new DamageInfo { amount = 5f, damageTeam = DamageTeam.Enemy });
+
+            Assert.True(health.staggering);
+            Assert.Null(attack.currentAttack);
+            Assert.False(attack.TryAttack(light[0]));
+            EngineHost.Seconds(0.4f);
+            Assert.False(health.staggering);
+            Assert.True(attack.TryAttack(light[0]));
+        }
     }
 }
