@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.Common.Utility
@@ -32,7 +31,7 @@ namespace PRIDETIX.Common.Utility
 
 		public static bool RandomBool()
 		{
-			return UnityEngine.Random.Range(0, 2) == 1;
+			return Random.Range(0, 2) == 1;
 		}
 
 		/// <summary>
@@ -64,15 +63,7 @@ namespace PRIDETIX.Common.Utility
 		/// </summary>
 		public static float RandomBetween(this Vector2 range)
 		{
-			return UnityEngine.Random.Range(range.x, range.y);
-		}
-
-		/// <summary>
-		/// A random element of the list; default for an empty list.
-		/// </summary>
-		public static T Random<T>(this IList<T> list)
-		{
-			return list.Count == 0 ? default(T) : list[UnityEngine.Random.Range(0, list.Count)];
+			return Random.Range(range.x, range.y);
 		}
 	}
 }
