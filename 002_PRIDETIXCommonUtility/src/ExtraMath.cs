@@ -41,5 +41,29 @@ namespace PRIDETIX.Common.Utility
 		{
 			return Quaternion.AngleAxis(angle, axis) * point;
 		}
+
+		/// <summary>
+		/// True when value lies between range.x and range.y, both ends included.
+		/// </summary>
+		public static bool InRange(this Vector2 range, float value)
+		{
+			return value >= range.x && value <= range.y;
+		}
+
+		/// <summary>
+		/// The value halfway between range.x and range.y.
+		/// </summary>
+		public static float Midpoint(this Vector2 range)
+		{
+			return (range.x + range.y) * 0.5f;
+		}
+
+		/// <summary>
+		/// A random value between range.x and range.y.
+		/// </summary>
+		public static float RandomBetween(this Vector2 range)
+		{
+			return Random.Range(range.x, range.y);
+		}
 	}
 }
