@@ -144,7 +144,7 @@ public class Actor_AlienAbilityDetection : ActorBehaviour
 			Flammable flammable = collider.GetComponent<Flammable>();
 			// Enemy flammables and anything already past Unburnt are skipped, so only fresh
 			// burnable scenery suggests this form.
-			if (flammable != null && !(flammable is Flammable_Enemy) && flammable.flammableState == Flammable.FlammableState.Unburnt)
+			if (flammable != null && !(flammable is Flammable_Enemy) && flammable.flammableState == Flammable.FlammableState.Normal)
 				return _heatblastAlien;
 
 			SpeedBoost speedBoost = collider.GetComponent<SpeedBoost>();

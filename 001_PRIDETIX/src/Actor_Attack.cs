@@ -253,7 +253,7 @@ public class Actor_Attack : ActorBehaviour
 
         if (_superSpeed != null)
         {
-            if (_superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.NotActive) return false;
+            if (_superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None) return false;
         }
 
         if (_cellPhone != null)

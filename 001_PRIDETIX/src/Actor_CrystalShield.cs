@@ -197,7 +197,7 @@ public class Actor_CrystalShield : ActorBehaviour
 
         if (_crystalBridge != null)
         {
-            if (_crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.NotBridging)
+            if (_crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.None)
             {
                 return false;
             }

@@ -356,7 +356,7 @@ public class Actor_Dodge : ActorBehaviour
         }
         if (_crystalBridge != null)
         {
-            if (_crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.Inactive)
+            if (_crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.None)
             {
                 return false;
             }
@@ -440,7 +440,7 @@ public class Actor_Dodge : ActorBehaviour
         }
         if (_superSpeed != null)
         {
-            if (_superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.Inactive)
+            if (_superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
             {
                 return false;
             }

@@ -214,7 +214,7 @@ public class Actor_Overload : ActorBehaviour
 		_startRotation = base.actor.transform.eulerAngles.y;
 		_timeSinceOverload = 0f;
 		_overchargeHits = 0;
-		_cameraSource = new CameraSource(CameraPriorityLevel.Overloading, overloadable.cameraPosition.position, overloadable.cameraPosition.rotation, 60f, 0f, considerAsForeground: true, "Overloading");
+		_cameraSource = new CameraSource(CameraPriorityLevel.Overloading, overloadable.cameraPosition.position, overloadable.cameraPosition.rotation, 60f, 0f, true, "Overloading");
 		_camera2.AddCameraSource(_cameraSource);
 		_cameraSource.TransitionIn(0.75f, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
 		// Assigned before the device and listeners are told, so overloading already reads true

@@ -203,7 +203,7 @@ public class Actor_Sound : ActorBehaviour
 			return false;
 		}
 
-		if (_crystalBridge != null && _crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.Off)
+		if (_crystalBridge != null && _crystalBridge.bridgeState != Actor_CrystalBridge.BridgeState.None)
 		{
 			return false;
 		}
@@ -258,7 +258,7 @@ public class Actor_Sound : ActorBehaviour
 			return false;
 		}
 
-		if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.Off)
+		if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
 		{
 			return false;
 		}

@@ -74,7 +74,7 @@ public class HeavyPickUp : MonoBehaviour
     /// Starts the throw arc from the current position; Update moves the object from here on, and
     /// pickedUp goes false so held damage stops.
     /// </summary>
-    public void Release(Vector3 targetPosition, bool usingEndZone)
+    public void Release(Vector3 targetPosition, bool usingEndZone = false)
     {
         _startingPosition = transform.position;
         _targetPosition = targetPosition;

@@ -41,7 +41,7 @@ public class SpeedBoost : TriggerObject
 
         if (actor_SuperSpeed != null)
         {
-            if (actor_SuperSpeed.superSpeedState == Actor_SuperSpeed.SuperSpeedState.Off)
+            if (actor_SuperSpeed.superSpeedState == Actor_SuperSpeed.SuperSpeedState.None)
             {
                 return false;
             }

@@ -48,6 +48,22 @@ namespace PRIDETIX.Common.Utility
 		{
 			DebugCircle(position, Vector3.up, Color.white, radius, duration, depthTest);
 		}
+
+		/// <summary>
+		/// A white debug line along direction from position, with a head at its end.
+		/// </summary>
+		public static void DebugArrow(this Vector3 position, Vector3 direction, float duration = 0f, bool depthTest = true)
+		{
+			Vector3 tip = position + direction;
+			Debug.DrawLine(position, tip, Color.white, duration, depthTest);
+			if (direction.sqrMagnitude > 0f)
+			{
+				Quaternion look = Quaternion.LookRotation(direction);
+				float head = direction.magnitude * 0.25f;
+				Debug.DrawLine(tip, tip + look * Quaternion.Euler(0f, 160f, 0f) * Vector3.forward * head, Color.white, duration, depthTest);
+				Debug.DrawLine(tip, tip + look * Quaternion.Euler(0f, -160f, 0f) * Vector3.forward * head, Color.white, duration, depthTest);
+			}
+		}
 		#endregion
 
 		#region Gizmos

@@ -23,6 +23,34 @@ namespace PRIDETIX.Common.Utility
 		}
 
 		/// <summary>
+		/// The colliders overlapping this box collider's box in the world, itself included.
+		/// </summary>
+		public static Collider[] OverlapBox(this BoxCollider box, int layerMask)
+		{
+			Vector3 halfExtents = Vector3.Scale(box.size, box.transform.lossyScale) * 0.5f;
+			return Physics.OverlapBox(box.transform.TransformPoint(box.center), halfExtents, box.transform.rotation, layerMask);
+		}
+
+		/// <summary>
+		/// Puts the controller's object at position without sweeping it there.
+		/// </summary>
+		public static void Teleport(this CharacterController controller, Vector3 position)
+		{
+			bool wasEnabled = controller.enabled;
+			controller.enabled = false;
+			controller.transform.position = position;
+			controller.enabled = wasEnabled;
+		}
+
+		/// <summary>
+		/// The x and y of a vector as a Vector2 (a viewport point without its depth).
+		/// </summary>
+		public static Vector2 XY(this Vector3 vector)
+		{
+			return new Vector2(vector.x, vector.y);
+		}
+
+		/// <summary>
 		/// The flat unit direction of a heading in degrees about the up axis (0 is forward, 90 is right).
 		/// </summary>
 		public static Vector3 AngleToVector3Direction(float angle)

@@ -11,7 +11,7 @@ namespace PRIDETIX.Common.Utility
 		/// Maps value from the range from1..to1 onto from2..to2, unclamped (a reversed range maps
 		/// backwards). An empty source range gives from2.
 		/// </summary>
-		public static float Map(float value, float from1, float to1, float from2, float to2)
+		public static float Map(this float value, float from1, float to1, float from2, float to2)
 		{
 			if (Mathf.Approximately(from1, to1))
 			{
