@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using PRIDETIX.Common.GameEvents;
+using UnityEngine;
+using Xunit;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>Jobs 9 and 13 to 19: the transformation and each form's abilities, on a keyboard player.</summary>
+    public class AlienTests : EngineTest
+    {
+        public override void Dispose()
+        {
+            Quitting.quitToMenuEvent.Invoke();
+            base.Dispose();
+        }
+
+        private static AlienData Alien(string name, params System.Type[] behaviours)
+        {
+            AlienData data = ScriptableObject.CreateInstance<AlienData>();
+            data.name = name;
+            GameObject prefab = new GameObject(name + "Form");
+            Transformation form = prefab.AddComponent<Transformation>();
+            form.alienData = data;
+            foreach (System.Type t in behaviours)
+            {
+                GameObject child = new GameObject(t.Name);
+                child.transform.SetParent(prefab.transform);
+                form.behaviours.Add((ActorBehaviour)child.AddComponent(t));
+            }
+            data.transformationPrefab = prefab;
+            return data;
+        }
+
+        /// <summary>The builder's keyboard player on the ground, in the first of aliens, which are all usable.</summary>
+        private static GameObject Player(params AlienData[] aliens)
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject go = PlayerBuilder.Player("Player", Vector3.zero);
+            var transformation = go.AddComponent<Actor_Transformation>();
+            Set(transformation, "_benAlien", aliens[0]);
+            Set(transformation, "_aliens", new List<AlienData>(aliens));
+            Set(transformation, "_transformParticles", new GameObject("Particles"));
+            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
+            {
+                Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
+            }
+            go.SetActive(true);
+            EngineHost.Seconds(0.5f);
+            return go;
+        }
+
+        private static T Form<T>(AlienData alien) where T : Component
+        {
+            return alien.transformationPrefab.GetComponentInChildren<T>(true);
+        }
+
+        private static Transform Part(AlienData alien, string name, Vector3 localPosition)
+        {
+            Transform part = new GameObject(name).transform;
+            part.SetParent(alien.transformationPrefab.transform, false);
+            part.localPosition = localPosition;
+            return part;
+        }
+
+        private static AnimationCurve Linear() { return AnimationCurve.Linear(0f, 0f, 1f, 1f); }
+
+        private static void Press(KeyCode key, int frames = 1)
+        {
+            Input.SetKey(key, true);
+            EngineHost.Frames(frames);
+            Input.SetKey(key, false);
+            EngineHost.Frame();
+        }
+
+        private static void Set(object target, string field, object value) { PlayerBuilder.Set(target, field, value); }
+
+        [Fact]
+        public void Job09_FavoritePicksAnUsableFormAndItsBehavioursReplaceTheOldOnes()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_Roar)), xlr8 = Alien("XLR8", typeof(Actor_Sniff));
+            GameObject go = Player(ben, rath, xlr8);
+            Actor actor = go.GetComponent<Actor>();
+            var transformation = go.GetComponent<Actor_Transformation>();
+            Assert.True(transformation.isBen);
+            transformation.UnlockAllAliens();
+            Assert.Same(rath, transformation.leftFavorite);
+            Assert.Same(xlr8, transformation.upFavorite);
+
+            EngineHost.Seconds(0.6f);
+            Press(KeyCode.Alpha2);
+            Assert.Same(rath, transformation.currentTransformation.alienData);
+            Assert.NotNull(actor.GetBehaviour<Actor_Roar>());
+
+            EngineHost.Seconds(0.6f);
+            Press(KeyCode.Alpha3);
+            EngineHost.Frame();
+            Assert.Same(xlr8, transformation.currentTransformation.alienData);
+            Assert.Null(actor.GetBehaviour<Actor_Roar>());
+            Assert.NotNull(actor.GetBehaviour<Actor_Sniff>());
+
+            // A locked form is refused and leaves its direction; a disabled one is refused too.
+            transformation.LockAlien(rath);
+            Assert.False(transformation.CanTransform(rath));
+            Assert.Null(transformation.leftFavorite);
+            Actor_Transformation.aliensEnabled[xlr8] = false;
+            Assert.False(transformation.CanTransform(xlr8));
+            Assert.True(transformation.CanTransform(ben));
+        }
+
+        [Fact]
+        public void Job13_FireLightsAFlammableThatBurnsOutAndOneFlameBoostAnAirbornePeriod()
+        {
+            AlienData ben = Alien("Ben"), heatblast = Alien("Heatblast", typeof(Actor_FireShoot), typeof(Actor_FlameBoost));
+            var fire = Form<Actor_FireShoot>(heatblast);
+            BoxCollider overlap = Part(heatblast, "Flames", new Vector3(0f, 1f, 2f)).gameObject.AddComponent<BoxCollider>();
+            overlap.isTrigger = true;
+            overlap.size = new Vector3(2f, 2f, 3f);
+            Set(fire, "_overlapBox", overlap);
+            Set(fire, "_cameraPitchRotator", Part(heatblast, "Pitch", Vector3.zero));
+            Set(fire, "_backbone", Part(heatblast, "Backbone", Vector3.up));
+            Set(fire, "_pivot", Part(heatblast, "Pivot", Vector3.up));
+            var boost = Form<Actor_FlameBoost>(heatblast);
+            Set(boost, "_boostPowerMin", 5f);
+            Set(boost, "_boostPowerMax", 10f);
+            Set(boost, "_boostLength", 0.5f);
+            Set(boost, "_boostCurve", Linear());
+
+            var crate = new GameObject("Crate");
+            crate.layer = LayerMask.NameToLayer("Ground");
+            crate.transform.position = new Vector3(0f, 1f, 2.5f);
+            crate.AddComponent<BoxCollider>();
+            Flammable flammable = crate.AddComponent<Flammable>();
+
+            GameObject go = Player(ben, heatblast);
+            var transformation = go.GetComponent<Actor_Transformation>();
+            transformation.TransformActor(heatblast.transformationPrefab, false);
+            EngineHost.Seconds(0.6f);
+            var shoot = go.GetComponent<Actor>().GetBehaviour<Actor_FireShoot>();
+
+            Input.SetKey(KeyCode.Q, true);
+            EngineHost.Frames(3);
+            Assert.True(shoot.shooting && shoot.prewarming);
+            Assert.Equal(Flammable.FlammableState.Normal, flammable.flammableState);
+            EngineHost.Seconds(0.3f);
+            Assert.False(shoot.prewarming);
+            Assert.Equal(Flammable.FlammableState.OnFire, flammable.flammableState);
+            Input.SetKey(KeyCode.Q, false);
+            EngineHost.Seconds(0.3f);
+            Assert.False(shoot.shooting);
+            EngineHost.Seconds(1f);
+            Assert.Equal(Flammable.FlammableState.Burnt, flammable.flammableState);
+
+            // Off a ledge: one boost, then none until the ground is touched again.
+            EngineHost.Seconds(1f);
+            go.transform.position = new Vector3(30f, 20f, 0f);
+            EngineHost.Seconds(0.3f);
+            var flameBoost = go.GetComponent<Actor>().GetBehaviour<Actor_FlameBoost>();
+            Press(KeyCode.Space);
+            Assert.True(flameBoost.boosting);
+            EngineHost.Seconds(1.5f);
+            Assert.False(flameBoost.boosting);
+            Press(KeyCode.Space);
+            Assert.False(flameBoost.boosting);
+        }
+    }
+}
