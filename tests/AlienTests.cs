@@ -162,5 +162,71 @@ namespace PRIDETIX.Tests
             Press(KeyCode.Space);
             Assert.False(flameBoost.boosting);
         }
+
+        [Fact]
+        public void Job14_BridgeLaysSegmentsUntilReleaseShieldSpawnsOnceBeamEncases()
+        {
+            AlienData ben = Alien("Ben"), diamondhead = Alien("Diamondhead", typeof(Actor_CrystalBridge), typeof(Actor_CrystalShield));
+            AlienData beam = Alien("DiamondheadBeam", typeof(Actor_CrystalShoot));
+            var bridgePrefab = new GameObject("Bridge").AddComponent<CrystalBridge>();
+            Set(bridgePrefab, "_bridgePiecePrefabs", new List<GameObject> { new GameObject("Piece") });
+            Set(bridgePrefab, "_lifetime", 30f);
+            var bridging = Form<Actor_CrystalBridge>(diamondhead);
+            Set(bridging, "_debugBridgePrefab", bridgePrefab.gameObject);
+            Set(bridging, "_heightCurve", Linear());
+            Set(bridging, "_bridgeSpeed", 8f);
+            Set(bridging, "_bridgeLength", 2f);
+            Set(bridging, "_rotateSpeed", 90f);
+            var shieldPrefab = new GameObject("Shield");
+            var shieldOfPrefab = shieldPrefab.AddComponent<CrystalShield>();
+            Set(shieldOfPrefab, "_hitboxRoot", shieldPrefab.AddComponent<HitboxRoot>());
+            Set(shieldOfPrefab, "_lifetime", 60f);
+            Set(Form<Actor_CrystalShield>(diamondhead), "_shieldPrefab", shieldPrefab);
+            Set(Form<Actor_CrystalShield>(diamondhead), "_spawnPosition", Part(diamondhead, "ShieldSpawn", new Vector3(0f, 0f, 2f)));
+            Set(Form<Actor_CrystalShoot>(beam), "_shootParticles", Part(beam, "Beam", Vector3.up).gameObject.AddComponent<ParticleSystem>());
+
+            GameObject go = Player(ben, diamondhead, beam);
+            Actor actor = go.GetComponent<Actor>();
+            go.GetComponent<Actor_Transformation>().TransformActor(diamondhead.transformationPrefab, false);
+            EngineHost.Seconds(0.5f);
+
+            // Bridge: a jump, then a crystal segment every 0.05 s while the button is held.
+            Input.SetKey(KeyCode.R, true);
+            EngineHost.Seconds(1f);
+            var bridge = System.Array.Find(Object.FindObjectsOfType<CrystalBridge>(), b => b != bridgePrefab);
+            Assert.Equal(Actor_CrystalBridge.BridgeState.Bridging, actor.GetBehaviour<Actor_CrystalBridge>().bridgeState);
+            int laid = bridge.transform.childCount;
+            Assert.InRange(laid, 8, 13);
+            Input.SetKey(KeyCode.R, false);
+            EngineHost.Frames(2);
+            Assert.Equal(Actor_CrystalBridge.BridgeState.None, actor.GetBehaviour<Actor_CrystalBridge>().bridgeState);
+            EngineHost.Seconds(0.5f);
+            Assert.InRange(bridge.transform.childCount, laid, laid + 1);
+
+            // Shield: back on the ground, one press raises one shield; a second press straight after is refused.
+            EngineHost.Seconds(2f);
+            Press(KeyCode.Q);
+            CrystalShield shield = actor.GetBehaviour<Actor_CrystalShield>().currentShield;
+            Assert.NotNull(shield);
+            Press(KeyCode.Q);
+            Assert.Same(shield, actor.GetBehaviour<Actor_CrystalShield>().currentShield);
+            Assert.Single(Object.FindObjectsOfType<CrystalShield>(), s => s.gameObject != shieldPrefab);
+
+            // Beam: a held shot encases what it hits ahead.
+            var statue = new GameObject("Statue");
+            statue.layer = LayerMask.NameToLayer("Ground");
+            statue.transform.position = go.transform.position + go.transform.forward * 6f + Vector3.up;
+            statue.AddComponent<BoxCollider>();
+            var encasingPrefab = new GameObject("Encasing");
+            encasingPrefab.AddComponent<CrystalEncasing>();
+            var encasable = statue.AddComponent<CrystalEncasable>();
+            Set(encasable, "_encasingPrefab", encasingPrefab);
+            go.GetComponent<Actor_Transformation>().TransformActor(beam.transformationPrefab, false);
+            EngineHost.Frames(2);
+            Input.SetKey(KeyCode.Q, true);
+            EngineHost.Frames(3);
+            Input.SetKey(KeyCode.Q, false);
+            Assert.True(encasable.encased);
+        }
     }
 }
