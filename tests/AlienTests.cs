@@ -36,6 +36,7 @@ namespace PRIDETIX.Tests
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
             GameObject go = PlayerBuilder.Player("Player", Vector3.zero);
+            go.AddComponent<Actor_ButtonPrompt>();
             var transformation = go.AddComponent<Actor_Transformation>();
             Set(transformation, "_benAlien", aliens[0]);
             Set(transformation, "_aliens", new List<AlienData>(aliens));
@@ -63,6 +64,15 @@ namespace PRIDETIX.Tests
         }
 
         private static AnimationCurve Linear() { return AnimationCurve.Linear(0f, 0f, 1f, 1f); }
+
+        private static GameObject Solid(string name, string layer, Vector3 position, Vector3 size)
+        {
+            var solid = new GameObject(name);
+            solid.layer = LayerMask.NameToLayer(layer);
+            solid.transform.position = position;
+            solid.AddComponent<BoxCollider>().size = size;
+            return solid;
+        }
 
         private static void Press(KeyCode key, int frames = 1)
         {
@@ -227,6 +237,110 @@ namespace PRIDETIX.Tests
             EngineHost.Frames(3);
             Input.SetKey(KeyCode.Q, false);
             Assert.True(encasable.encased);
+        }
+
+        [Fact]
+        public void Job15_FourArmsCarriesAndThrowsSmashesPushesABoxToItsGoalAndSlamsOnlyFromTheAir()
+        {
+            AlienData ben = Alien("Ben"), fourArms = Alien("FourArms", typeof(Actor_HeavyPickUp), typeof(Actor_Smashing), typeof(Actor_PushPull), typeof(Actor_GroundSlam));
+            var lifting = Form<Actor_HeavyPickUp>(fourArms);
+            Set(lifting, "_throwForce", 10f);
+            Set(lifting, "_pickUpCheckPoint", Part(fourArms, "CheckPoint", new Vector3(0f, 0.5f, 1.5f)));
+            Set(lifting, "_leftHand", Part(fourArms, "LeftHand", new Vector3(-0.5f, 2.5f, 0f)));
+            Set(lifting, "_rightHand", Part(fourArms, "RightHand", new Vector3(0.5f, 2.5f, 0f)));
+            Set(Form<Actor_PushPull>(fourArms), "_alignmentCurve", Linear());
+            Set(Form<Actor_GroundSlam>(fourArms), "_slamCurve", Linear());
+            GameObject go = Player(ben, fourArms);
+            Actor actor = go.GetComponent<Actor>();
+            go.GetComponent<Actor_Transformation>().TransformActor(fourArms.transformationPrefab, false);
+            EngineHost.Seconds(0.6f);
+
+            // Pick up the rock ahead, carry it between the hands, throw it forward.
+            var rock = Solid("Rock", "Ground", new Vector3(0f, 0.5f, 1.5f), Vector3.one).AddComponent<HeavyPickUp>();
+            Press(KeyCode.R);
+            EngineHost.Seconds(0.5f);
+            var heavy = actor.GetBehaviour<Actor_HeavyPickUp>();
+            Assert.Same(rock, heavy.currentPickup);
+            Assert.Equal(2.5f, rock.transform.position.y, 2);
+            Assert.False(actor.GetBehaviour<Actor_Transformation>().CanTransform(null));
+            Press(KeyCode.R);
+            EngineHost.Seconds(0.5f);
+            Assert.False(heavy.holding);
+            Assert.True(rock.released && rock.transform.position.z > 2.5f);
+
+            // Smash: start by the smashable, then fifteen jump presses break it.
+            var smashable = Solid("Wall", "Smashable", new Vector3(8f, 0.5f, 0f), Vector3.one).AddComponent<Smashable>();
+            foreach (string field in new[] { "_startButtonPromptPosition", "_smashButtonPromptPosition", "_cameraPosition", "_playerPosition" })
+            {
+                Set(smashable, field, smashable.transform);
+            }
+            Set(smashable, "_smashParticles", smashable.gameObject.AddComponent<ParticleSystem>());
+            Set(smashable, "_smashableObject", new GameObject("Bricks"));
+            go.transform.position = new Vector3(8f, 0f, -0.5f);
+            EngineHost.Seconds(0.5f);
+            Press(KeyCode.Q);
+            EngineHost.Seconds(0.4f);
+            Assert.Equal(Smashable.SmashableState.Smashing, smashable.currentState);
+            for (int i = 0; i < 15; i++)
+            {
+                Press(KeyCode.Space);
+            }
+            EngineHost.Seconds(0.6f);
+            Assert.Equal(Smashable.SmashableState.Smashed, smashable.currentState);
+            EngineHost.Seconds(1.5f);
+
+            // Push: grab the box from the south, push one cell north onto its goal tile, let go.
+            var grid = new GameObject("Grid").AddComponent<PushPullGrid>();
+            grid.transform.position = new Vector3(-10f, 0.5f, 0f);
+            Set(grid, "_gridSize", new Vector2Int(3, 3));
+            Set(grid, "_boxMotionCurve", Linear());
+            GameObject boxObject = Solid("Box", "Ground", new Vector3(-8f, 0.5f, 2f), Vector3.one);
+            boxObject.transform.SetParent(grid.transform, true);
+            var box = boxObject.AddComponent<PushPullBox>();
+            Transform grabPoint = new GameObject("GrabSouth").transform;
+            grabPoint.SetParent(boxObject.transform, false);
+            grabPoint.localPosition = new Vector3(0f, 0f, -0.75f);
+            Set(box, "_grabPoints", new List<Transform> { grabPoint });
+            Set(box, "_moveLength", 0.5f);
+            var goal = new GameObject("Goal").AddComponent<PushPullTrigger>();
+            goal.transform.SetParent(grid.transform, false);
+            goal.transform.localPosition = new Vector3(2f, 0f, 4f);
+            var solved = ScriptableObject.CreateInstance<GameEventData>();
+            bool reached = false;
+            solved.AddListener(info => reached = true);
+            Set(goal, "_box", box);
+            Set(goal, "_gameEventTriggers", new List<GameEventTrigger> { new GameEventTrigger { gameEventData = solved } });
+            go.transform.position = new Vector3(-8f, 0f, 0.6f);
+            EngineHost.Seconds(0.5f);
+            Input.SetKey(KeyCode.R, true);
+            EngineHost.Seconds(0.4f);
+            var pushPull = actor.GetBehaviour<Actor_PushPull>();
+            Assert.Same(box, pushPull.currentBox);
+            Input.SetKey(KeyCode.W, true);
+            EngineHost.Seconds(0.2f);
+            Input.SetKey(KeyCode.W, false);
+            EngineHost.Seconds(0.6f);
+            Assert.Equal(new Vector2Int(1, 2), box.currentCoords);
+            Assert.False(reached);
+            Input.SetKey(KeyCode.R, false);
+            EngineHost.Frames(3);
+            Assert.True(reached);
+
+            // Slam: refused on the ground, done from the air.
+            var slammable = new GameObject("Slab").AddComponent<GroundSlammable>();
+            slammable.transform.position = new Vector3(20f, 0f, 0f);
+            Set(slammable, "_destroyObject", new GameObject("Cracks"));
+            go.transform.position = new Vector3(20f, 0f, -2f);
+            EngineHost.Seconds(0.5f);
+            actor.GetBehaviour<Actor_GroundSlam>().SetHoverSlammable(slammable);
+            Press(KeyCode.Q);
+            EngineHost.Seconds(0.5f);
+            Assert.False(slammable.slammed);
+            go.transform.position = new Vector3(20f, 6f, -2f);
+            EngineHost.Frames(2);
+            Press(KeyCode.Q);
+            EngineHost.Seconds(1f);
+            Assert.True(slammable.slammed);
         }
     }
 }
