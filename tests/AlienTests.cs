@@ -342,5 +342,44 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(1f);
             Assert.True(slammable.slammed);
         }
+
+        [Fact]
+        public void Job16_SuperSpeedChargesIntoTier1AndDropsOnReleaseAndARailCarriesAlongItsPath()
+        {
+            AlienData ben = Alien("Ben"), xlr8 = Alien("XLR8", typeof(Actor_SuperSpeed), typeof(Actor_RailGrind));
+            Set(Form<Actor_RailGrind>(xlr8), "_minGrindSpeed", 6f);
+            Set(Form<Actor_RailGrind>(xlr8), "_maxGrindSpeed", 12f);
+            GameObject go = Player(ben, xlr8);
+            Actor actor = go.GetComponent<Actor>();
+            go.GetComponent<Actor_Transformation>().TransformActor(xlr8.transformationPrefab, false);
+            EngineHost.Seconds(0.5f);
+
+            var speed = actor.GetBehaviour<Actor_SuperSpeed>();
+            Input.SetKey(KeyCode.R, true);
+            EngineHost.Seconds(0.3f);
+            Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);
+            EngineHost.Seconds(0.4f);
+            Assert.Equal(Actor_SuperSpeed.SuperSpeedState.Tier1, speed.superSpeedState);
+            Input.SetKey(KeyCode.R, false);
+            EngineHost.Frames(2);
+            Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);
+
+            // Falling past a rail latches onto it, then the rail carries the actor along its path.
+            var railObject = new GameObject("Rail");
+            var points = new List<Vector3>();
+            for (int i = 0; i <= 10; i++) points.Add(new Vector3(30f, 4f, i * 4f));
+            railObject.AddComponent<PathCreation.PathCreator>().path = new PathCreation.VertexPath(points);
+            railObject.AddComponent<GrindRail>();
+            EngineHost.Frame();
+            go.transform.position = new Vector3(30f, 5f, 2f);
+            EngineHost.Seconds(0.3f);
+            var grind = actor.GetBehaviour<Actor_RailGrind>();
+            Assert.True(grind.grinding);
+            float z = go.transform.position.z;
+            EngineHost.Seconds(1f);
+            Assert.True(grind.grinding);
+            Assert.True(go.transform.position.z > z + 5f);
+            Assert.Equal(30f, go.transform.position.x, 1);
+        }
     }
 }
