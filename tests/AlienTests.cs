@@ -381,5 +381,54 @@ namespace PRIDETIX.Tests
             Assert.True(go.transform.position.z > z + 5f);
             Assert.Equal(30f, go.transform.position.x, 1);
         }
+
+        [Fact]
+        public void Job17_GrapplePullsToAPointAndMashingJumpOverloads()
+        {
+            AlienData ben = Alien("Ben"), shockRock = Alien("ShockRock", typeof(Actor_Grapple), typeof(Actor_Overload));
+            var grapple = Form<Actor_Grapple>(shockRock);
+            Set(grapple, "_minDistance", 2f);
+            Set(grapple, "_maxDistance", 30f);
+            Set(grapple, "_speed", 20f);
+            Set(grapple, "_hand", Part(shockRock, "Hand", Vector3.up));
+            Set(grapple, "_line", Part(shockRock, "Line", Vector3.up).gameObject.AddComponent<LineRenderer>());
+            Set(grapple, "_speedCurve", AnimationCurve.Linear(0f, 1f, 1f, 0.5f));
+            Set(grapple, "_bumpOutCurve", AnimationCurve.Constant(0f, 1f, 0f));
+            Set(grapple, "_aimPitchPivot", Part(shockRock, "AimPitch", Vector3.up));
+            GameObject go = Player(ben, shockRock);
+            Actor actor = go.GetComponent<Actor>();
+            go.GetComponent<Actor_Transformation>().TransformActor(shockRock.transformationPrefab, false);
+            EngineHost.Seconds(0.5f);
+
+            var point = new GameObject("Point").AddComponent<GrapplingPoint>();
+            point.transform.position = new Vector3(0f, 6f, 12f);
+            EngineHost.Frames(2);
+            Assert.Same(point, actor.GetBehaviour<Actor_Grapple>().currentGrapplingPoint);
+            Press(KeyCode.R);
+            Assert.Equal(Actor_Grapple.GrappleState.Grappling, actor.GetBehaviour<Actor_Grapple>().currentState);
+            for (int i = 0; i < 200 && actor.GetBehaviour<Actor_Grapple>().currentState == Actor_Grapple.GrappleState.Grappling; i++) EngineHost.Frame();
+            Assert.True(Vector3.Distance(go.transform.position, point.transform.position) < 2f, "at " + go.transform.position);
+
+            // Overload: start by the device, then jump presses charge it until it blows.
+            var device = Solid("Generator", "Overloadable", new Vector3(10f, 0.5f, 0f), Vector3.one).AddComponent<Overloadable>();
+            foreach (string field in new[] { "_playerPosition", "_startButtonPromptPosition", "_overchargeButtonPromptPosition", "_cameraPosition" })
+            {
+                Set(device, field, device.transform);
+            }
+            Set(device, "_ambientParticles", device.gameObject.AddComponent<ParticleSystem>());
+            Set(device, "_overloadParticles", new GameObject("Sparks").AddComponent<ParticleSystem>());
+            go.transform.position = new Vector3(10f, 0f, -0.5f);
+            EngineHost.Seconds(2f);
+            Press(KeyCode.Q);
+            EngineHost.Seconds(0.4f);
+            Assert.Equal(Overloadable.OverloadableState.Overloading, device.currentState);
+            for (int i = 0; i < 15; i++)
+            {
+                Press(KeyCode.Space);
+            }
+            Assert.NotEqual(Overloadable.OverloadableState.Overloaded, device.currentState);
+            EngineHost.Seconds(1.4f);
+            Assert.Equal(Overloadable.OverloadableState.Overloaded, device.currentState);
+        }
     }
 }

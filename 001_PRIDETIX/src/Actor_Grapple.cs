@@ -603,7 +603,7 @@ public class Actor_Grapple : ActorBehaviour
             // hang.
             float timeout = grappleDistance / _speed * 1.666f;
             
-            if (grapplingPoint.grapplePointType == GrapplingPoint.GrapplePointType.PullToMe)
+            if (grapplingPoint.grapplePointType == GrapplingPoint.GrapplePointType.ZipToPoint)
             {
                 while (true)
                 {
