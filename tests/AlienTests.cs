@@ -430,5 +430,63 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(1.4f);
             Assert.Equal(Overloadable.OverloadableState.Overloaded, device.currentState);
         }
+
+        [Fact]
+        public void Job18_RathGrabsAPoleJumpsToTheNextDropsAndSniffsOutADigSpotOnce()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_FreeRunning), typeof(Actor_Sniff), typeof(Actor_Roar));
+            var running = Form<Actor_FreeRunning>(rath);
+            Set(running, "_checkPoint", Part(rath, "GrabCheck", new Vector3(0f, 2f, 1f)));
+            Set(running, "_firstGrabRadius", 3f);
+            Set(running, "_firstGrabCurveVertical", Linear());
+            Set(running, "_moveGrabCurveVertical", AnimationCurve.Constant(0f, 1f, 0f));
+            GameObject go = Player(ben, rath);
+            Actor actor = go.GetComponent<Actor>();
+            go.GetComponent<Actor_Transformation>().TransformActor(rath.transformationPrefab, false);
+            EngineHost.Seconds(0.5f);
+
+            var far = Solid("PoleB", "FreeRunning", new Vector3(0f, 3f, 7f), new Vector3(0.3f, 0.3f, 3f)).AddComponent<FreeRun_BalancePole>();
+            var near = Solid("PoleA", "FreeRunning", new Vector3(0f, 3f, 2f), new Vector3(0.3f, 0.3f, 3f)).AddComponent<FreeRun_BalancePole>();
+            Set(near, "_jumpPoint", far);
+            var freeRunning = actor.GetBehaviour<Actor_FreeRunning>();
+            Press(KeyCode.Space);
+            EngineHost.Seconds(0.5f);
+            Assert.Same(near, freeRunning.currentElement);
+            Assert.True(freeRunning.onElement && near.occupied);
+            Assert.False(actor.GetBehaviour<Actor_Transformation>().CanTransform(null));
+            Press(KeyCode.Space);
+            EngineHost.Seconds(0.6f);
+            Assert.Same(far, freeRunning.currentElement);
+            Assert.False(near.occupied);
+            Assert.Equal(7f, go.transform.position.z, 1);
+            Press(KeyCode.LeftControl);
+            Assert.Null(freeRunning.currentElement);
+            EngineHost.Seconds(1f);
+
+            // Sniffing in a dig spot digs it up; a second sniff there finds nothing more to dig.
+            var spot = Solid("DigSpot", "Trigger", new Vector3(20f, 0.5f, 0f), new Vector3(2f, 1f, 2f));
+            spot.GetComponent<BoxCollider>().isTrigger = true;
+            var digSpot = spot.AddComponent<DigSpot>();
+            Set(digSpot, "_particles", spot.AddComponent<ParticleSystem>());
+            var found = ScriptableObject.CreateInstance<GameEventData>();
+            int digs = 0;
+            found.AddListener(info => digs++);
+            Set(digSpot, "_gameEvents", new List<GameEventTrigger> { new GameEventTrigger { gameEventData = found } });
+            go.transform.position = new Vector3(20f, 0f, 0f);
+            EngineHost.Seconds(0.5f);
+            var sniff = actor.GetBehaviour<Actor_Sniff>();
+            Assert.Same(digSpot, sniff.currentDigSpot);
+            Press(KeyCode.R);
+            Assert.True(sniff.sniffAnimationPlaying);
+            EngineHost.Seconds(1.2f);
+            Assert.True(sniff.digging);
+            EngineHost.Seconds(1.5f);
+            Assert.True(digSpot.dug);
+            Assert.Equal(1, digs);
+            Press(KeyCode.R);
+            EngineHost.Seconds(3f);
+            Assert.False(sniff.digging);
+            Assert.Equal(1, digs);
+        }
     }
 }
