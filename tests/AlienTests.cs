@@ -50,6 +50,15 @@ namespace PRIDETIX.Tests
             return go;
         }
 
+        /// <summary>The form's animation without its rig: it keeps the scooter's roll and pitch and plays nothing.</summary>
+        public class PoseOnlyAnimation : Actor_Animation_Fighter
+        {
+            public override void InitializeBehaviour(Actor newActor) { initialized = true; }
+            public override void UpdateBehaviour() { }
+            public override void LateUpdateBehaviour() { }
+            public override void FixedUpdateBehaviour() { }
+        }
+
         private static T Form<T>(AlienData alien) where T : Component
         {
             return alien.transformationPrefab.GetComponentInChildren<T>(true);
@@ -487,6 +496,67 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(3f);
             Assert.False(sniff.digging);
             Assert.Equal(1, digs);
+        }
+
+        [Fact]
+        public void Job19_BenScootsForwardDodgesAlongItsCurveAndClimbsALedge()
+        {
+            AlienData ben = Alien("Ben", typeof(PoseOnlyAnimation), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
+            Set(Form<PoseOnlyAnimation>(ben), "_animator", Part(ben, "Model", Vector3.zero).gameObject.AddComponent<Animator>());
+            Set(Form<Actor_Scooter>(ben), "_scooterSpeed", 10f);
+            Set(Form<Actor_Scooter>(ben), "_scooterMesh", Part(ben, "Scooter", Vector3.zero).gameObject);
+            var dodge = Form<Actor_Dodge>(ben);
+            Set(dodge, "_dodgeLength", 0.4f);
+            Set(dodge, "_dodgeForce", 10f);
+            Set(dodge, "_dodgeCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
+            Set(dodge, "_dodgeDelay", 0.2f);
+            var ledge = Form<Actor_LedgeGrab>(ben);
+            Set(ledge, "_yawRotator", Part(ben, "LedgeYaw", Vector3.zero));
+            Set(ledge, "_yawRotatorReference", Part(ben, "LedgeYawReference", Vector3.zero));
+            Set(ledge, "_forwardLowerBoxcaster", Part(ben, "LowerCast", new Vector3(0f, 1.5f, 0f)));
+            Set(ledge, "_forwardLowerDistance", 1.5f);
+            Set(ledge, "_forwardUpperBoxcaster", Part(ben, "UpperCast", new Vector3(0f, 2.5f, 0f)));
+            Set(ledge, "_forwardUpperDistance", 1.5f);
+            Set(ledge, "_downwardBoxcaster", Part(ben, "DownCast", new Vector3(0f, 3f, 1.2f)));
+            Set(ledge, "_downwardDistance", 2f);
+            Set(ledge, "_hopUpCurve", AnimationCurve.Constant(0f, 1f, 0f));
+            foreach (string caster in new[] { "LowerCast", "UpperCast", "DownCast" })
+            {
+                ben.transformationPrefab.transform.Find(caster).localScale = Vector3.one * 0.3f;
+            }
+            GameObject go = Player(ben);
+            Actor actor = go.GetComponent<Actor>();
+
+            // Scooter: on at the button, then holding forward reaches its speed.
+            Press(KeyCode.R);
+            var scooter = actor.GetBehaviour<Actor_Scooter>();
+            Assert.True(scooter.scooterEnabled);
+            Input.SetKey(KeyCode.W, true);
+            EngineHost.Seconds(1f);
+            Input.SetKey(KeyCode.W, false);
+            Assert.Equal(10f, scooter.scooterSpeed, 1);
+            Assert.True(go.transform.position.z > 3f);
+            Press(KeyCode.R);
+            Assert.False(scooter.scooterEnabled);
+            EngineHost.Seconds(1.5f);
+
+            // Dodge: force 10 for 0.4 s along a curve falling from 1 to 0 covers about 2 m.
+            float start = go.transform.position.z;
+            Press(KeyCode.LeftControl);
+            Assert.True(actor.GetBehaviour<Actor_Dodge>().dodging);
+            EngineHost.Seconds(0.6f);
+            Assert.False(actor.GetBehaviour<Actor_Dodge>().dodging);
+            Assert.InRange(go.transform.position.z - start, 1.6f, 2.4f);
+
+            // Ledge: falling beside a wall while pushing into it hops up onto its top.
+            go.AddComponent<CharacterController>();
+            Solid("Wall", "Ground", new Vector3(60f, 1f, 2.5f), new Vector3(4f, 2f, 3f));
+            go.transform.position = new Vector3(60f, 0.2f, 0f);
+            Input.SetKey(KeyCode.W, true);
+            EngineHost.Seconds(0.5f);
+            Input.SetKey(KeyCode.W, false);
+            Assert.Equal(2f, go.transform.position.y, 0);
+            Assert.True(go.transform.position.z > 1.5f);
         }
     }
 }
