@@ -558,5 +558,114 @@ namespace PRIDETIX.Tests
             Assert.Equal(2f, go.transform.position.y, 0);
             Assert.True(go.transform.position.z > 1.5f);
         }
+
+        [Fact]
+        public void FavoritesSwapRatherThanDoubleUpAndBenKeepsDown()
+        {
+            AlienData ben = Alien("Ben"), a = Alien("A"), b = Alien("B");
+            var transformation = Player(ben, a, b).GetComponent<Actor_Transformation>();
+            transformation.UnlockAllAliens();
+            Assert.Same(a, transformation.leftFavorite);
+            Assert.Same(b, transformation.upFavorite);
+
+            transformation.AssignFavorite(a, Actor_Transformation.FavoriteDirection.Up);
+            Assert.Same(a, transformation.upFavorite);
+            Assert.Same(b, transformation.leftFavorite);
+            transformation.AssignFavorite(b, Actor_Transformation.FavoriteDirection.Down);
+            transformation.AssignFavorite(ben, Actor_Transformation.FavoriteDirection.Right);
+            Assert.Same(ben, transformation.downFavorite);
+            Assert.Null(transformation.rightFavorite);
+        }
+
+        [Fact]
+        public void LockingTheCurrentFormSendsTheActorBackToBen()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_Roar));
+            GameObject go = Player(ben, rath);
+            var transformation = go.GetComponent<Actor_Transformation>();
+            transformation.TransformActor(rath.transformationPrefab, true);
+            EngineHost.Frame();
+            Assert.Same(rath, transformation.mostRecentAlien);
+
+            transformation.LockAlien(rath);
+            EngineHost.Frame();
+            Assert.True(transformation.isBen);
+            Assert.Null(go.GetComponent<Actor>().GetBehaviour<Actor_Roar>());
+            Assert.Same(rath, transformation.mostRecentAlien);
+        }
+
+        [Fact]
+        public void RoarHoldsThenEnragesForAWhileAndACutRoarIsCancelled()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_Roar), typeof(Actor_Sniff));
+            Set(Form<Actor_Roar>(rath), "_roarDuration", 1f);
+            Set(Form<Actor_Roar>(rath), "_rageDuration", 2f);
+            GameObject go = Player(ben, rath);
+            go.GetComponent<Actor_Transformation>().TransformActor(rath.transformationPrefab, false);
+            EngineHost.Seconds(0.2f);
+            var roar = go.GetComponent<Actor>().GetBehaviour<Actor_Roar>();
+            int cancels = 0;
+            roar.cancelRoarEvent.AddListener(() => cancels++);
+
+            Press(KeyCode.Q);
+            Assert.True(roar.roaring && !roar.enraged);
+            EngineHost.Seconds(1f);
+            Assert.True(roar.enraged && !roar.roaring);
+            Assert.False(roar.CanRoar());
+            EngineHost.Seconds(2f);
+            Assert.False(roar.enraged);
+
+            roar.Roar();
+            roar.CancelRoar();
+            roar.CancelRoar();
+            Assert.Equal(1, cancels);
+            Assert.False(roar.roaring || roar.enraged);
+
+            // Sniffing away from a dig spot sniffs and digs nothing.
+            var sniff = go.GetComponent<Actor>().GetBehaviour<Actor_Sniff>();
+            bool dug = false;
+            sniff.digEvent.AddListener(() => dug = true);
+            Press(KeyCode.R);
+            Assert.True(sniff.sniffAnimationPlaying);
+            EngineHost.Seconds(1.2f);
+            Assert.False(sniff.sniffAnimationPlaying || sniff.digging || dug);
+        }
+
+        [Fact]
+        public void PathObjectKeepsItsDistanceWithinThePathAndSitsOnIt()
+        {
+            var creator = new GameObject("Path").AddComponent<PathCreation.PathCreator>();
+            creator.path = new PathCreation.VertexPath(new[] { Vector3.zero, new Vector3(0f, 0f, 10f), new Vector3(10f, 0f, 10f) });
+            var chaser = new GameObject("Chased").AddComponent<PathObject>();
+            Set(chaser, "_path", creator);
+
+            chaser.SetPathDistance(5f);
+            chaser.MoveAlongPath(10f);
+            Assert.Equal(15f, chaser.distanceOnPath, 3);
+            Assert.Equal(new Vector3(5f, 0f, 10f), chaser.transform.position);
+            chaser.MoveAlongPath(100f);
+            Assert.Equal(20f, chaser.distanceOnPath, 3);
+            chaser.SetPathDistance(-3f);
+            Assert.Equal(0f, chaser.distanceOnPath);
+        }
+
+        [Fact]
+        public void AFlammableLightsOnlyFromNormalAndOneThatResetsBurnsAgain()
+        {
+            var crate = new GameObject("Crate").AddComponent<Flammable>();
+            Set(crate, "_resetOnBurn", true);
+            int lit = 0;
+            crate.burnStartEvent.AddListener(() => lit++);
+            EngineHost.Frame();
+
+            crate.SetOnFire(0.5f);
+            crate.SetOnFire(0.5f);
+            Assert.Equal(1, lit);
+            EngineHost.Seconds(0.6f);
+            Assert.Equal(Flammable.FlammableState.Normal, crate.flammableState);
+            Assert.True(crate.IsValidTarget());
+            crate.SetOnFire();
+            Assert.Equal(2, lit);
+        }
     }
 }
