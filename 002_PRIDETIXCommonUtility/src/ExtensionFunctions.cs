@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.Common.Utility
@@ -69,9 +70,17 @@ namespace PRIDETIX.Common.Utility
 		/// <summary>
 		/// The flat unit direction of a heading in degrees about the up axis (0 is forward, 90 is right).
 		/// </summary>
-		public static Vector3 AngleToVector3Direction(float angle)
+		public static Vector3 AngleToVector3Direction(this float angle)
 		{
 			return Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
+		}
+
+		/// <summary>
+		/// A random element of a list or array.
+		/// </summary>
+		public static T Random<T>(this IList<T> list)
+		{
+			return list[UnityEngine.Random.Range(0, list.Count)];
 		}
 
 		/// <summary>
