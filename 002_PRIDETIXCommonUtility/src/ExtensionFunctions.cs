@@ -52,22 +52,6 @@ namespace PRIDETIX.Common.Utility
 		}
 
 		/// <summary>
-		/// A colour's red, green and blue as a vector, so colours can be averaged and eased.
-		/// </summary>
-		public static Vector3 ToVector3(this Color color)
-		{
-			return new Vector3(color.r, color.g, color.b);
-		}
-
-		/// <summary>
-		/// An opaque colour from a vector's x, y and z as red, green and blue.
-		/// </summary>
-		public static Color ToColor(this Vector3 vector)
-		{
-			return new Color(vector.x, vector.y, vector.z);
-		}
-
-		/// <summary>
 		/// The flat unit direction of a heading in degrees about the up axis (0 is forward, 90 is right).
 		/// </summary>
 		public static Vector3 AngleToVector3Direction(this float angle)
