@@ -13,10 +13,19 @@ public class TriggerObject : MonoBehaviour
     public TriggerObjectEvent triggerEvent { get; private set; } = new TriggerObjectEvent();
     public TriggerObjectEvent triggerExitEvent { get; private set; } = new TriggerObjectEvent();
 
+    /// <summary>
+    /// A trigger object that is not resettable acts for the first actor only.
+    /// </summary>
+    [SerializeField] protected bool _resettable = true;
+    private bool _triggered;
+
     public void Trigger(Actor actor)
     {
-        if (CanTrigger(actor))
+        if (CanTrigger(actor) && (_resettable || !_triggered))
+        {
+            _triggered = true;
             TriggerAction(actor);
+        }
     }
 
     public void ResetTrigger(Actor actor)

@@ -56,6 +56,14 @@ namespace PRIDETIX.Common.Utility
 			Point(position, scale, Gizmos.DrawLine);
 		}
 
+		public static void DrawPoint(this Vector3 position, Color color, float scale = 1f)
+		{
+			Color previous = Gizmos.color;
+			Gizmos.color = color;
+			DrawPoint(position, scale);
+			Gizmos.color = previous;
+		}
+
 		public static void DrawCircle(Vector3 position, Vector3 up, Color color, float radius = 1f)
 		{
 			Color previous = Gizmos.color;

@@ -11,7 +11,7 @@ namespace PRIDETIX.Common.Utility
 		/// <summary>
 		/// The point of the segment start..end nearest to point.
 		/// </summary>
-		public static Vector3 NearestPointOnLine(Vector3 point, Vector3 start, Vector3 end)
+		public static Vector3 NearestPointOnLine(this Vector3 point, Vector3 start, Vector3 end)
 		{
 			Vector3 line = end - start;
 			float lengthSquared = line.sqrMagnitude;
@@ -53,6 +53,22 @@ namespace PRIDETIX.Common.Utility
 		public static Vector3 ToVector3(this float[] values)
 		{
 			return new Vector3(values.Length > 0 ? values[0] : 0f, values.Length > 1 ? values[1] : 0f, values.Length > 2 ? values[2] : 0f);
+		}
+
+		/// <summary>
+		/// r, g and b as a vector, so colours can be summed and averaged.
+		/// </summary>
+		public static Vector3 ToVector3(this Color color)
+		{
+			return new Vector3(color.r, color.g, color.b);
+		}
+
+		/// <summary>
+		/// Back from a colour's ToVector3, opaque.
+		/// </summary>
+		public static Color ToColor(this Vector3 vector)
+		{
+			return new Color(vector.x, vector.y, vector.z);
 		}
 
 		/// <summary>
