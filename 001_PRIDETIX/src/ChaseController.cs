@@ -176,7 +176,7 @@ public class ChaseController : MonoBehaviour
             }
         }
 
-        foreach(Actor_Player actor in Actor_Player.players)
+        foreach(Actor actor in Actor_Player.players)
         {
             Actor_Teleport teleport = actor.GetBehaviour<Actor_Teleport>();
             if(teleport != null)
