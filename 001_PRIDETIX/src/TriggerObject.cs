@@ -34,6 +34,15 @@ public class TriggerObject : MonoBehaviour
     }
 
     /// <summary>
+    /// Resets the trigger for everyone at once, so it can act again.
+    /// </summary>
+    public virtual void ForceReset()
+    {
+        _triggered = false;
+        ResetAction(null);
+    }
+
+    /// <summary>
     /// A disabled trigger object accepts nobody.
     /// </summary>
     public virtual bool CanTrigger(Actor actor)

@@ -31,8 +31,9 @@ public class TriggerObject_RaceCheckpoint : TriggerObject
     /// <summary>
     /// Makes a reached checkpoint reachable again.
     /// </summary>
-    public void ForceReset()
+    public override void ForceReset()
     {
+        base.ForceReset();
         reached = false;
     }
 
