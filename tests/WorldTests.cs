@@ -8,7 +8,7 @@ using Xunit;
 namespace PRIDETIX.Tests
 {
     /// <summary>Jobs 28 and 30: world event receivers, and the minigames and encounters built from the game's classes.</summary>
-    public class WorldTests : EngineTest
+    public partial class WorldTests : EngineTest
     {
         internal static void Set(object target, string field, object value)
         {
