@@ -141,5 +141,32 @@ namespace PRIDETIX.Tests
             Saving.LoadActiveSlot();
             Assert.True(Decibel.IsDoorComplete("city.2"));
         }
+
+        [Fact]
+        public void CitizenEncounterSpawnsEnemiesAndCountsTheWin()
+        {
+            CustomValues.ClearAllValues();
+            var group = Make<EnemySpawnGroup>("Group", null, ("_enemyPrefabs", new List<GameObject> { new GameObject("Grunt") }));
+            GameObject npc = new GameObject("Townsperson");
+            var citizen = Make<HelpCitizen>("Citizen", null, ("_probability", 0f), ("_resetRadius", 10f), ("_enemySpawnGroup", group),
+                ("_npc", npc), ("_zone", MissionData.MissionZone.Forest));
+            Actor player = new GameObject("Player").AddComponent<Actor>();
+            EngineHost.Frame();
+
+            citizen.Trigger(player);
+            GameObject grunt = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Grunt(Clone)").gameObject;
+            Assert.True(npc.activeSelf);
+            Assert.Equal(1, CustomValues.GetCustomValue("HelpCitizens.FirstTime"));
+
+            Object.Destroy(grunt);
+            EngineHost.Frames(2);
+            Assert.Equal(1, CustomValues.GetCustomValue("HelpCitizens.Forest"));
+
+            player.transform.position = new Vector3(20f, 0f, 0f);
+            EngineHost.Frames(2);
+            Assert.False(npc.activeSelf);
+            EngineHost.Frames(2);
+            Assert.Equal(1, CustomValues.GetCustomValue("HelpCitizens.Forest"));
+        }
     }
 }
