@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (cash now): the menu scene, its pages and rows.</summary>
+    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (god mode, cash now): the menu scene, its pages and rows.</summary>
     public class MenuTests : EngineTest
     {
         internal static void Set(object target, string field, object value)
@@ -106,7 +106,7 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void CashNowRowGrantsCoinsAndResumes()
+        public void DebugRowsTurnOnGodModeAndGrantCashThenResume()
         {
             EngineHost.Boot(typeof(GameMenu).Assembly, null);
             HudTests.Player(out InputSystem_Menu input);
@@ -118,9 +118,17 @@ namespace PRIDETIX.Tests
                 Set(c, "_saveIcon", Ui("SaveIcon").transform);
                 Set(c, "_motionCurve", AnimationCurve.Linear(0, 0, 1, 1));
             });
-            GameObject cashRow = Inactive("CashNow", typeof(OptionsElement_CashNow));
-            Set(cashRow.GetComponent<OptionsElement_CashNow>(), "_hoverObject", new GameObject("Hover"));
-            EngineHost.RegisterScene("GameMenu", () => BuildGameMenuScene(new List<OptionsElement> { cashRow.GetComponent<OptionsElement_CashNow>() }));
+            Cheats.onePunchManMode = false;
+            var godRow = Inactive("GodMode", typeof(OptionsElement_GodMode)).GetComponent<OptionsElement_GodMode>();
+            Set(godRow, "_onText", new GameObject("On").AddComponent<TextMeshProUGUI>());
+            Set(godRow, "_offText", new GameObject("Off").AddComponent<TextMeshProUGUI>());
+            var cashRow = Inactive("CashNow", typeof(OptionsElement_CashNow)).GetComponent<OptionsElement_CashNow>();
+            foreach (OptionsElement row in new OptionsElement[] { godRow, cashRow })
+            {
+                Set(row, "_hoverObject", new GameObject("Hover"));
+                row.gameObject.SetActive(true);
+            }
+            EngineHost.RegisterScene("GameMenu", () => BuildGameMenuScene(new List<OptionsElement> { godRow, cashRow }));
             var openMenu = ScriptableObject.CreateInstance<GameEventData>();
             MenuReceiver(openMenu);
             int coinsBefore = Coins.coins;
@@ -131,6 +139,9 @@ namespace PRIDETIX.Tests
             HudTests.Press(input.tabRight);
             HudTests.Press(input.confirm);
             HudTests.Press(input.confirm);
+            Assert.True(Cheats.onePunchManMode);
+            HudTests.Press(input.moveDown);
+            HudTests.Press(input.confirm);
             EngineHost.Seconds(1.5f);
 
             Assert.Equal(coinsBefore + 1000000, Coins.coins);
@@ -138,6 +149,7 @@ namespace PRIDETIX.Tests
             Assert.True(hud.isActive);
             Assert.Equal(Coins.coins.ToString(), coinText.text);
             Assert.Empty(EngineHost.exceptions);
+            Cheats.onePunchManMode = false;
         }
 
         [Fact]
