@@ -71,6 +71,19 @@ public class Actor_Conversation : ActorBehaviour
             stopConversationEvent.Invoke(conversation);
     }
 
+    /// <summary>
+    /// Destroys every movement source of the actor, so nothing moves it while it talks.
+    /// </summary>
+    protected void CleanUpMovementSources()
+    {
+        Actor_Movement movement = GetBehaviour<Actor_Movement>();
+        if (movement == null)
+            return;
+
+        foreach (MovementSource source in movement.movementGroup.movementSources.ToArray())
+            source.Destroy();
+    }
+
     public void ConversationActionStarted(ConversationAction conversationAction)
     {
         conversationActionEvent.Invoke(conversationAction);

@@ -23,7 +23,7 @@ public class Actor_PlayerMovementControlOld_XLR8 : Actor_PlayerMovementControlOl
         // else branch.
         base.UpdateBehaviour();
 
-        if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.DEACTIVATED)
+        if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
         {
             Vector3 cameraDirection = _cameraYawRotator.forward;
             Vector3 shiftYMovement = Vector3.ProjectOnPlane(cameraDirection, _movement.groundNormal);
@@ -45,7 +45,7 @@ public class Actor_PlayerMovementControlOld_XLR8 : Actor_PlayerMovementControlOl
 
     protected override void YawRotation()
     {
-        if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.DEACTIVATED)
+        if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
         {
             Vector3 movement = Vector3.forward;
 

@@ -38,6 +38,7 @@ public class Conversation : MonoBehaviour
     public bool running { get { return _routine != null; } }
 
     public ConversationEvent conversationEndedEvent { get; private set; } = new ConversationEvent();
+    public Actor_Conversation.ConversationActionEvent conversationActionEvent { get; private set; } = new Actor_Conversation.ConversationActionEvent();
 
     private void Awake()
     {
@@ -98,6 +99,7 @@ public class Conversation : MonoBehaviour
             currentAction = action;
             foreach (Actor_Conversation actor in actors)
                 actor.ConversationActionStarted(action);
+            conversationActionEvent.Invoke(action);
 
             yield return action.Run(this);
         }

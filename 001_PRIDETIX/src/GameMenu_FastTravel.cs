@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using PRIDETIX.Common;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Utility;
 using UnityEngine;

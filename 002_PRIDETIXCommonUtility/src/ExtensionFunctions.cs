@@ -60,6 +60,18 @@ namespace PRIDETIX.Common.Utility
 		}
 
 		/// <summary>
+		/// Puts the object and all its children on the named layer.
+		/// </summary>
+		public static void SetLayerRecursively(this GameObject gameObject, string layerName)
+		{
+			int layer = LayerMask.NameToLayer(layerName);
+			foreach (Transform t in gameObject.GetComponentsInChildren<Transform>(true))
+			{
+				t.gameObject.layer = layer;
+			}
+		}
+
+		/// <summary>
 		/// A random element of a list or array.
 		/// </summary>
 		public static T Random<T>(this IList<T> list)
@@ -81,22 +93,6 @@ namespace PRIDETIX.Common.Utility
 		public static Vector3 ToVector3(this float[] values)
 		{
 			return new Vector3(values.Length > 0 ? values[0] : 0f, values.Length > 1 ? values[1] : 0f, values.Length > 2 ? values[2] : 0f);
-		}
-
-		/// <summary>
-		/// r, g and b as a vector, so colours can be summed and averaged.
-		/// </summary>
-		public static Vector3 ToVector3(this Color color)
-		{
-			return new Vector3(color.r, color.g, color.b);
-		}
-
-		/// <summary>
-		/// Back from a colour's ToVector3, opaque.
-		/// </summary>
-		public static Color ToColor(this Vector3 vector)
-		{
-			return new Color(vector.x, vector.y, vector.z);
 		}
 
 		/// <summary>

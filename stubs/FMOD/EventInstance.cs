@@ -16,6 +16,7 @@ namespace FMOD.Studio
             public PLAYBACK_STATE playbackState = PLAYBACK_STATE.STOPPED;
             public bool released;
             public ATTRIBUTES_3D attributes;
+            public float volume = 1f;
             public readonly List<string> parameterNames = new List<string>();
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
             // The parameters the event is declared with, or null when any name is accepted.
@@ -78,6 +79,19 @@ namespace FMOD.Studio
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
             state.attributes = attributes;
             return RESULT.OK;
+        }
+
+        public RESULT setVolume(float volume)
+        {
+            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
+            state.volume = volume;
+            return RESULT.OK;
+        }
+
+        public RESULT getVolume(out float volume)
+        {
+            volume = isValid() ? state.volume : 0f;
+            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
         public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)

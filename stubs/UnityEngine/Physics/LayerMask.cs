@@ -12,7 +12,7 @@ namespace UnityEngine
         static LayerMask()
         {
             _names[0] = "Default"; _names[1] = "TransparentFX"; _names[2] = "Ignore Raycast"; _names[4] = "Water"; _names[5] = "UI";
-            string[] game = { "Actor", "AlienAbilityDetection", "EnemyKillZone", "FreeRunning", "Ground", "Hitbox", "Overloadable", "Smashable", "Trigger" };
+            string[] game = { "Actor", "AlienAbilityDetection", "EnemyKillZone", "FreeRunning", "GameMenu", "Ground", "Hitbox", "Overloadable", "Smashable", "Trigger" };
             for (int i = 0; i < game.Length; i++) _names[8 + i] = game[i];
         }
 

@@ -1,0 +1,2 @@
+// Imported by Actor_Coins; nothing of the namespace is used.
+namespace PRIDETIX.Common.Conditions { }
