@@ -39,12 +39,15 @@ namespace PRIDETIX.Tests
 
         private static Actor_Player Player()
         {
-            return new GameObject("Player").AddComponent<Actor_Player>();
+            GameObject player = Inactive("Player", typeof(Actor), typeof(Actor_Player));
+            player.SetActive(true);
+            return player.GetComponent<Actor_Player>();
         }
 
         [Fact]
         public void GainedPowerItemStacksUsesAndRunsOut()
         {
+            EngineHost.Boot(typeof(Consumables).Assembly, null);
             var refs = GlobalReferences.instance;
             ItemData power = Item();
             refs.powerConsumableItem = power;
@@ -186,6 +189,11 @@ namespace PRIDETIX.Tests
 
             var zone = new GameObject("Forest").AddComponent<GameMenu_StatZone>();
             var trinkets = new GameObject("Trinkets").AddComponent<GameMenu_StatsElement>();
+            var list = new GameObject("List", typeof(RectTransform));
+            new GameObject("Icon", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(list.transform);
+            Set(trinkets, "_list", list.GetComponent<RectTransform>());
+            Set(trinkets, "_completion", new GameObject("Completion").AddComponent<TMPro.TextMeshProUGUI>());
+            Set(trinkets, "_offOnSprites", new[] { new Sprite(), new Sprite() });
             Set(zone, "_trinkets", trinkets);
             Set(zone, "_currentZone", MissionData.MissionZone.Forest);
             typeof(GameMenu_StatZone).GetMethod("PopulateTrinkets", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(zone, null);

@@ -35,7 +35,9 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-            File.WriteAllText(filePath, JsonSerializer.Serialize(values));
+            string temp = filePath + ".tmp";
+            File.WriteAllText(temp, JsonSerializer.Serialize(values));
+            File.Move(temp, filePath, true);
         }
     }
 }
