@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using PRIDETIX.Common.Utility;
+using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +9,7 @@ using static PRIDETIX.Tests.MenuTests;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Job 6, the part that stands without the teleport: only unlocked map pins show and can be reached.</summary>
+    /// <summary>Job 6: only unlocked map pins show and can be reached; confirming one moves the players there.</summary>
     public class FastTravelTests : EngineTest
     {
         private static GameMenu_FastTravelLocation Pin(string name)
@@ -22,6 +24,55 @@ namespace PRIDETIX.Tests
             text.AddComponent<CanvasGroup>();
             pin.text = text.AddComponent<TextMeshProUGUI>();
             return pin;
+        }
+
+        private static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineHost.Frame();
+            Input.SetKey(key, false);
+            EngineHost.Frames(2);
+        }
+
+        [Fact]
+        public void ConfirmingAnUnlockedPinMovesThePlayerThere()
+        {
+            Example.Scenes.Register();
+            EngineHost.Boot(typeof(GameMenu_FastTravel).Assembly, null);
+            SceneManager.LoadScene("CameraFade", LoadSceneMode.Additive);
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            player.SetActive(true);
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(400f, 1f, 400f));
+            CustomValues.ClearAllValues();
+            CustomValues.SetCustomValue("FastTravel.Plaza", 1);
+            CustomValues.SetCustomValue("FastTravel.Docks", 1);
+            CustomValues.SetCustomValue("FastTravel.location", 0);
+            EngineHost.RegisterScene("FastTravelMenu", () =>
+            {
+                GameMenu_FastTravelLocation plaza = Pin("Plaza"), park = Pin("Park"), docks = Pin("Docks");
+                docks.posData.position = new Vector3(50f, 0.5f, 20f);
+                plaza.nav.right = park;
+                park.nav.right = docks;
+                GameObject map = Inactive("FastTravelMenu", typeof(GameMenu_FastTravel));
+                var acceptTrigger = new PRIDETIX.Common.GameEvents.GameEventTrigger { gameEventData = GlobalReferences.instance.acceptFastTravelEvent };
+                Set(map.GetComponent<GameMenu_FastTravel>(), "_pins", new[] { plaza, park, docks });
+                Set(map.GetComponent<GameMenu_FastTravel>(), "_acceptTriggers", new List<PRIDETIX.Common.GameEvents.GameEventTrigger> { acceptTrigger });
+                foreach (var pin in new[] { plaza, park, docks }) pin.gameObject.SetActive(true);
+                map.SetActive(true);
+            });
+            EngineHost.Frames(5);
+
+            GlobalReferences.instance.openFastTravelEvent.Invoke();
+            EngineHost.Seconds(0.5f);
+            Assert.True(SceneManager.GetSceneByName("FastTravelMenu").isLoaded);
+            Press(KeyCode.RightArrow);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(6f);
+
+            Assert.False(SceneManager.GetSceneByName("FastTravelMenu").isLoaded);
+            Assert.Equal(50f, player.transform.position.x, 1);
+            Assert.Equal(20f, player.transform.position.z, 1);
+            CustomValues.ClearAllValues();
         }
 
         [Fact]

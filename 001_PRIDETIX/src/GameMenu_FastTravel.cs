@@ -28,7 +28,7 @@ public class GameMenu_FastTravel : MonoBehaviour
     private List<GameEventTrigger> _closeTriggers;
 
     [SerializeField]
-    private PRIDETIX.Common.AchievementData _fastTravelAchievement;
+    private AchievementData _fastTravelAchievement;
 
     /// <summary>
     /// Listeners are registered at load without a scene instance, because opening and travelling
