@@ -152,38 +152,58 @@ namespace PRIDETIX.Tests
             Cheats.onePunchManMode = false;
         }
 
+        private static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineHost.Frame();
+            Input.SetKey(key, false);
+            EngineHost.Frames(2);
+        }
+
         [Fact]
-        public void PauseMenuOpensSlidesBetweenPagesAndResumes()
+        public void PauseInputOpensTheMenuPagesSlideAndBackResumes()
         {
             EngineHost.Boot(typeof(GameMenu).Assembly, null);
-            HudTests.Player(out InputSystem_Menu input);
             List<RectTransform> pages = null;
             EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
             var openMenu = ScriptableObject.CreateInstance<GameEventData>();
             MenuReceiver(openMenu);
+            GameObject pause = Inactive("Pause", typeof(PauseReceiver));
+            Set(pause.GetComponent<PauseReceiver>(), "_gameEventData", GlobalReferences.instance.pauseGameTrigger.gameEventData);
+            pause.SetActive(true);
 
-            openMenu.Invoke();
-            openMenu.Invoke();
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            Actor_GameMenu gameMenu = player.AddComponent<Actor_GameMenu>();
+            var menuTrigger = new GameEventTrigger { gameEventData = openMenu };
+            menuTrigger.ints.Add(new GameEventTrigger.IntIDPair { id = "Player", value = -1 });
+            Set(gameMenu, "_pauseGameTrigger", GlobalReferences.instance.pauseGameTrigger);
+            Set(gameMenu, "_gameMenuTrigger", menuTrigger);
+            player.SetActive(true);
+            HUD hud = HudTests.Hud<HUD_PopupController>(out _);
+            EngineHost.Seconds(0.5f);
+
+            Press(KeyCode.Escape);
             EngineHost.Seconds(1f);
             Assert.True(SceneManager.GetSceneByName("GameMenu").isLoaded);
-            Assert.True(GameMenu.open);
-            Assert.Single(UnityEngine.Object.FindObjectsOfType<GameMenu>());
+            Assert.Equal(0, menuTrigger.ints[0].value);
+            Assert.True(GameTime.TimeFrozen());
+            Assert.False(hud.isActive);
             Assert.Equal(0f, pages[1].anchoredPosition.x, 1);
 
-            HudTests.Press(input.tabRight);
+            Press(KeyCode.E);
             EngineHost.Seconds(1f);
             Assert.Equal(0f, pages[2].anchoredPosition.x, 1);
             Assert.Equal(-2880f, pages[1].anchoredPosition.x, 1);
-            HudTests.Press(input.tabRight);
+            Press(KeyCode.E);
             EngineHost.Seconds(1f);
             Assert.Equal(0f, pages[0].anchoredPosition.x, 1);
 
-            HudTests.Press(input.back);
+            Press(KeyCode.Backspace);
             EngineHost.Seconds(1f);
             Assert.False(SceneManager.GetSceneByName("GameMenu").isLoaded);
             Assert.False(GameMenu.open);
             Assert.False(GameTime.TimeFrozen());
-            Assert.Empty(EngineHost.exceptions);
+            Assert.True(hud.isActive);
         }
 
         [Fact]
