@@ -55,6 +55,58 @@ namespace PRIDETIX.Tests
             return go.GetComponent<HUD>();
         }
 
+        private static Transform Rect(string name) { return new GameObject(name, typeof(RectTransform)).transform; }
+
+        [Fact]
+        public void AlienHudShowsCurrentFormAndHealth()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            AlienData alien = ScriptableObject.CreateInstance<AlienData>();
+            alien.icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+            GameObject form = new GameObject("Form");
+            form.AddComponent<Transformation>().alienData = alien;
+            alien.transformationPrefab = form;
+            var transformation = player.AddComponent<Actor_Transformation>();
+            Set(transformation, "_benAlien", alien);
+            Set(transformation, "_aliens", new List<AlienData> { alien });
+            Set(transformation, "_transformParticles", new GameObject("Particles"));
+            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
+                Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
+            var body = new GameObject("Hitbox");
+            body.transform.SetParent(player.transform, false);
+            body.AddComponent<BoxCollider>();
+            body.AddComponent<HitboxCollider>();
+            var health = player.AddComponent<Actor_HealthAndDeath>();
+            Set(health, "_maxHealth", 100f);
+            Set(health, "_rechargeWaitTime", 100f);
+            Set(health, "_hitboxRoot", body.AddComponent<HitboxRoot>());
+            player.SetActive(true);
+
+            Image portrait = new GameObject("Portrait").AddComponent<Image>();
+            var mask = (RectTransform)Rect("Mask");
+            Hud<HUD_Alien>(out _, a =>
+            {
+                Set(a, "_alienBox", new GameObject("Box"));
+                Set(a, "_alienImage", portrait);
+                foreach (string image in new[] { "_favoriteLeftImage", "_favoriteRightImage", "_favoriteUpImage", "_favoriteDownImage", "_ablityLeftImage", "_abilityRightImage", "_leftAbilityTriggerImage", "_rightAbilityTriggerImage" })
+                    Set(a, image, new GameObject(image).AddComponent<Image>());
+                Set(a, "_hpBarParent", Rect("Bar"));
+                Set(a, "_hpBarMask", mask);
+                Set(a, "_hpBar", Rect("Fill"));
+                Set(a, "_barBubblesTransform", Rect("Bubbles"));
+                Set(a, "_edgeBubblesParticles", new GameObject("Edge").AddComponent<ParticleSystem>());
+                Set(a, "_barBubbleParticles", new GameObject("Bar").AddComponent<ParticleSystem>());
+            });
+            EngineHost.Seconds(0.5f);
+            Assert.Same(alien.icon, portrait.sprite);
+            Assert.Equal(-38f, mask.anchoredPosition.x, 2);
+
+            health.hitboxRoot.Hit(new DamageInfo { amount = 50f, damageTeam = DamageTeam.Enemy });
+            EngineHost.Frame();
+            Assert.Equal(-111.75f, mask.anchoredPosition.x, 2);
+        }
+
         [Fact]
         public void LetterboxEventSetsCutsceneFlagAndFillsBars()
         {
