@@ -1,9 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static PRIDETIX.Tests.MenuTests;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Job 34: debug fly lifts the player off gravity's hold and lets it fall again on exit.</summary>
+    /// <summary>Job 34: debug fly, and the trailer camera tools that the camera-mode row spawns.</summary>
     public class DebugTests : EngineTest
     {
         private static void Press(KeyCode key)
@@ -37,6 +38,42 @@ namespace PRIDETIX.Tests
             Press(KeyCode.BackQuote);
             EngineHost.Seconds(5f);
             Assert.Equal(groundY, player.transform.position.y, 1);
+        }
+
+        [Fact]
+        public void CameraModeRowSpawnsTrailerToolsThatChangeTimeAndHideTheHud()
+        {
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            player.AddComponent<Actor_Debug>();
+            player.SetActive(true);
+            HUD hud = HudTests.Hud<HUD_PopupController>(out _);
+            GameObject prefab = HudTests.Prefab("TrailerTools", typeof(Camera_TrailerTools), typeof(Camera));
+            var tools = prefab.GetComponent<Camera_TrailerTools>();
+            Set(tools, "_camera", prefab.GetComponent<Camera>());
+            foreach (string rotator in new[] { "_pivot", "_yawRotator", "_pitchRotator", "_rollRotator" })
+                Set(tools, rotator, new GameObject(rotator).transform);
+            Set(tools, "_timescales", new[] { 1f, 0.25f });
+            Set(tools, "_timesteps", new[] { 0.02f, 0.005f });
+            GlobalReferences.instance.trailerToolsPrefab = prefab;
+            var row = Inactive("CameraMode", typeof(OptionsElement_CameraMode)).GetComponent<OptionsElement_CameraMode>();
+            Set(row, "_onText", new GameObject("On").AddComponent<TMPro.TextMeshProUGUI>());
+            Set(row, "_offText", new GameObject("Off").AddComponent<TMPro.TextMeshProUGUI>());
+            row.gameObject.SetActive(true);
+            EngineHost.Seconds(0.5f);
+
+            row.ReceiveSelect();
+            EngineHost.Frame();
+            Assert.True(Camera_TrailerTools.trailerToolsEnabled);
+            Press(KeyCode.RightArrow);
+            Assert.Equal(0.25f, Time.timeScale);
+            Press(KeyCode.U);
+            Assert.False(hud.isActive);
+            Assert.False(player.GetComponent<Actor_Debug>().enabled);
+
+            row.ReceiveSelect();
+            EngineHost.Frame();
+            Assert.False(Camera_TrailerTools.trailerToolsEnabled);
+            Assert.Equal(1f, Time.timeScale);
         }
     }
 }
