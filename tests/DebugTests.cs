@@ -41,6 +41,29 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void GodModeRowStopsDamageToThePlayer()
+        {
+            Cheats.onePunchManMode = false;
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            Actor_HealthAndDeath health = HudTests.AddHealth(player);
+            player.SetActive(true);
+            var row = Inactive("GodMode", typeof(OptionsElement_GodMode)).GetComponent<OptionsElement_GodMode>();
+            Set(row, "_onText", new GameObject("On").AddComponent<TMPro.TextMeshProUGUI>());
+            Set(row, "_offText", new GameObject("Off").AddComponent<TMPro.TextMeshProUGUI>());
+            row.gameObject.SetActive(true);
+            EngineHost.Seconds(0.5f);
+
+            row.ReceiveSelect();
+            health.hitboxRoot.Hit(new DamageInfo { amount = 30f, damageTeam = DamageTeam.Enemy });
+            Assert.Equal(100f, health.currentHealth, 3);
+
+            row.ReceiveSelect();
+            EngineHost.Seconds(1f);
+            health.hitboxRoot.Hit(new DamageInfo { amount = 30f, damageTeam = DamageTeam.Enemy });
+            Assert.Equal(70f, health.currentHealth, 3);
+        }
+
+        [Fact]
         public void CameraModeRowSpawnsTrailerToolsThatChangeTimeAndHideTheHud()
         {
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);

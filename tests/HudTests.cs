@@ -55,6 +55,20 @@ namespace PRIDETIX.Tests
             return go.GetComponent<HUD>();
         }
 
+        /// <summary>100 health fed by one hitbox root, recharging only after 100 s.</summary>
+        internal static Actor_HealthAndDeath AddHealth(GameObject player)
+        {
+            var body = new GameObject("Hitbox");
+            body.transform.SetParent(player.transform, false);
+            body.AddComponent<BoxCollider>();
+            body.AddComponent<HitboxCollider>();
+            var health = player.AddComponent<Actor_HealthAndDeath>();
+            Set(health, "_maxHealth", 100f);
+            Set(health, "_rechargeWaitTime", 100f);
+            Set(health, "_hitboxRoot", body.AddComponent<HitboxRoot>());
+            return health;
+        }
+
         private static Transform Rect(string name) { return new GameObject(name, typeof(RectTransform)).transform; }
 
         [Fact]
@@ -73,14 +87,7 @@ namespace PRIDETIX.Tests
             Set(transformation, "_transformParticles", new GameObject("Particles"));
             foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
                 Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
-            var body = new GameObject("Hitbox");
-            body.transform.SetParent(player.transform, false);
-            body.AddComponent<BoxCollider>();
-            body.AddComponent<HitboxCollider>();
-            var health = player.AddComponent<Actor_HealthAndDeath>();
-            Set(health, "_maxHealth", 100f);
-            Set(health, "_rechargeWaitTime", 100f);
-            Set(health, "_hitboxRoot", body.AddComponent<HitboxRoot>());
+            Actor_HealthAndDeath health = AddHealth(player);
             player.SetActive(true);
 
             Image portrait = new GameObject("Portrait").AddComponent<Image>();
