@@ -152,7 +152,7 @@ public class Actor_PlayerMovementControl : ActorBehaviour
                 movementSpeed += Mathf.Clamp(PRIDETIX.Common.Utility.ExtraMath.Map(_flameBoost.timeSinceFlameBoost , 0.0f , 3.0f , 3.0f , 0.0f) , 0.0f , 3.0f);
             }
 
-            if (_grapple != null && _grapple.currentState != Actor_Grapple.GrappleState.Inactive)
+            if (_grapple != null && _grapple.currentState != Actor_Grapple.GrappleState.Chilling)
             {
                 _movement.SetMovementSpeedType(Actor_Movement.MovementSpeedType.Idle);
             }
