@@ -98,11 +98,14 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) if (mb.enabled && mb.awoken) mb.DoDisable();
             }
-            foreach (Component c in components.ToArray().Reverse())
+            // Every OnDestroy runs before any component counts as destroyed, so a behaviour can still
+            // reach its siblings while the object goes.
+            Component[] ending = components.ToArray();
+            foreach (Component c in ending.Reverse())
             {
                 if (c is MonoBehaviour mb) PlayerLoop.DestroyBehaviour(mb);
-                c.destroyed = true;
             }
+            foreach (Component c in ending) c.destroyed = true;
             destroyed = true;
             if (transform.parent != null) transform.parent.children.Remove(transform);
             _scene.data?.roots.Remove(this);
