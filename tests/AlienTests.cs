@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace PRIDETIX.Tests
@@ -83,6 +84,47 @@ namespace PRIDETIX.Tests
             return solid;
         }
 
+        /// <summary>The alien wheel of a HUD for the lead player: one element per alien, each over a third of the circle.</summary>
+        private static HUD_AlienSelectionWheel Wheel(params AlienData[] aliens)
+        {
+            var hud = new GameObject("HUD").AddComponent<HUD>();
+            var wheelObject = new GameObject("Wheel", typeof(RectTransform));
+            wheelObject.transform.SetParent(hud.transform);
+            var wheel = wheelObject.AddComponent<HUD_AlienSelectionWheel>();
+            Set(wheel, "_selectionRing", new GameObject("Ring", typeof(RectTransform)).AddComponent<Image>());
+            Set(wheel, "_ringsInner", new GameObject("Inner", typeof(RectTransform)).transform);
+            Set(wheel, "_ringsOuter", new GameObject("Outer", typeof(RectTransform)).transform);
+            Set(wheel, "_ringsGroup", wheelObject.AddComponent<CanvasGroup>());
+            var elements = new List<HUD_AlienSelectionWheel.WheelElement>();
+            for (int i = 0; i < aliens.Length; i++)
+            {
+                var element = new HUD_AlienSelectionWheel.WheelElement();
+                GameObject slot = new GameObject("Slot" + i, typeof(RectTransform));
+                Set(element, "_index", i);
+                Set(element, "_data", aliens[i]);
+                Set(element, "_canvasGroup", slot.AddComponent<CanvasGroup>());
+                Set(element, "_elementParent", slot.transform);
+                Set(element, "_alienTransform", slot.transform);
+                Set(element, "_backgroundImage", slot.AddComponent<Image>());
+                Set(element, "_innerFrameImage", new GameObject("Frame", typeof(RectTransform)).AddComponent<Image>());
+                Set(element, "_alienImage", new GameObject("Face", typeof(RectTransform)).AddComponent<Image>());
+                Set(element, "_angleRange", new Vector2((300f + i * 120f) % 360f, (60f + i * 120f) % 360f));
+                Set(element, "_selectionScaleCurve", Linear());
+                elements.Add(element);
+            }
+            Set(wheel, "_wheelElements", elements);
+            return wheel;
+        }
+
+        private static void PointWheel(float x, float y)
+        {
+            Input.SetAxis("Mouse X", x);
+            Input.SetAxis("Mouse Y", y);
+            EngineHost.Seconds(0.6f);
+            Input.SetAxis("Mouse X", 0f);
+            Input.SetAxis("Mouse Y", 0f);
+        }
+
         private static void Press(KeyCode key, int frames = 1)
         {
             Input.SetKey(key, true);
@@ -94,7 +136,46 @@ namespace PRIDETIX.Tests
         private static void Set(object target, string field, object value) { PlayerBuilder.Set(target, field, value); }
 
         [Fact]
-        public void Job09_FavoritePicksAnUsableFormAndItsBehavioursReplaceTheOldOnes()
+        public void Job09_TheWheelPicksAnUnlockedEnabledFormWhoseBehavioursReplaceTheOldAndRefusesALockedOne()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_Roar)), xlr8 = Alien("XLR8", typeof(Actor_SuperSpeed));
+            HUD_AlienSelectionWheel wheel = Wheel(ben, rath, xlr8);
+            GameObject go = Player(ben, rath, xlr8);
+            Actor actor = go.GetComponent<Actor>();
+            var transformation = go.GetComponent<Actor_Transformation>();
+            transformation.LockAlien(xlr8);
+
+            // Open with Tab, point right at Rath, select with Space: Rath's behaviours join, after the wheel's wait.
+            Press(KeyCode.Tab);
+            Assert.True(transformation.selectionWheelOpen && wheel.CanDisplay());
+            PointWheel(1f, 0f);
+            Press(KeyCode.Space);
+            EngineHost.Seconds(0.8f);
+            Assert.Same(rath, transformation.currentTransformation.alienData);
+            Assert.NotNull(actor.GetBehaviour<Actor_Roar>());
+            Assert.False(transformation.selectionWheelOpen);
+
+            // Locked XLR8 on the left is refused: the wheel flashes and closes, Rath stays.
+            EngineHost.Seconds(0.5f);
+            Press(KeyCode.Tab);
+            PointWheel(-1f, 0f);
+            Press(KeyCode.Space);
+            EngineHost.Seconds(3f);
+            Assert.Same(rath, transformation.currentTransformation.alienData);
+            Assert.Null(actor.GetBehaviour<Actor_SuperSpeed>());
+            Assert.False(transformation.selectionWheelOpen);
+
+            // Back to Ben at the top; his form's set replaces Rath's.
+            Press(KeyCode.Tab);
+            PointWheel(0f, 1f);
+            Press(KeyCode.Space);
+            EngineHost.Seconds(0.2f);
+            Assert.True(transformation.isBen);
+            Assert.Null(actor.GetBehaviour<Actor_Roar>());
+        }
+
+        [Fact]
+        public void FavoritePicksAnUsableFormAndItsBehavioursReplaceTheOldOnes()
         {
             AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_Roar)), xlr8 = Alien("XLR8", typeof(Actor_Sniff));
             GameObject go = Player(ben, rath, xlr8);
