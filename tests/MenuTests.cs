@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using FMODUnity;
+using PRIDETIX.Common.GameEvents;
+using PRIDETIX.Common.Input;
+using UnityEngine.SceneManagement;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace PRIDETIX.Tests
+{
+    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (cash now): the menu scene, its pages and rows.</summary>
+    public class MenuTests : EngineTest
+    {
+        internal static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new ArgumentException(field);
+        }
+
+        private static T Row<T>(string id) where T : OptionsElement
+        {
+            GameObject go = Inactive(typeof(T).Name, typeof(T));
+            T row = go.GetComponent<T>();
+            Set(row, "_savableValuesId", id);
+            return row;
+        }
+
+        private static GameObject Ui(string name, Transform parent = null)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null) go.transform.SetParent(parent);
+            return go;
+        }
+
+        /// <summary>The GameMenu scene as it is built: a canvas, three pages side by side and their headers.</summary>
+        private static List<RectTransform> BuildGameMenuScene(List<OptionsElement> optionRows = null)
+        {
+            GameObject root = Ui("GameMenu");
+            root.SetActive(false);
+            var canvasRect = (RectTransform)root.transform;
+            canvasRect.sizeDelta = new Vector2(1920, 1080);
+            GameMenu menu = root.AddComponent<GameMenu>();
+            var pages = new List<GameMenuPage>();
+            var pageRects = new List<RectTransform>();
+            var headers = new List<RectTransform>();
+            var headerTexts = new List<TextMeshProUGUI>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject page = Ui("Page" + i, root.transform);
+                GameMenuPage gameMenuPage = (i == 2 && optionRows != null) ? OptionsPage(page, root, optionRows) : page.AddComponent<GameMenuPage>();
+                Set(gameMenuPage, "_pageParent", page.transform);
+                pages.Add(gameMenuPage);
+                pageRects.Add((RectTransform)page.transform);
+                GameObject header = Ui("Header" + i, root.transform);
+                headers.Add((RectTransform)header.transform);
+                headerTexts.Add(header.AddComponent<TextMeshProUGUI>());
+            }
+            Set(menu, "_canvas", root.AddComponent<Canvas>());
+            Set(menu, "_canvasTransform", canvasRect);
+            Set(menu, "_gameMenuPages", pages);
+            Set(menu, "_headerTransforms", headers);
+            Set(menu, "_headerSelectionTransform", Ui("Selection", root.transform).transform);
+            Set(menu, "_headerTexts", headerTexts);
+            Set(menu, "_resumeEvent", ScriptableObject.CreateInstance<GameEventData>());
+            Set(menu, "_tabFmodEvent", root.AddComponent<StudioEventEmitter>());
+            Set(menu, "_backFmodEvent", root.AddComponent<StudioEventEmitter>());
+            Set(menu, "_tutorialRoot", Ui("Tutorial", root.transform));
+            Set(menu, "_pagesScaler", root.AddComponent<CanvasScaler>());
+            Set(menu, "_headerScaler", root.AddComponent<CanvasScaler>());
+            GameObject background = Ui("Background", root.transform);
+            Set(menu, "_bgCanvas", background.AddComponent<Canvas>());
+            root.SetActive(true);
+            return pageRects;
+        }
+
+        /// <summary>The options page: seven subpages, the first holding the given rows.</summary>
+        private static GameMenuPage OptionsPage(GameObject page, GameObject root, List<OptionsElement> rows)
+        {
+            GameMenu_Options options = page.AddComponent<GameMenu_Options>();
+            var subpages = new List<GameMenu_Options.Subpage>();
+            for (int i = 0; i < 7; i++)
+            {
+                subpages.Add(new GameMenu_Options.Subpage { parentObject = Ui("Subpage" + i, page.transform), optionsElements = i == 0 ? rows : new List<OptionsElement>() });
+            }
+            Set(options, "_subpages", subpages);
+            Set(options, "_multiplayerElement", Ui("Multiplayer", root.transform));
+            Set(options, "_controlIconsToDisable", new GameObject[0]);
+            foreach (OptionsElement row in rows) row.transform.SetParent(subpages[0].parentObject.transform);
+            return options;
+        }
+
+        private static GameMenuReceiver MenuReceiver(GameEventData openMenu)
+        {
+            GameObject receiver = Inactive("GameMenuReceiver", typeof(GameMenuReceiver));
+            Set(receiver.GetComponent<GameMenuReceiver>(), "_gameEventData", openMenu);
+            receiver.SetActive(true);
+            return receiver.GetComponent<GameMenuReceiver>();
+        }
+
+        [Fact]
+        public void CashNowRowGrantsCoinsAndResumes()
+        {
+            EngineHost.Boot(typeof(GameMenu).Assembly, null);
+            HudTests.Player(out InputSystem_Menu input);
+            var coinText = new GameObject("CoinText").AddComponent<TextMeshProUGUI>();
+            HUD hud = HudTests.Hud<HUD_Coins>(out _, c =>
+            {
+                Set(c, "_coinText", coinText);
+                Set(c, "_coinBox", Ui("CoinBox").transform);
+                Set(c, "_saveIcon", Ui("SaveIcon").transform);
+                Set(c, "_motionCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            });
+            GameObject cashRow = Inactive("CashNow", typeof(OptionsElement_CashNow));
+            Set(cashRow.GetComponent<OptionsElement_CashNow>(), "_hoverObject", new GameObject("Hover"));
+            EngineHost.RegisterScene("GameMenu", () => BuildGameMenuScene(new List<OptionsElement> { cashRow.GetComponent<OptionsElement_CashNow>() }));
+            var openMenu = ScriptableObject.CreateInstance<GameEventData>();
+            MenuReceiver(openMenu);
+            int coinsBefore = Coins.coins;
+
+            openMenu.Invoke();
+            EngineHost.Seconds(1f);
+            Assert.False(hud.isActive);
+            HudTests.Press(input.tabRight);
+            HudTests.Press(input.confirm);
+            HudTests.Press(input.confirm);
+            EngineHost.Seconds(1.5f);
+
+            Assert.Equal(coinsBefore + 1000000, Coins.coins);
+            Assert.False(GameMenu.open);
+            Assert.True(hud.isActive);
+            Assert.Equal(Coins.coins.ToString(), coinText.text);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuOpensSlidesBetweenPagesAndResumes()
+        {
+            EngineHost.Boot(typeof(GameMenu).Assembly, null);
+            HudTests.Player(out InputSystem_Menu input);
+            List<RectTransform> pages = null;
+            EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
+            var openMenu = ScriptableObject.CreateInstance<GameEventData>();
+            MenuReceiver(openMenu);
+
+            openMenu.Invoke();
+            openMenu.Invoke();
+            EngineHost.Seconds(1f);
+            Assert.True(SceneManager.GetSceneByName("GameMenu").isLoaded);
+            Assert.True(GameMenu.open);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<GameMenu>());
+            Assert.Equal(0f, pages[1].anchoredPosition.x, 1);
+
+            HudTests.Press(input.tabRight);
+            EngineHost.Seconds(1f);
+            Assert.Equal(0f, pages[2].anchoredPosition.x, 1);
+            Assert.Equal(-2880f, pages[1].anchoredPosition.x, 1);
+            HudTests.Press(input.tabRight);
+            EngineHost.Seconds(1f);
+            Assert.Equal(0f, pages[0].anchoredPosition.x, 1);
+
+            HudTests.Press(input.back);
+            EngineHost.Seconds(1f);
+            Assert.False(SceneManager.GetSceneByName("GameMenu").isLoaded);
+            Assert.False(GameMenu.open);
+            Assert.False(GameTime.TimeFrozen());
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void RowsStepClampWrapFlipAndReachSettings()
+        {
+            Settings.brightness = 8;
+            var slider = Row<OptionsElement_Brightness>("Brightness");
+            var images = new List<Image>();
+            for (int i = 0; i < 10; i++) images.Add(new GameObject("Step").AddComponent<Image>());
+            Set(slider, "_maxValue", 9);
+            Set(slider, "_sliderImages", images);
+
+            var scroller = Row<OptionsElement_Resolution>("Resolution");
+            Set(scroller, "_text", new GameObject("Text").AddComponent<TextMeshProUGUI>());
+
+            Screen.SetResolution(1920, 1080, true);
+            Settings.rumple = true;
+            var toggle = Row<OptionsElement_Rumble>("Rumble");
+            var label = new GameObject("Labels");
+            var rumbleText = new GameObject("RumbleText");
+            rumbleText.transform.SetParent(label.transform);
+            Set(toggle, "_rumbleText", rumbleText);
+            Set(toggle, "_vibrationText", new GameObject("VibrationText"));
+            Set(toggle, "_onText", new GameObject("On").AddComponent<TextMeshProUGUI>());
+            Set(toggle, "_offText", new GameObject("Off").AddComponent<TextMeshProUGUI>());
+
+            foreach (OptionsElement row in new OptionsElement[] { slider, scroller, toggle }) row.gameObject.SetActive(true);
+            EngineHost.Frame();
+
+            slider.ReceiveRight();
+            slider.ReceiveRight();
+            Assert.Equal(9, Settings.brightness);
+            slider.ReceiveLeft();
+            Assert.Equal(8, Settings.brightness);
+
+            scroller.ReceiveRight();
+            scroller.ReceiveSelect();
+            Assert.Equal(1280, Screen.currentResolution.width);
+            scroller.ReceiveLeft();
+            var values = new SaveChunk.SavableValues();
+            scroller.Save(values);
+            Assert.Equal(2, values.GetInt("Resolution"));
+
+            toggle.ReceiveSelect();
+            Assert.False(Settings.rumple);
+            toggle.ReceiveLeft();
+            Assert.True(Settings.rumple);
+
+            slider.Save(values);
+            toggle.Save(values);
+            Assert.Equal(8, values.GetInt("Brightness"));
+            Assert.True(values.GetBool("Rumble"));
+        }
+    }
+}
