@@ -638,6 +638,7 @@ namespace PRIDETIX.Tests
             Input.SetKey(KeyCode.W, false);
             Assert.Equal(2f, go.transform.position.y, 0);
             Assert.True(go.transform.position.z > 1.5f);
+            Assert.False(actor.GetBehaviour<Actor_LedgeGrab>().grabbing);
         }
 
         [Fact]

@@ -249,8 +249,8 @@ public class Actor_LedgeGrab : ActorBehaviour
 
         // Syncs input yaw to the new heading and zeroes the fall speed so gravity left over from
         // the jump isn't applied on landing.
-        actor.GetBehaviour<Actor_MovementOld>().AlignInputYaw(grabAngle);
-        actor.GetBehaviour<Actor_MovementOld>().SetFallSpeed(0f);
+        _movement.AlignInputYaw(grabAngle);
+        _movement.customCharacterController.SetFallSpeed(0f);
         _movementSource.Destroy();
         _rotationSource.Destroy();
         _movementSource = null;
