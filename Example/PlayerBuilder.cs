@@ -4,7 +4,7 @@ using PRIDETIX.Common.GameEvents;
 using PRIDETIX.OpenWorld.RegionLoading;
 using UnityEngine;
 
-namespace PRIDETIX.Tests
+namespace Example
 {
     /// <summary>
     /// Builds the objects of the game's scenes as their prefabs hold them: the player (behaviours, character
