@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Job 26: music, one-shots and parameters on the FMOD stand-in.</summary>
+    /// <summary>Job 26: music, combat music, footsteps, voice lines, one-shots and parameters on the FMOD stand-in.</summary>
     public class MusicTests : EngineTest
     {
         private const string Forest = "event:/Music/Forest", Snow = "event:/Music/Snow", Tutorial = "event:/Music/Tutorial";
@@ -174,6 +174,82 @@ namespace PRIDETIX.Tests
             Assert.Equal(new[] { 1f, 2f, 1f }, RuntimeManager.parameterChanges.ConvertAll(c => c.value));
             EngineHost.Seconds(0.6f);
             Assert.Equal(new[] { 1f, 2f, 1f, 0f }, RuntimeManager.parameterChanges.ConvertAll(c => c.value));
+        }
+
+        [Fact]
+        public void CombatMusicOfTheEnemysZonePlaysWhileItHasAggroAndStopsAfter()
+        {
+            const string City = "event:/Music/Combat/City";
+            Actor_Enemy.aggroedEnemies.Clear();
+            EngineHost.Seconds(2.1f);
+            RuntimeManager.startedEvents.Clear();
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(100f, 1f, 100f));
+            PlayerBuilder.Player("Player", Vector3.zero).SetActive(true);
+            GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy));
+            enemy.transform.position = new Vector3(0f, 0f, 10f);
+            enemy.GetComponent<Actor_Enemy>().AssignEnemyZone(EnemyZone.City);
+            enemy.SetActive(true);
+            EngineHost.Seconds(0.5f);
+
+            Assert.Equal(new[] { "snapshot:/Combat/City", City }, RuntimeManager.startedEvents);
+            FMOD.Studio.EventInstance music = Assert.Single(FMODEventManager.GetEventInstances(City));
+
+            Object.Destroy(enemy);
+            EngineHost.Seconds(1.5f);
+            Assert.Single(FMODEventManager.GetEventInstances(City));
+            EngineHost.Seconds(1f);
+            Assert.Empty(FMODEventManager.GetEventInstances(City));
+            music.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, state);
+            Assert.Equal(2, RuntimeManager.startedEvents.Count);
+        }
+
+        [Fact]
+        public void FootstepPlaysTheEventOfTheSurfaceUnderfoot()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(100f, 1f, 100f)).tag = "Wood";
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            player.AddComponent<Actor_SurfaceTypes>();
+            var anim = player.AddComponent<AnimEvents_Actor>();
+            var sound = player.AddComponent<Actor_Sound>();
+            Set(sound, "_animEvents", anim);
+            Set(sound, "_surfaceSoundGroups", new List<Actor_Sound.SurfaceSoundGroup>
+            {
+                new Actor_Sound.SurfaceSoundGroup { surfaceType = SurfaceType.Earth, runFootstepEvent = "event:/Footsteps/Earth/Run" },
+                new Actor_Sound.SurfaceSoundGroup { surfaceType = SurfaceType.Wood, runFootstepEvent = "event:/Footsteps/Wood/Run" },
+            });
+            player.SetActive(true);
+            Input.SetKey(KeyCode.W, true);
+            EngineHost.Seconds(0.3f);
+
+            anim.RunStep("left");
+            anim.WalkStep("right");
+            Input.SetKey(KeyCode.W, false);
+            Assert.Equal(new[] { "event:/Footsteps/Wood/Run" }, RuntimeManager.startedEvents);
+        }
+
+        [Fact]
+        public void VoiceLinePlaysWithItsProbability()
+        {
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            var hitbox = new GameObject("Hitbox").AddComponent<HitboxRoot>();
+            hitbox.transform.SetParent(player.transform, false);
+            Set(hitbox, "_damageTeam", DamageTeam.Player1);
+            Set(player.AddComponent<Actor_HealthAndDeath>(), "_hitboxRoot", hitbox);
+            Set(player.GetComponent<Actor_HealthAndDeath>(), "_maxHealth", 100f);
+            player.AddComponent<Actor_Conversation>();
+            var vo = player.AddComponent<Actor_VO_XLR8>();
+            Set(vo, "_getHitEvent", "event:/VO/XLR8/GetHit");
+            Set(vo, "_getHitProbability", 0f);
+            player.SetActive(true);
+            EngineHost.Seconds(3.1f);
+
+            hitbox.Hit(new DamageInfo { amount = 1f, damageTeam = DamageTeam.Enemy });
+            Assert.Empty(RuntimeManager.startedEvents);
+            Set(vo, "_getHitProbability", 1f);
+            EngineHost.Seconds(0.6f);
+            hitbox.Hit(new DamageInfo { amount = 1f, damageTeam = DamageTeam.Enemy });
+            Assert.Equal(new[] { "event:/VO/XLR8/GetHit" }, RuntimeManager.startedEvents);
         }
 
         [Fact]

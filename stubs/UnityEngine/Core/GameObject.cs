@@ -90,19 +90,36 @@ namespace UnityEngine
             components.Remove(c);
         }
 
+        private bool _dying;
+
+        /// <summary>As in Unity, the whole hierarchy gets OnDisable and OnDestroy before any of it is freed, so
+        /// components and children are still alive in each other's OnDestroy.</summary>
         internal override void DestroyNow()
         {
-            if (destroyed) return;
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+            if (destroyed || _dying) return;
+            WillDestroy();
+            Free();
+        }
+
+        private void WillDestroy()
+        {
+            _dying = true;
+            foreach (Transform child in transform.children.ToArray()) if (!child.gameObject._dying) child.gameObject.WillDestroy();
             if (activeInHierarchy)
             {
                 foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) if (mb.enabled && mb.awoken) mb.DoDisable();
             }
             foreach (Component c in components.ToArray().Reverse())
             {
-                if (c is MonoBehaviour mb) PlayerLoop.DestroyBehaviour(mb);
-                c.destroyed = true;
+                if (c is MonoBehaviour mb && !c.destroyed) PlayerLoop.DestroyBehaviour(mb);
             }
+        }
+
+        private void Free()
+        {
+            if (destroyed) return;
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.Free();
+            foreach (Component c in components) c.destroyed = true;
             destroyed = true;
             if (transform.parent != null) transform.parent.children.Remove(transform);
             _scene.data?.roots.Remove(this);
