@@ -37,6 +37,7 @@ namespace PRIDETIX.Tests
             {
                 if (value is string s) trigger.strings.Add(new GameEventTrigger.StringIDPair { id = id, value = s });
                 else if (value is bool b) trigger.bools.Add(new GameEventTrigger.BoolIDPair { id = id, value = b });
+                else if (value is int i) trigger.ints.Add(new GameEventTrigger.IntIDPair { id = id, value = i });
                 else trigger.objects.Add(new GameEventTrigger.ObjectIDPair { id = id, value = (Object)value });
             }
             return trigger;
@@ -230,6 +231,114 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(4f);
             Assert.Equal(6f, cat.transform.position.x, 1);
             Assert.Equal(new[] { "moved", "finished" }, heard);
+        }
+
+        [Fact]
+        public void MonsterMashWinsOnTheThirdDistinctMixture()
+        {
+            var mix = ScriptableObject.CreateInstance<GameEventData>();
+            var pour = ScriptableObject.CreateInstance<GameEventData>();
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(60f, 1f, 60f));
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            var lifting = player.AddComponent<Actor_HeavyPickUp>();
+            Set(lifting, "_throwForce", 6f);
+            Set(lifting, "_pickUpCheckPoint", At("CheckPoint", new Vector3(0f, 0.5f, 1.5f), player.transform).transform);
+            Set(lifting, "_leftHand", At("LeftHand", new Vector3(-0.5f, 3f, 0f), player.transform).transform);
+            Set(lifting, "_rightHand", At("RightHand", new Vector3(0.5f, 3f, 0f), player.transform).transform);
+            player.SetActive(true);
+
+            // The bucket prefab: a Ground-layer heavy pick-up with a body, so its throw ends when it lands.
+            GameObject bucket = At("Bucket", new Vector3(0f, -50f, 0f));
+            bucket.layer = LayerMask.NameToLayer("Ground");
+            bucket.AddComponent<BoxCollider>();
+            bucket.AddComponent<Rigidbody>().useGravity = false;
+            var pickup = bucket.AddComponent<HeavyPickUp>();
+            Set(pickup, "_heightCurve", AnimationCurve.Linear(0f, 0f, 1f, 0f));
+            var bucketPrefab = bucket.AddComponent<PhibiansMM_Bucket>();
+            GameObject liquidTop = At("LiquidTop", Vector3.zero, bucket.transform);
+            Set(bucketPrefab, "_mesh", bucket.AddComponent<MeshRenderer>());
+            Set(bucketPrefab, "_pickup", pickup);
+            Set(bucketPrefab, "_liquidTop", liquidTop.transform);
+            Set(bucketPrefab, "_liquidTopRenderer", liquidTop.AddComponent<MeshRenderer>());
+
+            var cauldron = At("Cauldron", new Vector3(8f, 0.5f, 0f)).AddComponent<Flammable>();
+            Set(cauldron, "_renderers", new List<Renderer>());
+            Set(cauldron, "_burnTime", 0.2f);
+            Set(cauldron, "_resetOnBurn", true);
+            GameObject[] rewards = { At("Reward0", new Vector3(0f, -60f, 0f)), At("Reward1", new Vector3(0f, -60f, 0f)) };
+            Make<PhibiansMonsterMash>("MonsterMash", null, ("_bucketPrefab", bucketPrefab), ("_bucketSpawn", At("BucketSpawn", new Vector3(0f, 0.5f, 1.5f)).transform),
+                ("_continueEvent", ScriptableObject.CreateInstance<GameEventData>()), ("_mixEvent", mix), ("_pourEvent", pour), ("_flammableObject", cauldron),
+                ("_mixInteractables", new[] { new GameObject("MixRed") }), ("_pourInteractable", new GameObject("Pour")), ("_phibianInteractable", new GameObject("Phibian")),
+                ("_phibianDialogue", new GameObject("Dialogue").AddComponent<Conversation>()), ("_phibianReactions", new GameObject("Reactions").AddComponent<Conversation>()),
+                ("_eventsOnInitialize", new List<GameEventTrigger>()), ("_eventsOnWin", new List<GameEventTrigger>()),
+                ("_colors", new[] { Color.red, Color.green, Color.blue }), ("_spawnables", rewards), ("_spawnDestroyDelay", 1f));
+            EngineHost.Seconds(0.5f);
+
+            // Each round: lift the bucket, add two colours, pour it (the bucket is thrown away), light the cauldron.
+            void Round(int first, int second)
+            {
+                Input.SetKey(KeyCode.R, true);
+                EngineHost.Frame();
+                Input.SetKey(KeyCode.R, false);
+                EngineHost.Seconds(0.5f);
+                Trigger(mix, ("playerIndex", 0), ("colorIndex", first)).Trigger(true);
+                Trigger(mix, ("playerIndex", 0), ("colorIndex", second)).Trigger(true);
+                Trigger(pour, ("playerIndex", 0)).Trigger(true);
+                EngineHost.Seconds(1f);
+                Trigger(GlobalReferences.instance.lightFlammableEvent, ("Flammable", cauldron)).Trigger(true);
+                EngineHost.Seconds(1.5f);
+            }
+            int Clones(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)");
+
+            Round(0, 1);
+            Round(1, 0);
+            Round(2, 1);
+            Assert.Equal(2, Clones("Reward0"));
+            Assert.Equal(1, Clones("Reward1"));
+            Assert.Equal(1, CustomValues.GetCustomValue("PhibiansMM"));
+
+            Round(2, 0);
+            Assert.Equal(2, CustomValues.GetCustomValue("PhibiansMM"));
+            Assert.Equal(1, Clones("Reward1"));
+        }
+
+        [Fact]
+        public void ChaseResetsToTheLastCheckpointWhenThePlayerFallsBehind()
+        {
+            PlayerBuilder.Ground(new Vector3(0f, 0f, 50f), new Vector3(20f, 1f, 120f));
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            player.SetActive(true);
+            var path = new GameObject("Path").AddComponent<PathCreation.PathCreator>();
+            path.path = new PathCreation.VertexPath(Enumerable.Range(0, 21).Select(i => new Vector3(0f, 0f, i * 5f)));
+            var chaser = Make<PathObject>("Chaser", null, ("_path", path));
+            var checkpoints = new List<ChaseCheckpoint>
+            {
+                new ChaseCheckpoint { checkpointDistance = 0f, resetPathDistance = 0f, playerResetPosition = At("Start", new Vector3(0f, 0f, -2f)).transform },
+                new ChaseCheckpoint { checkpointDistance = 30f, resetPathDistance = 40f, playerResetPosition = At("Halfway", new Vector3(0f, 0f, 36f)).transform },
+            };
+            Make<ChaseController>("Chase", null, ("_pathObject", chaser), ("_chaseObject", chaser.transform), ("_failDistance", 15f), ("_veryFastSpeed", 10f),
+                ("_chaseSpeeds", new List<ChaseSpeed> { new ChaseSpeed { speed = 6f, distanceRange = new Vector2(0f, 100f) } }),
+                ("_checkpoints", checkpoints), ("_eventPoints", new List<ChaseEventPoint>()));
+            EngineHost.Frame();
+            Trigger(GlobalReferences.instance.chaseStartEvent).Trigger(true);
+
+            // The player keeps just behind the chaser past the second checkpoint, then stops.
+            for (int i = 0; i < 600 && chaser.distanceOnPath < 36f; i++)
+            {
+                player.transform.position = chaser.transform.position - new Vector3(0f, 0f, 2f);
+                EngineHost.Frame();
+            }
+            Assert.True(chaser.distanceOnPath >= 36f);
+            float last = chaser.distanceOnPath;
+            for (int i = 0; i < 600 && chaser.distanceOnPath >= last; i++)
+            {
+                last = chaser.distanceOnPath;
+                EngineHost.Frame();
+            }
+
+            Assert.Equal(40f, chaser.distanceOnPath, 0);
+            EngineHost.Frames(2);
+            Assert.Equal(36f, player.transform.position.z, 1);
         }
     }
 }
