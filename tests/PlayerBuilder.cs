@@ -83,6 +83,7 @@ namespace PRIDETIX.Tests
                 Set(lodEffect, texture, new RenderTexture(16, 16, 16));
             Set(lodEffect, "_lodCamera", lodCamera);
             Set(lodEffect, "_gameCamera", gameCamera);
+            Set(lodEffect, "_ppLayer", holder.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>());
             GameObject regionAgent = Child(holder, "RegionAgent", Vector3.zero);
             regionAgent.AddComponent<RegionAgent>();
             Set(camera2, "_cameraHolder", holder.transform);

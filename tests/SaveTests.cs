@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Reflection;
+using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Platform;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace PRIDETIX.Tests
@@ -8,43 +11,133 @@ namespace PRIDETIX.Tests
     /// <summary>Jobs 3 and 4: chunks saved through PlatformSerialization_PC to PlayerPrefs and read back.</summary>
     public class SaveTests : EngineTest
     {
+        public override void Dispose()
+        {
+            Quitting.quitToMenuEvent.Invoke();
+            LoadSlotReceiver.useSlot = false;
+            // Scene builders outlive the engine's reset: the Game scene loads empty again.
+            EngineHost.RegisterScene("Game", () => { });
+            base.Dispose();
+        }
+
         private static void Boot()
         {
             EngineHost.Boot(typeof(Saving).Assembly, null);
             PlayerPrefs.DeleteAll();
         }
 
+        private static readonly FieldInfo _whiteboxObject = typeof(EventReceiver_EnableWhitebox).GetField("_whiteboxObject", BindingFlags.Instance | BindingFlags.NonPublic);
+
         private static GameObject Whitebox(out GameObject box)
         {
             GameObject go = Inactive("Whitebox", typeof(EventReceiver_EnableWhitebox));
             box = new GameObject("Box");
             box.SetActive(false);
-            typeof(EventReceiver_EnableWhitebox).GetField("_whiteboxObject", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(go.GetComponent<EventReceiver_EnableWhitebox>(), box);
+            _whiteboxObject.SetValue(go.GetComponent<EventReceiver_EnableWhitebox>(), box);
             go.SetActive(true);
             return go;
         }
 
+        private static GameObject GetBox()
+        {
+            return (GameObject)_whiteboxObject.GetValue(Object.FindObjectOfType<EventReceiver_EnableWhitebox>());
+        }
+
+        /// <summary>Templates sit under an inactive holder that outlives scene loads, so only their clones run.</summary>
+        private static GameObject _prefabs;
+
+        private static GameObject Prefab(string name, System.Type component)
+        {
+            var prefab = new GameObject(name, component);
+            prefab.transform.SetParent(_prefabs.transform);
+            return prefab;
+        }
+
+        private static AlienData Alien(string name)
+        {
+            AlienData data = ScriptableObject.CreateInstance<AlienData>();
+            data.alienName = ScriptableObject.CreateInstance<PRIDETIX.Texto.TextoData>();
+            PlayerBuilder.Set(data.alienName, "_id", name);
+            data.transformationPrefab = Prefab(name + "Form", typeof(Transformation));
+            data.transformationPrefab.GetComponent<Transformation>().alienData = data;
+            return data;
+        }
+
+        /// <summary>The Game scene: the lead player with its save chunk "region", a whitebox and the load receiver.</summary>
+        private static void GameScene(AlienData[] aliens)
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            var transformation = player.AddComponent<Actor_Transformation>();
+            PlayerBuilder.Set(transformation, "_benAlien", aliens[0]);
+            PlayerBuilder.Set(transformation, "_aliens", new List<AlienData>(aliens));
+            PlayerBuilder.Set(transformation, "_transformParticles", new GameObject("Particles"));
+            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
+            {
+                PlayerBuilder.Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
+            }
+            PlayerBuilder.Set(player.AddComponent<Actor_Saving>(), "_fileID", "region");
+            player.SetActive(true);
+            Whitebox(out _);
+            new GameObject("LoadSlot").AddComponent<LoadSlotReceiver>();
+        }
+
         [Fact]
-        public void ContinueLoadsWhatTheSlotSaved()
+        public void Job04_ContinueAfterQuitToMenuBringsBackWhatTheSlotSaved()
         {
             Boot();
-            Whitebox(out GameObject box);
-            box.SetActive(true);
-            Saving.SaveActiveSlot();
-            Assert.True(Platform.serialization.ChunkExists("saving.slot1.whitebox"));
+            _prefabs = Inactive("Prefabs");
+            Object.DontDestroyOnLoad(_prefabs);
+            ItemData potion = ScriptableObject.CreateInstance<ItemData>();
+            ItemDatabase.instance.databaseEntries.Add(new ItemDatabase.DatabaseEntry { id = "potion", itemData = potion });
+            var mission = ScriptableObject.CreateInstance<MissionData>();
+            mission.missionType = MissionData.MissionType.Side;
+            mission.missionPrefab = Prefab("Mission", typeof(MissionInstance));
+            MissionDatabase.instance.databaseEntries.Add(new MissionDatabase.MissionDatabaseEntry { missionID = "m1", missionData = mission });
+            AlienData[] aliens = { Alien("Ben"), Alien("Rath"), Alien("XLR8") };
+            EngineHost.RegisterScene("Game", () => GameScene(aliens));
 
-            // Quit to menu: the scene and the process state go; PlayerPrefs is read back from its file.
-            Quitting.QuitToMenu();
-            EngineHost.Reset();
-            Whitebox(out box);
+            // New Game, then play: items, coins, a form locked, another taken and favourited, a mission started.
+            LoadSlotReceiver.useSlot = false;
+            SceneManager.LoadScene("Game");
+            EngineHost.Frames(3);
+            var transformation = Object.FindObjectOfType<Actor_Transformation>();
+            Inventory.AddItem(potion, 3);
+            Coins.AddCoins(25);
+            transformation.LockAlien(aliens[2]);
+            transformation.AssignFavorite(aliens[1], Actor_Transformation.FavoriteDirection.Right);
+            transformation.TransformActor(aliens[1].transformationPrefab, false);
+            Missions.StartMission(mission);
+            GetBox().SetActive(true);
+            Saving.SaveActiveSlot();
+            Assert.True(Platform.serialization.ChunkExists(LoadSlotReceiver.chunkName));
+
+            // Quit to menu as the pause menu raises it: the static state goes with the scene.
+            new GameEventTrigger { gameEventData = GlobalReferences.instance.quitToMenuEvent }.Trigger(true);
+            SceneManager.LoadScene("MainMenu");
+            EngineHost.Frames(2);
+            Assert.Empty(Inventory.inventoryItems);
+            Assert.Equal(0, Coins.coins);
+            Assert.Empty(Missions.missionLog);
+
+            // Continue, as MainMenu's load choice sets it.
             LoadSlotReceiver.useSlot = true;
             LoadSlotReceiver.loadFromSlot = true;
-            new GameObject("Game").AddComponent<LoadSlotReceiver>();
-            EngineHost.Frames(2);
+            SceneManager.LoadScene("Game");
+            EngineHost.Frames(3);
 
-            Assert.True(box.activeSelf);
+            transformation = Object.FindObjectOfType<Actor_Transformation>();
+            Assert.Equal(3, Inventory.ItemCount(potion));
+            Assert.Equal(25, Coins.coins);
+            Assert.Same(aliens[1], transformation.currentTransformation.alienData);
+            Assert.Same(aliens[1], transformation.rightFavorite);
+            Assert.False(Actor_Transformation.aliensUnlocked[aliens[2]]);
+            Assert.Equal(Missions.MissionState.InProgress, Missions.GetMissionLogEntry(mission).missionState);
+            Assert.NotNull(Missions.GetMissionLogEntry(mission).missionInstance);
+            Assert.True(GetBox().activeSelf);
+            Assert.True(Actor_Saving.hasLoadedSaveData);
             Assert.False(LoadSlotReceiver.loadFromSlot);
+            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
