@@ -88,8 +88,9 @@ namespace PRIDETIX.Tests
 
             Press(KeyCode.Return);
             EngineHost.Seconds(1.5f);
-            Assert.True(LoadSlotReceiver.loadFromSlot);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.False(LoadSlotReceiver.loadFromSlot);
+            Assert.True(PRIDETIX.Common.Platform.Platform.serialization.ChunkExists(LoadSlotReceiver.chunkName));
         }
 
         [Fact]
