@@ -4,7 +4,7 @@ using PRIDETIX.Common.GameEvents;
 using PRIDETIX.OpenWorld.RegionLoading;
 using UnityEngine;
 
-namespace PRIDETIX.Tests
+namespace Example
 {
     /// <summary>
     /// Builds the objects of the game's scenes as their prefabs hold them: the player (behaviours, character
@@ -83,6 +83,7 @@ namespace PRIDETIX.Tests
                 Set(lodEffect, texture, new RenderTexture(16, 16, 16));
             Set(lodEffect, "_lodCamera", lodCamera);
             Set(lodEffect, "_gameCamera", gameCamera);
+            Set(lodEffect, "_ppLayer", holder.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>());
             GameObject regionAgent = Child(holder, "RegionAgent", Vector3.zero);
             regionAgent.AddComponent<RegionAgent>();
             Set(camera2, "_cameraHolder", holder.transform);
