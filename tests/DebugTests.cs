@@ -1,3 +1,4 @@
+using Example;
 using UnityEngine;
 using Xunit;
 using static PRIDETIX.Tests.MenuTests;

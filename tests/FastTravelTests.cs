@@ -1,3 +1,4 @@
+using Example;
 using System.Collections.Generic;
 using PRIDETIX.Common.Utility;
 using UnityEngine.SceneManagement;

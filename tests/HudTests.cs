@@ -1,3 +1,4 @@
+using Example;
 using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Input;

@@ -1,3 +1,4 @@
+using Example;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
