@@ -34,70 +34,6 @@ namespace PRIDETIX.Tests
             return row;
         }
 
-        private static GameObject Ui(string name, Transform parent = null)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            if (parent != null) go.transform.SetParent(parent);
-            return go;
-        }
-
-        /// <summary>The GameMenu scene as it is built: a canvas, three pages side by side and their headers.</summary>
-        private static List<RectTransform> BuildGameMenuScene(List<OptionsElement> optionRows = null)
-        {
-            GameObject root = Ui("GameMenu");
-            root.SetActive(false);
-            var canvasRect = (RectTransform)root.transform;
-            canvasRect.sizeDelta = new Vector2(1920, 1080);
-            GameMenu menu = root.AddComponent<GameMenu>();
-            var pages = new List<GameMenuPage>();
-            var pageRects = new List<RectTransform>();
-            var headers = new List<RectTransform>();
-            var headerTexts = new List<TextMeshProUGUI>();
-            for (int i = 0; i < 3; i++)
-            {
-                GameObject page = Ui("Page" + i, root.transform);
-                GameMenuPage gameMenuPage = (i == 2 && optionRows != null) ? OptionsPage(page, root, optionRows) : page.AddComponent<GameMenuPage>();
-                Set(gameMenuPage, "_pageParent", page.transform);
-                pages.Add(gameMenuPage);
-                pageRects.Add((RectTransform)page.transform);
-                GameObject header = Ui("Header" + i, root.transform);
-                headers.Add((RectTransform)header.transform);
-                headerTexts.Add(header.AddComponent<TextMeshProUGUI>());
-            }
-            Set(menu, "_canvas", root.AddComponent<Canvas>());
-            Set(menu, "_canvasTransform", canvasRect);
-            Set(menu, "_gameMenuPages", pages);
-            Set(menu, "_headerTransforms", headers);
-            Set(menu, "_headerSelectionTransform", Ui("Selection", root.transform).transform);
-            Set(menu, "_headerTexts", headerTexts);
-            Set(menu, "_resumeEvent", ScriptableObject.CreateInstance<GameEventData>());
-            Set(menu, "_tabFmodEvent", root.AddComponent<StudioEventEmitter>());
-            Set(menu, "_backFmodEvent", root.AddComponent<StudioEventEmitter>());
-            Set(menu, "_tutorialRoot", Ui("Tutorial", root.transform));
-            Set(menu, "_pagesScaler", root.AddComponent<CanvasScaler>());
-            Set(menu, "_headerScaler", root.AddComponent<CanvasScaler>());
-            GameObject background = Ui("Background", root.transform);
-            Set(menu, "_bgCanvas", background.AddComponent<Canvas>());
-            root.SetActive(true);
-            return pageRects;
-        }
-
-        /// <summary>The options page: seven subpages, the first holding the given rows.</summary>
-        private static GameMenuPage OptionsPage(GameObject page, GameObject root, List<OptionsElement> rows)
-        {
-            GameMenu_Options options = page.AddComponent<GameMenu_Options>();
-            var subpages = new List<GameMenu_Options.Subpage>();
-            for (int i = 0; i < 7; i++)
-            {
-                subpages.Add(new GameMenu_Options.Subpage { parentObject = Ui("Subpage" + i, page.transform), optionsElements = i == 0 ? rows : new List<OptionsElement>() });
-            }
-            Set(options, "_subpages", subpages);
-            Set(options, "_multiplayerElement", Ui("Multiplayer", root.transform));
-            Set(options, "_controlIconsToDisable", new GameObject[0]);
-            foreach (OptionsElement row in rows) row.transform.SetParent(subpages[0].parentObject.transform);
-            return options;
-        }
-
         private static GameMenuReceiver MenuReceiver(GameEventData openMenu)
         {
             GameObject receiver = Inactive("GameMenuReceiver", typeof(GameMenuReceiver));
@@ -115,8 +51,8 @@ namespace PRIDETIX.Tests
             HUD hud = HudTests.Hud<HUD_Coins>(out _, c =>
             {
                 Set(c, "_coinText", coinText);
-                Set(c, "_coinBox", Ui("CoinBox").transform);
-                Set(c, "_saveIcon", Ui("SaveIcon").transform);
+                Set(c, "_coinBox", Scenes.Ui("CoinBox").transform);
+                Set(c, "_saveIcon", Scenes.Ui("SaveIcon").transform);
                 Set(c, "_motionCurve", AnimationCurve.Linear(0, 0, 1, 1));
             });
             Cheats.onePunchManMode = false;
@@ -129,7 +65,7 @@ namespace PRIDETIX.Tests
                 Set(row, "_hoverObject", new GameObject("Hover"));
                 row.gameObject.SetActive(true);
             }
-            EngineHost.RegisterScene("GameMenu", () => BuildGameMenuScene(new List<OptionsElement> { godRow, cashRow }));
+            EngineHost.RegisterScene("GameMenu", () => Scenes.GameMenuScene(new List<OptionsElement> { godRow, cashRow }));
             var openMenu = ScriptableObject.CreateInstance<GameEventData>();
             MenuReceiver(openMenu);
             int coinsBefore = Coins.coins;
@@ -166,7 +102,7 @@ namespace PRIDETIX.Tests
         {
             EngineHost.Boot(typeof(GameMenu).Assembly, null);
             List<RectTransform> pages = null;
-            EngineHost.RegisterScene("GameMenu", () => pages = BuildGameMenuScene());
+            EngineHost.RegisterScene("GameMenu", () => pages = Scenes.GameMenuScene());
             var openMenu = ScriptableObject.CreateInstance<GameEventData>();
             MenuReceiver(openMenu);
             GameObject pause = Inactive("Pause", typeof(PauseReceiver));
