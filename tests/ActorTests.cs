@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -161,16 +161,6 @@ namespace PRIDETIX.Tests
 
             rail.Destroy();
             Assert.False(group.GravityFrozen());
-        }
-
-        internal static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name + "." + field);
         }
     }
 }

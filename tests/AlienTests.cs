@@ -4,6 +4,7 @@ using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -133,8 +134,6 @@ namespace PRIDETIX.Tests
             Input.SetKey(key, false);
             EngineHost.Frame();
         }
-
-        private static void Set(object target, string field, object value) { PlayerBuilder.Set(target, field, value); }
 
         [Fact]
         public void Job09_TheWheelPicksAnUnlockedEnabledFormWhoseBehavioursReplaceTheOldAndRefusesALockedOne()

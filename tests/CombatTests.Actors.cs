@@ -2,6 +2,7 @@ using Example;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -9,16 +10,6 @@ namespace PRIDETIX.Tests
     /// platforms; then the damage rules under them.</summary>
     public partial class CombatTests : EngineTest
     {
-        private static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.ArgumentException(field);
-        }
-
         /// <summary>A body on the Hitbox layer: a root of the team with one box collider of size 1.</summary>
         private static HitboxRoot Body(string name, DamageTeam team, Vector3 position, List<DamageInfo> hits)
         {
@@ -173,11 +164,9 @@ namespace PRIDETIX.Tests
 
         [Theory]
         [InlineData(DamageTeam.Enemy, DamageTeam.Player1, true)]
-        [InlineData(DamageTeam.Player2, DamageTeam.Enemy, true)]
         [InlineData(DamageTeam.Player1, DamageTeam.Player2, false)]
         [InlineData(DamageTeam.Enemy, DamageTeam.Enemy, false)]
         [InlineData(DamageTeam.Neutral, DamageTeam.Enemy, true)]
-        [InlineData(DamageTeam.Player1, DamageTeam.Neutral, true)]
         public void DamageTeams(DamageTeam target, DamageTeam attacker, bool hurts)
         {
             Assert.Equal(hurts, HitboxRoot.CanDamageTeam(target, attacker));

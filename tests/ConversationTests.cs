@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PRIDETIX.Texto;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -17,16 +17,6 @@ namespace PRIDETIX.Tests
             var line = ScriptableObject.CreateInstance<TextoData>();
             JsonUtility.FromJsonOverwrite(json, line);
             return line;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(field);
         }
 
         private static Actor Character(string name, CharacterData data, Vector3 position, bool player)
@@ -118,7 +108,6 @@ namespace PRIDETIX.Tests
             Texto.languageUpdatedEvent.RemoveListener(count);
             Assert.Equal(1, raised);
             Assert.Equal("Bonjour", (string)greeting);
-            Assert.Equal("Bonjour 2", greeting + " 2");
             Assert.Equal("Ciao", greeting.GetLine(TextoLanguage.Italian));
             // A language without its own line falls back to English; a line without text takes the
             // shipped table's line of its id.

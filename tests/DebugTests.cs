@@ -1,7 +1,7 @@
 using Example;
 using UnityEngine;
 using Xunit;
-using static PRIDETIX.Tests.MenuTests;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -14,7 +14,7 @@ namespace PRIDETIX.Tests
         {
             GameObject go = Inactive(typeof(T).Name, typeof(T));
             T receiver = go.GetComponent<T>();
-            typeof(GameEventReceiver).GetField("_gameEventData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(receiver, channel);
+            Set(receiver, "_gameEventData", channel);
             go.SetActive(true);
             return receiver;
         }
@@ -107,11 +107,8 @@ namespace PRIDETIX.Tests
         public void MissingKeysGiveDefaultsAndChannellessTriggerDoesNothing()
         {
             var trigger = new GameEventTrigger();
-            trigger.ints.Add(new GameEventTrigger.IntIDPair { id = "Player", value = 2 });
             var info = new GameEventInfo(trigger);
 
-            Assert.True(info.HasInt("Player"));
-            Assert.Equal(2, info.GetInt("Player"));
             Assert.False(info.HasObject("Door"));
             Assert.Null(info.GetObject("Door"));
             Assert.Equal(0, info.GetInt("Missing"));

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static PRIDETIX.Tests.MenuTests;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {

@@ -3,6 +3,7 @@ using System.Reflection;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -13,13 +14,6 @@ namespace PRIDETIX.Tests
         {
             EngineHost.Boot(typeof(Inventory).Assembly, null);
             Quitting.QuitToMenu();
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            System.Type type = target.GetType();
-            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) == null) type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         private static ItemData Item(int cost = 0)
@@ -192,13 +186,14 @@ namespace PRIDETIX.Tests
             var list = new GameObject("List", typeof(RectTransform));
             new GameObject("Icon", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(list.transform);
             Set(trinkets, "_list", list.GetComponent<RectTransform>());
-            Set(trinkets, "_completion", new GameObject("Completion").AddComponent<TMPro.TextMeshProUGUI>());
+            var completion = new GameObject("Completion").AddComponent<TMPro.TextMeshProUGUI>();
+            Set(trinkets, "_completion", completion);
             Set(trinkets, "_offOnSprites", new[] { new Sprite(), new Sprite() });
             Set(zone, "_trinkets", trinkets);
             Set(zone, "_currentZone", MissionData.MissionZone.Forest);
             typeof(GameMenu_StatZone).GetMethod("PopulateTrinkets", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(zone, null);
 
-            Assert.Equal("1/1", ((TMPro.TextMeshProUGUI)typeof(GameMenu_StatsElement).GetField("_completion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trinkets)).text);
+            Assert.Equal("1/1", completion.text);
         }
     }
 }

@@ -1,7 +1,6 @@
 using Example;
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using FMODUnity;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Input;
@@ -10,22 +9,13 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
     /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (god mode, cash now): the menu scene, its pages and rows.</summary>
     public class MenuTests : EngineTest
     {
-        internal static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new ArgumentException(field);
-        }
-
         private static T Row<T>(string id) where T : OptionsElement
         {
             GameObject go = Inactive(typeof(T).Name, typeof(T));

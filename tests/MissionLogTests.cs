@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -170,11 +171,11 @@ namespace PRIDETIX.Tests
             var check = new GameObject("Check");
             var text = new GameObject("Text", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
             HUD_MissionObjectives objectives = box.GetComponent<HUD_MissionObjectives>();
-            MissionTests.Set(objectives, "_objectiveObjects", new List<GameObject> { row });
-            MissionTests.Set(objectives, "_checkObjects", new List<GameObject> { check });
-            MissionTests.Set(objectives, "_objectiveTexts", new List<TMPro.TextMeshProUGUI> { text });
-            MissionTests.Set(objectives, "_headerCG", new GameObject("Header", typeof(CanvasGroup)).GetComponent<CanvasGroup>());
-            MissionTests.Set(objectives, "_headerNewCG", new GameObject("HeaderNew", typeof(CanvasGroup)).GetComponent<CanvasGroup>());
+            Set(objectives, "_objectiveObjects", new List<GameObject> { row });
+            Set(objectives, "_checkObjects", new List<GameObject> { check });
+            Set(objectives, "_objectiveTexts", new List<TMPro.TextMeshProUGUI> { text });
+            Set(objectives, "_headerCG", new GameObject("Header", typeof(CanvasGroup)).GetComponent<CanvasGroup>());
+            Set(objectives, "_headerNewCG", new GameObject("HeaderNew", typeof(CanvasGroup)).GetComponent<CanvasGroup>());
             hud.GetComponent<HUD>().Initialize(player);
 
             Missions.StartMission(main);

@@ -1,25 +1,15 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PRIDETIX.Common.GameEvents;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
     /// <summary>Job 20, the parts that run without the mission log: checkpoint races and the mission timer.</summary>
     public class MissionTests : EngineTest
     {
-        internal static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(field);
-        }
-
         /// <summary>A trigger on a fresh channel, and a counter of its raises.</summary>
         internal static GameEventTrigger Counted(List<GameEventInfo> raised)
         {

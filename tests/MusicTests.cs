@@ -1,12 +1,12 @@
 using Example;
 using System.Collections.Generic;
-using System.Reflection;
 using FMODUnity;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -29,15 +29,6 @@ namespace PRIDETIX.Tests
             Music.EndGameMusic();
             CustomValues.ClearAllValues();
             base.Dispose();
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
         }
 
         private static T With<T>(string field, object value) where T : MonoBehaviour
@@ -136,7 +127,7 @@ namespace PRIDETIX.Tests
 
             GameObject go = Inactive("Ambience", typeof(StudioEventEmitter), typeof(FMOD_EventInstance));
             go.GetComponent<StudioEventEmitter>().Event = "event:/Ambience/Wind";
-            typeof(FMOD_EventInstance).GetField("_fmodEvent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(go.GetComponent<FMOD_EventInstance>(), go.GetComponent<StudioEventEmitter>());
+            Set(go.GetComponent<FMOD_EventInstance>(), "_fmodEvent", go.GetComponent<StudioEventEmitter>());
             go.SetActive(true);
             EngineHost.Frames(3);
 

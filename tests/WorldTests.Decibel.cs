@@ -6,6 +6,7 @@ using PRIDETIX.Common.Utility;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
@@ -29,7 +30,7 @@ namespace PRIDETIX.Tests
             var scenes = new List<string>();
             GlobalReferences.instance.changeSceneEvent.AddListener(info => scenes.Add(info.GetString("SceneName")));
             var prefab = Inactive("PuzzlePrefab", typeof(DecibelPuzzle));
-            WorldTests.Set(prefab.GetComponent<DecibelPuzzle>(), "_bpm", 120f);
+            Set(prefab.GetComponent<DecibelPuzzle>(), "_bpm", 120f);
             var start = ScriptableObject.CreateInstance<PositionData>();
             var door = Make<DecibelDoor>("Door", null, ("_uniqueID", "forest.1"), ("_zone", MissionData.MissionZone.Forest),
                 ("_puzzlePrefab", prefab), ("_puzzleStartPosition", start));

@@ -1,26 +1,16 @@
 using Example;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 using Xunit;
+using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
     /// <summary>Jobs 28 and 30: world event receivers, and the minigames and encounters built from the game's classes.</summary>
     public partial class WorldTests : EngineTest
     {
-        internal static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name, field);
-        }
-
         internal static T Make<T>(string name, GameEventData channel, params (string field, object value)[] fields) where T : MonoBehaviour
         {
             GameObject go = Inactive(name, typeof(T));
