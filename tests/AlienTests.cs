@@ -40,14 +40,7 @@ namespace PRIDETIX.Tests
             PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
             GameObject go = PlayerBuilder.Player("Player", Vector3.zero);
             go.AddComponent<Actor_ButtonPrompt>();
-            var transformation = go.AddComponent<Actor_Transformation>();
-            Set(transformation, "_benAlien", aliens[0]);
-            Set(transformation, "_aliens", new List<AlienData>(aliens));
-            Set(transformation, "_transformParticles", new GameObject("Particles"));
-            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
-            {
-                Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
-            }
+            AddTransformation(go, aliens);
             go.SetActive(true);
             EngineHost.Seconds(0.5f);
             return go;

@@ -8,14 +8,6 @@ namespace PRIDETIX.Tests
     /// <summary>Job 34: debug fly, and the trailer camera tools that the camera-mode row spawns.</summary>
     public class DebugTests : EngineTest
     {
-        private static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineHost.Frame();
-            Input.SetKey(key, false);
-            EngineHost.Frames(2);
-        }
-
         [Fact]
         public void DebugFlyRisesOnJumpAndExitFallsBack()
         {

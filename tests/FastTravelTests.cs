@@ -27,14 +27,6 @@ namespace PRIDETIX.Tests
             return pin;
         }
 
-        private static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineHost.Frame();
-            Input.SetKey(key, false);
-            EngineHost.Frames(2);
-        }
-
         [Fact]
         public void ConfirmingAnUnlockedPinMovesThePlayerThere()
         {

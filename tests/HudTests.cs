@@ -82,12 +82,7 @@ namespace PRIDETIX.Tests
             GameObject form = new GameObject("Form");
             form.AddComponent<Transformation>().alienData = alien;
             alien.transformationPrefab = form;
-            var transformation = player.AddComponent<Actor_Transformation>();
-            Set(transformation, "_benAlien", alien);
-            Set(transformation, "_aliens", new List<AlienData> { alien });
-            Set(transformation, "_transformParticles", new GameObject("Particles"));
-            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
-                Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
+            AddTransformation(player, alien);
             Actor_HealthAndDeath health = AddHealth(player);
             player.SetActive(true);
 

@@ -79,14 +79,6 @@ namespace PRIDETIX.Tests
             Cheats.onePunchManMode = false;
         }
 
-        private static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineHost.Frame();
-            Input.SetKey(key, false);
-            EngineHost.Frames(2);
-        }
-
         [Fact]
         public void PauseInputOpensTheMenuPagesSlideAndBackResumes()
         {

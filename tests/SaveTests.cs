@@ -69,14 +69,7 @@ namespace PRIDETIX.Tests
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
-            var transformation = player.AddComponent<Actor_Transformation>();
-            PlayerBuilder.Set(transformation, "_benAlien", aliens[0]);
-            PlayerBuilder.Set(transformation, "_aliens", new List<AlienData>(aliens));
-            PlayerBuilder.Set(transformation, "_transformParticles", new GameObject("Particles"));
-            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
-            {
-                PlayerBuilder.Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
-            }
+            AddTransformation(player, aliens);
             PlayerBuilder.Set(player.AddComponent<Actor_Saving>(), "_fileID", "region");
             player.SetActive(true);
             Whitebox(out _);

@@ -40,14 +40,6 @@ namespace PRIDETIX.Tests
             Assert.Empty(EngineHost.exceptions);
         }
 
-        private static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineHost.Frame();
-            Input.SetKey(key, false);
-            EngineHost.Frames(2);
-        }
-
         private static bool Selected(string entry) { return GameObject.Find(entry + "Selector") != null; }
 
         [Fact]

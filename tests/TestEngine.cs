@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 
 namespace PRIDETIX.Tests
@@ -26,6 +28,27 @@ namespace PRIDETIX.Tests
             go.SetActive(false);
             foreach (Type t in components) go.AddComponent(t);
             return go;
+        }
+
+        /// <summary>Holds the key for one frame, then lets two frames pass.</summary>
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineHost.Frame();
+            Input.SetKey(key, false);
+            EngineHost.Frames(2);
+        }
+
+        /// <summary>An Actor_Transformation on the player: the first alien is Ben's, each of its events its own channel.</summary>
+        protected static Actor_Transformation AddTransformation(GameObject player, params AlienData[] aliens)
+        {
+            var transformation = player.AddComponent<Actor_Transformation>();
+            Example.PlayerBuilder.Set(transformation, "_benAlien", aliens[0]);
+            Example.PlayerBuilder.Set(transformation, "_aliens", new List<AlienData>(aliens));
+            Example.PlayerBuilder.Set(transformation, "_transformParticles", new GameObject("Particles"));
+            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
+                Example.PlayerBuilder.Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
+            return transformation;
         }
     }
 }
