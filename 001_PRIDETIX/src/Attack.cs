@@ -18,7 +18,6 @@ public class Attack : MonoBehaviour
     public bool attackFinished { get; private set; }
     public bool playing { get; private set; }
     public float comboStartTime => _comboStartTime;
-    public float length => _length;
     public AnimationClip characterAnimation => _characterAnimation;
     public List<AttackAction> attackActions { get; private set; } = new List<AttackAction>();
 

@@ -12,5 +12,4 @@ public class MapMarker
     public Sprite sprite;
     public float spriteSize = 25f;
     public bool useRotation;
-    public float rotation;
 }

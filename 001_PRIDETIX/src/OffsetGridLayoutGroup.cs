@@ -8,7 +8,5 @@ namespace UnityEngine.UI
     public class OffsetGridLayoutGroup : GridLayoutGroup
     {
         [SerializeField] private Vector2 _rowOffset;
-
-        public Vector2 rowOffset { get { return _rowOffset; } set { _rowOffset = value; } }
     }
 }

@@ -14,11 +14,6 @@ public static class PCInput
     public static PCInputMode currentPCInputMode { get; private set; } = PCInputMode.Keyboard1P;
     public static SecureEvent inputChangedEvent { get; private set; } = new SecureEvent();
 
-    public static bool twoPlayer
-    {
-        get { return currentPCInputMode == PCInputMode.Keyboard2P || currentPCInputMode == PCInputMode.Controller2P; }
-    }
-
     public static void SetPCInputMode(PCInputMode mode)
     {
         if (mode == currentPCInputMode)

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 
-public class RecordDataEvent : SecureEvent<RecordData>
-{
-}
-
 /// <summary>
 /// Static list of the records the player owns, each at most once, persisted through its own save
 /// chunk.
@@ -17,7 +13,7 @@ public static class Records
 
     public static List<RecordData> ownedRecords { get; private set; } = new List<RecordData>();
 
-    public static RecordDataEvent recordCollectedEvent { get; private set; } = new RecordDataEvent();
+    public static SecureEvent<RecordData> recordCollectedEvent { get; private set; } = new SecureEvent<RecordData>();
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSplashScreen)]
     private static void Initialize()

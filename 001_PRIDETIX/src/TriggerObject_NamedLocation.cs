@@ -16,7 +16,6 @@ public class TriggerObject_NamedLocation : TriggerObject
 
     public TextoData locationName { get { return _locationName; } }
     public Sprite icon { get { return _icon; } }
-    public MissionData.MissionZone zone { get { return _zone; } }
 
     public override bool CanTrigger(Actor actor)
     {

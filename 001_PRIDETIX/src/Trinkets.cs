@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using PRIDETIX.Common.Utility;
 using UnityEngine;
 
-public class TrinketDataEvent : SecureEvent<TrinketData>
-{
-}
-
 /// <summary>
 /// Static list of the trinkets the player owns, each at most once, persisted through its own save
 /// chunk.
@@ -17,7 +13,7 @@ public static class Trinkets
 
     public static List<TrinketData> ownedTrinkets { get; private set; } = new List<TrinketData>();
 
-    public static TrinketDataEvent trinketCollectedEvent { get; private set; } = new TrinketDataEvent();
+    public static SecureEvent<TrinketData> trinketCollectedEvent { get; private set; } = new SecureEvent<TrinketData>();
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSplashScreen)]
     private static void Initialize()

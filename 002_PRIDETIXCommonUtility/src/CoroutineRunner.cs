@@ -38,13 +38,5 @@ namespace PRIDETIX.Common.Utility
 				((MonoBehaviour)_runner).StopCoroutine(routine);
 			}
 		}
-
-		public new static void StopCoroutine(Coroutine routine)
-		{
-			if (_runner != null && routine != null)
-			{
-				((MonoBehaviour)_runner).StopCoroutine(routine);
-			}
-		}
 	}
 }

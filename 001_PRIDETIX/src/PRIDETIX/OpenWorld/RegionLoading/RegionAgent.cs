@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace PRIDETIX.OpenWorld.RegionLoading
@@ -9,11 +8,7 @@ namespace PRIDETIX.OpenWorld.RegionLoading
     /// </summary>
     public class RegionAgent : MonoBehaviour
     {
-        public static List<RegionAgent> activeAgents { get; private set; } = new List<RegionAgent>();
-
         [SerializeField] private float _radius = 100f;
-
-        public float radius { get { return _radius; } }
 
         /// <summary>
         /// The radius never goes below zero.
@@ -21,22 +16,6 @@ namespace PRIDETIX.OpenWorld.RegionLoading
         public void AdjustRadius(float amount)
         {
             _radius = Mathf.Max(0f, _radius + amount);
-        }
-
-        public bool Covers(Vector3 position)
-        {
-            return Vector3.Distance(transform.position, position) <= _radius;
-        }
-
-        private void OnEnable()
-        {
-            if (!activeAgents.Contains(this))
-                activeAgents.Add(this);
-        }
-
-        private void OnDisable()
-        {
-            activeAgents.Remove(this);
         }
     }
 }
