@@ -1,12 +1,9 @@
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// A grid layout whose rows can be shifted sideways by a fixed offset each.
+    /// The menus' grid layout: a GridLayoutGroup whose padding, spacing and cell size the menus set.
     /// </summary>
     public class OffsetGridLayoutGroup : GridLayoutGroup
     {
-        [SerializeField] private Vector2 _rowOffset;
     }
 }
