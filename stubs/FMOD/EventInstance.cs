@@ -88,18 +88,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume)
-        {
-            volume = isValid() ? state.volume : 0f;
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            attributes = isValid() ? state.attributes : default(ATTRIBUTES_3D);
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
         public RESULT getDescription(out EventDescription description)
         {
             description = new EventDescription(isValid() ? state.path : null);

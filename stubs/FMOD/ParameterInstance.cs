@@ -26,11 +26,5 @@ namespace FMOD.Studio
             FMODUnity.RuntimeManager.parameterChanges.Add(new FMODUnity.RuntimeManager.ParameterChange(_event.state.path, _name, value));
             return RESULT.OK;
         }
-
-        public RESULT getValue(out float value)
-        {
-            value = isValid() ? _event.state.parameters[_name] : 0f;
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
     }
 }

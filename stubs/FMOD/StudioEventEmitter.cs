@@ -97,11 +97,5 @@ namespace FMODUnity
                 parameter.setValue(value);
             }
         }
-
-        public bool IsPlaying()
-        {
-            _instance.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
-            return state != FMOD.Studio.PLAYBACK_STATE.STOPPED;
-        }
     }
 }

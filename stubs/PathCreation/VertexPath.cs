@@ -95,32 +95,6 @@ namespace PathCreation
             return Quaternion.LookRotation(GetDirectionAtDistance(dst, endOfPathInstruction), Vector3.up);
         }
 
-        /// <summary>Distance along the path of the path point nearest to the given world point.</summary>
-        public float GetClosestDistanceAlongPath(Vector3 worldPoint)
-        {
-            float bestSqr = float.MaxValue;
-            float bestDistance = 0f;
-            for (int i = 0; i < _points.Length - 1; i++)
-            {
-                Vector3 segment = _points[i + 1] - _points[i];
-                float segmentLength = cumulativeLengthAtEachVertex[i + 1] - cumulativeLengthAtEachVertex[i];
-                float fraction = segmentLength > 0f ? Mathf.Clamp01(Vector3.Dot(worldPoint - _points[i], segment) / (segmentLength * segmentLength)) : 0f;
-                float sqr = (_points[i] + segment * fraction - worldPoint).sqrMagnitude;
-                if (sqr < bestSqr)
-                {
-                    bestSqr = sqr;
-                    bestDistance = cumulativeLengthAtEachVertex[i] + segmentLength * fraction;
-                }
-            }
-
-            return bestDistance;
-        }
-
-        public Vector3 GetClosestPointOnPath(Vector3 worldPoint)
-        {
-            return GetPointAtDistance(GetClosestDistanceAlongPath(worldPoint), EndOfPathInstruction.Stop);
-        }
-
         /// <summary>
         /// Wraps t by the instruction, then finds the segment holding it: returns its first vertex and
         /// the fraction of the way to the next (0 when t falls on the vertex).

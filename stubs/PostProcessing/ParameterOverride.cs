@@ -19,13 +19,7 @@ namespace UnityEngine.Rendering.PostProcessing
         public T value;
 
         public ParameterOverride() : this(default(T), false) { }
-        public ParameterOverride(T value) : this(value, false) { }
         public ParameterOverride(T value, bool overrideState) { this.value = value; this.overrideState = overrideState; }
-
-        /// <summary>Sets the value and marks it overridden.</summary>
-        public void Override(T x) { overrideState = true; value = x; }
-
-        public static implicit operator T(ParameterOverride<T> prop) { return prop.value; }
     }
 
     [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }

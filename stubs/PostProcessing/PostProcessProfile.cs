@@ -9,7 +9,6 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public List<PostProcessEffectSettings> settings = new List<PostProcessEffectSettings>();
 
-        public bool HasSettings<T>() where T : PostProcessEffectSettings { return HasSettings(typeof(T)); }
         public bool HasSettings(Type type) { return settings.Exists(s => s != null && s.GetType() == type); }
 
         public T GetSetting<T>() where T : PostProcessEffectSettings

@@ -7,8 +7,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public sealed class PostProcessVolume : MonoBehaviour
     {
         public PostProcessProfile sharedProfile;
-        public bool isGlobal;
-        public float blendDistance;
         [Range(0f, 1f)] public float weight = 1f;
         public float priority;
 
@@ -32,8 +30,6 @@ namespace UnityEngine.Rendering.PostProcessing
             set { _internalProfile = value; }
         }
 
-        public bool HasInstantiatedProfile() { return _internalProfile != null; }
-
         private void OnEnable() { PostProcessManager.instance.volumes.Add(this); }
         private void OnDisable() { PostProcessManager.instance.volumes.Remove(this); }
     }
@@ -43,9 +39,7 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public enum Antialiasing { None, FastApproximateAntialiasing, SubpixelMorphologicalAntialiasing, TemporalAntialiasing }
 
-        public Transform volumeTrigger;
         public Antialiasing antialiasingMode = Antialiasing.None;
-        public bool stopNaNPropagation = true;
     }
 
     /// <summary>Keeps the enabled volumes.</summary>

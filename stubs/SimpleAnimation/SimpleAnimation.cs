@@ -34,16 +34,6 @@ public class SimpleAnimation : MonoBehaviour
         return true;
     }
 
-    public void Stop()
-    {
-        isPlaying = false;
-    }
-
-    public bool IsPlaying(string stateName)
-    {
-        return isPlaying && currentState == stateName;
-    }
-
     public void SetLoop(bool value)
     {
         loop = value;

@@ -4,8 +4,6 @@ namespace Steamworks
     /// <summary>Sent when the current user's stats and achievements have been received.</summary>
     public struct UserStatsReceived_t
     {
-        /// <summary>The game the stats are for; the stand-in has no app id, so 0.</summary>
-        public ulong m_nGameID;
         public EResult m_eResult;
     }
 

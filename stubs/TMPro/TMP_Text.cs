@@ -22,14 +22,8 @@ namespace TMPro
         public virtual Material fontSharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
         public virtual Material fontMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
         public TMP_SpriteAsset spriteAsset { get { return m_spriteAsset; } set { m_spriteAsset = value; } }
-        public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
         public VertexGradient colorGradient { get { return m_fontColorGradient; } set { m_fontColorGradient = value; } }
         public bool isRightToLeftText { get { return m_isRightToLeft; } set { m_isRightToLeft = value; } }
-        public int maxVisibleCharacters { get { return m_maxVisibleCharacters; } set { m_maxVisibleCharacters = value; } }
-        public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
-
-        /// <summary>Nothing is drawn, so there is no mesh to update.</summary>
-        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }
 
     /// <summary>TextMesh Pro text on a UI canvas.</summary>

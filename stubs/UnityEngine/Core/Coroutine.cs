@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool done;
         internal float startTime, startRealtime;
         internal int yieldFrame = -1, yieldPhase;
-        internal string methodName;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -75,7 +74,6 @@ namespace UnityEngine
         private bool _allowSceneActivation = true;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get { return _allowSceneActivation; } set { _allowSceneActivation = value; } }
         public event Action<AsyncOperation> completed
         {

@@ -1,4 +1,4 @@
-// The stand-in engine's own host API (no Unity counterpart): boot, frames and scene builders.
+// Stand-in engine host API (outside code: Unity engine; stand-in only, no Unity counterpart): boot, frames and scene builders.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return 0; } }
-        public static bool anyKey { get { return _held.Count > 0; } }
-        public static bool anyKeyDown { get { return _down.Count > 0; } }
 
         /// <summary>Stand-in only: presses or releases a key (mouse buttons are Mouse0..Mouse6).</summary>
         public static void SetKey(KeyCode key, bool held)
@@ -25,8 +23,6 @@ namespace UnityEngine
         }
         /// <summary>Stand-in only: sets a named axis ("Horizontal", "Mouse X"...).</summary>
         public static void SetAxis(string axisName, float value) { _axes[axisName] = value; }
-        /// <summary>Stand-in only: moves the mouse.</summary>
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 
         internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _axes.Clear(); mousePosition = Vector3.zero; }
         internal static void EndFrame() { _down.Clear(); _up.Clear(); }
@@ -35,8 +31,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         /// <summary>A set axis wins; else "Horizontal" and "Vertical" follow the keys of Unity's default input
         /// manager (A/D and the arrows, W/S and the arrows), unsmoothed.</summary>
         public static float GetAxis(string axisName)

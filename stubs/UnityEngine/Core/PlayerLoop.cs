@@ -188,12 +188,7 @@ namespace UnityEngine
         #endregion
 
         #region Invoke
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
-        {
-            _invokes.Add(new InvokeEntry { owner = mb, method = method, due = Time.time + time, repeat = repeat });
-        }
         internal static void CancelInvoke(MonoBehaviour mb, string method) { _invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return _invokes.Any(i => i.owner == (object)mb && (method == null || i.method == method)); }
         private static void RunInvokes()
         {
             foreach (InvokeEntry i in _invokes.ToArray())

@@ -24,10 +24,8 @@ namespace UnityEngine
         internal static void Unload() { _values = null; }
 
         public static void SetInt(string key, int value) { values[key] = JsonSerializer.SerializeToElement(value); }
-        public static void SetFloat(string key, float value) { values[key] = JsonSerializer.SerializeToElement(value); }
         public static void SetString(string key, string value) { values[key] = JsonSerializer.SerializeToElement(value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out JsonElement e) ? (e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetDouble().ToString(CultureInfo.InvariantCulture)) : defaultValue; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }

@@ -10,9 +10,6 @@ namespace UnityEngine
         public enum Edge { Left, Right, Top, Bottom }
         public enum Axis { Horizontal, Vertical }
 
-        public Vector2 anchorMin { get { return _anchorMin; } set { _anchorMin = value; } }
-        public Vector2 anchorMax { get { return _anchorMax; } set { _anchorMax = value; } }
-        public Vector2 pivot { get { return _pivot; } set { _pivot = value; } }
         public Vector2 sizeDelta { get { return _sizeDelta; } set { _sizeDelta = value; } }
         public Vector2 anchoredPosition { get { return _anchoredPosition; } set { _anchoredPosition = value; localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector3 anchoredPosition3D { get { return new Vector3(_anchoredPosition.x, _anchoredPosition.y, localPosition.z); } set { anchoredPosition = value; localPosition = value; } }
@@ -29,23 +26,5 @@ namespace UnityEngine
         {
             if (axis == Axis.Horizontal) _sizeDelta.x = size; else _sizeDelta.y = size;
         }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        }
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-        public void ForceUpdateRectTransforms() { }
     }
 }

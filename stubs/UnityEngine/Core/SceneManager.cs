@@ -22,12 +22,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return data?.name; } }
         public int handle { get { return data?.handle ?? 0; } }
-        public int buildIndex { get { return data?.buildIndex ?? -1; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
-        public int rootCount { get { return data?.roots.Count ?? 0; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.Where(Object.IsAlive).ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object other) { return other is Scene s && s.data == data; }
@@ -52,7 +47,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount { get { return _scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return buildOrder.Count; } }
 
         internal static Scene sceneForNewObjects { get { return new Scene(_loading ?? _active ?? (_active = NewScene("Untitled"))); } }
 
@@ -90,16 +84,11 @@ namespace UnityEngine.SceneManagement
             return true;
         }
         public static Scene GetSceneByName(string name) { return new Scene(_scenes.FirstOrDefault(s => s.name == name)); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(_scenes.FirstOrDefault(s => s.buildIndex == buildIndex)); }
         public static Scene GetSceneAt(int index) { return new Scene(_scenes[index]); }
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (go.transform.parent == null) Move(go, scene.data); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { _pending.Add(() => Load(sceneName, mode)); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(buildOrder[sceneBuildIndex], LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(buildOrder[sceneBuildIndex], mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(buildOrder[sceneBuildIndex], mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation { progress = 0.9f };
@@ -114,7 +103,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded) return null;
@@ -122,7 +110,6 @@ namespace UnityEngine.SceneManagement
             _pending.Add(() => { Unload(scene.data); op.Complete(); });
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) { return UnloadSceneAsync(scene); }
 
         /// <summary>Carries out the loads and unloads asked for since the last frame.</summary>
         internal static void RunPending()

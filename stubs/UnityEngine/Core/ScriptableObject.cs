@@ -19,15 +19,6 @@ namespace UnityEngine
             so.SendMessage("OnEnable");
             return so;
         }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(className);
-                if (t != null) return CreateInstance(t);
-            }
-            return null;
-        }
         internal void SendMessage(string method)
         {
             System.Reflection.MethodInfo m = MessageTable.FindMethod(GetType(), method);

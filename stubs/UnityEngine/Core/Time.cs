@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime { get { return _inFixedStep ? fixedDeltaTime : _deltaTime; } }
-        public static float smoothDeltaTime { get { return _deltaTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedUnscaledDeltaTime { get { return timeScale == 0f ? fixedDeltaTime : fixedDeltaTime / timeScale; } }
         public static float time { get { return _inFixedStep ? fixedTime : _time; } }
@@ -19,10 +18,8 @@ namespace UnityEngine
         public static float fixedTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return _time - levelLoadTime; } }
         internal static float levelLoadTime;
         public static int frameCount { get; private set; }
-        public static bool inFixedTimeStep { get { return _inFixedStep; } }
 
         internal static void Reset()
         {

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public int length { get { return keys == null ? 0 : keys.Length; } }
 
-        public Keyframe this[int index] { get { return keys[index]; } }
-
         private void SetKeys(Keyframe[] newKeys)
         {
             Keyframe[] copy = newKeys == null ? new Keyframe[0] : (Keyframe[])newKeys.Clone();
@@ -84,57 +82,6 @@ namespace UnityEngine
             float m0 = k0.outTangent * dt;
             float m1 = k1.inTangent * dt;
             return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * m0 + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * m1;
-        }
-
-        /// <summary>Adds a key with smooth tangents; -1 when a key already sits at that time.</summary>
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) { SmoothTangents(index, 0f); }
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            List<Keyframe> list = new List<Keyframe>(keys ?? new Keyframe[0]);
-            int index = 0;
-            while (index < list.Count && list[index].time < key.time) { index++; }
-            if (index < list.Count && list[index].time == key.time) { return -1; }
-            list.Insert(index, key);
-            keys = list.ToArray();
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            int newIndex = AddKey(key);
-            return newIndex;
-        }
-
-        public void RemoveKey(int index)
-        {
-            List<Keyframe> list = new List<Keyframe>(keys);
-            list.RemoveAt(index);
-            keys = list.ToArray();
-        }
-
-        public void ClearKeys() { keys = new Keyframe[0]; }
-
-        /// <summary>Sets the key's tangents to the slope between its neighbours, flattened by weight 0..1.</summary>
-        public void SmoothTangents(int index, float weight)
-        {
-            Keyframe[] k = keys;
-            if (index < 0 || index >= k.Length) { return; }
-            float slope = 0f;
-            if (index > 0 && index < k.Length - 1)
-            {
-                float dt = k[index + 1].time - k[index - 1].time;
-                slope = dt > 0f ? (k[index + 1].value - k[index - 1].value) / dt : 0f;
-            }
-            slope *= 1f - weight;
-            k[index].inTangent = slope;
-            k[index].outTangent = slope;
         }
 
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)

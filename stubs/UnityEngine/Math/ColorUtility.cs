@@ -39,56 +39,5 @@ namespace UnityEngine
             Color32 c = color;
             return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
         }
-
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + c.a.ToString("X2");
-        }
-
-        /// <summary>Reads #RGB, #RGBA, #RRGGBB, #RRGGBBAA or a colour name such as "red".</summary>
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = new Color(0f, 0f, 0f, 1f);
-            if (string.IsNullOrEmpty(htmlString)) { return false; }
-            if (htmlString[0] != '#')
-            {
-                if (Named.TryGetValue(htmlString.ToLowerInvariant(), out Color32 named))
-                {
-                    color = named;
-                    return true;
-                }
-                return false;
-            }
-            string hex = htmlString.Substring(1);
-            if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint value)) { return false; }
-            byte r, g, b, a = 255;
-            switch (hex.Length)
-            {
-                case 3:
-                case 4:
-                    int shift = hex.Length == 4 ? 4 : 0;
-                    if (hex.Length == 4) { a = (byte)((value & 0xF) * 17); }
-                    r = (byte)(((value >> (8 + shift)) & 0xF) * 17);
-                    g = (byte)(((value >> (4 + shift)) & 0xF) * 17);
-                    b = (byte)(((value >> shift) & 0xF) * 17);
-                    break;
-                case 6:
-                    r = (byte)(value >> 16);
-                    g = (byte)(value >> 8);
-                    b = (byte)value;
-                    break;
-                case 8:
-                    r = (byte)(value >> 24);
-                    g = (byte)(value >> 16);
-                    b = (byte)(value >> 8);
-                    a = (byte)value;
-                    break;
-                default:
-                    return false;
-            }
-            color = new Color32(r, g, b, a);
-            return true;
-        }
     }
 }

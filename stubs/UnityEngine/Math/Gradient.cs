@@ -11,16 +11,6 @@ namespace UnityEngine
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         public GradientMode mode = GradientMode.Blend;
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            GradientColorKey[] colors = (GradientColorKey[])colorKeys.Clone();
-            GradientAlphaKey[] alphas = (GradientAlphaKey[])alphaKeys.Clone();
-            Array.Sort(colors, (a, b) => a.time.CompareTo(b.time));
-            Array.Sort(alphas, (a, b) => a.time.CompareTo(b.time));
-            this.colorKeys = colors;
-            this.alphaKeys = alphas;
-        }
-
         public Color Evaluate(float time)
         {
             time = Mathf.Clamp01(time);

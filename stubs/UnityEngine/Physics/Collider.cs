@@ -17,7 +17,6 @@ namespace UnityEngine
 
         /// <summary>The nearest point of the collider's box; the point itself when inside.</summary>
         public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
         /// <summary>The world box of a local box (centre, size) under the transform: position, rotation and lossy scale.</summary>
         internal Bounds BoxToWorld(Vector3 localCenter, Vector3 localSize)

@@ -7,8 +7,5 @@ namespace UnityEngine
         public Collision(Collider other) { collider = other; }
 
         public Collider collider { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 }

@@ -10,8 +10,5 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
         public float moveLength { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 }

@@ -6,9 +6,5 @@ namespace UnityEngine
     {
         [SerializeField] private float _length;
         [SerializeField] private float _frameRate = 30f;
-
-        public float length { get { return _length; } set { _length = value; } }
-        public float frameRate { get { return _frameRate; } set { _frameRate = value; } }
-        public bool isLooping { get; set; }
     }
 }

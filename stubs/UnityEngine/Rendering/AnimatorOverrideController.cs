@@ -7,10 +7,7 @@ namespace UnityEngine
         private ValueTable<AnimationClip> _overrides = new ValueTable<AnimationClip>();
 
         public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimationClip this[string name] { get { return _overrides.Get(name); } set { _overrides[name] = value; } }
-        public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
     }
 }

@@ -4,8 +4,6 @@ namespace UnityEngine
     /// <summary>A rig description asset.</summary>
     public class Avatar : Object
     {
-        public bool isHuman { get; set; }
-        public bool isValid { get { return true; } }
     }
 
     public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head, LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand }

@@ -4,8 +4,6 @@ namespace UnityEngine
     /// <summary>Low-level drawing; a no-op here.</summary>
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 }

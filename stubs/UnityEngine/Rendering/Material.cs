@@ -26,8 +26,6 @@ namespace UnityEngine
         public Shader shader { get { return _shader; } set { _shader = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public int renderQueue { get; set; } = -1;
-        public string[] shaderKeywords { get { return new List<string>(EnabledKeywords()).ToArray(); } }
 
         public bool HasProperty(string name)
         {
@@ -35,18 +33,10 @@ namespace UnityEngine
                 || (_shader != null && _shader.properties.Contains(name));
         }
         public void SetFloat(string name, float value) { _floats[name] = value; }
-        public float GetFloat(string name) { return _floats.Get(name); }
-        public void SetInt(string name, int value) { _floats[name] = value; }
-        public int GetInt(string name) { return (int)_floats.Get(name); }
         public void SetColor(string name, Color value) { _colors[name] = value; }
         public Color GetColor(string name) { return _colors.TryGetValue(name, out Color c) ? c : Color.white; }
-        public void SetVector(string name, Vector4 value) { _vectors[name] = value; }
-        public Vector4 GetVector(string name) { return _vectors.Get(name); }
         public void SetTexture(string name, Texture value) { _textures[name] = value; }
         public Texture GetTexture(string name) { return _textures.Get(name); }
-        public void EnableKeyword(string keyword) { _keywords[keyword] = true; }
-        public void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return _keywords.Get(keyword); }
         public void CopyPropertiesFromMaterial(Material mat)
         {
             _floats = new ValueTable<float>(mat._floats);

@@ -11,20 +11,6 @@ namespace UnityEngine
         private Color[] _colors = new Color[0];
 
         public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); } }
-        public int vertexCount { get { return _vertices.Length; } }
-        public int[] triangles { get { return GetTriangles(0); } set { SetTriangles(value, 0); } }
-        public int subMeshCount { get { return _triangles.Count; } }
-        public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = (Color[])value.Clone(); } }
-        public Bounds bounds
-        {
-            get
-            {
-                if (_vertices.Length == 0) return new Bounds();
-                var b = new Bounds(_vertices[0], Vector3.zero);
-                foreach (Vector3 v in _vertices) b.Encapsulate(v);
-                return b;
-            }
-        }
 
         public void SetVertices(List<Vector3> inVertices) { _vertices = inVertices.ToArray(); }
         public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
@@ -33,10 +19,7 @@ namespace UnityEngine
             while (_triangles.Count <= submesh) _triangles.Add(new int[0]);
             _triangles[submesh] = (int[])triangles.Clone();
         }
-        public int[] GetTriangles(int submesh) { return submesh < _triangles.Count ? (int[])_triangles[submesh].Clone() : new int[0]; }
         public void SetColors(List<Color> inColors) { _colors = inColors.ToArray(); }
         public void Clear() { _vertices = new Vector3[0]; _triangles.Clear(); _colors = new Color[0]; }
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         [SerializeField] private Mesh _sharedMesh;
         private bool _instanced;
 
-        public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; _instanced = false; } }
         public Mesh mesh
         {
             get

@@ -4,7 +4,5 @@ namespace UnityEngine
     /// <summary>Draws a ParticleSystem's particles.</summary>
     public class ParticleSystemRenderer : Renderer
     {
-        public Mesh mesh { get; set; }
-        public Material trailMaterial { get; set; }
     }
 }

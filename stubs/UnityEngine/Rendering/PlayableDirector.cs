@@ -23,7 +23,6 @@ namespace UnityEngine.Playables
         public bool playOnAwake { get; set; } = true;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         public void Play()
@@ -32,9 +31,6 @@ namespace UnityEngine.Playables
             state = PlayState.Playing;
             played?.Invoke(this);
         }
-        public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
-        public void Pause() { if (state != PlayState.Playing) return; state = PlayState.Paused; paused?.Invoke(this); }
-        public void Resume() { Play(); }
         public void Stop()
         {
             bool wasPlaying = state == PlayState.Playing;
@@ -42,7 +38,6 @@ namespace UnityEngine.Playables
             time = initialTime;
             if (wasPlaying) stopped?.Invoke(this);
         }
-        public void Evaluate() { }
 
         /// <summary>Advances a playing director by a frame and applies its wrap mode at the end.</summary>
         internal void Tick(float deltaTime, float unscaledDeltaTime)

@@ -5,8 +5,5 @@ namespace UnityEngine.Profiling
     public static class Profiler
     {
         public static long GetTotalAllocatedMemoryLong() { return System.GC.GetTotalMemory(false); }
-        public static long GetTotalReservedMemoryLong() { return System.GC.GetGCMemoryInfo().TotalCommittedBytes; }
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
     }
 }

@@ -7,13 +7,7 @@ namespace UnityEngine
         private static int _level = 2;
 
         public static string[] names { get; } = { "Low", "Medium", "High" };
-        public static int vSyncCount { get; set; } = 1;
-        public static float lodBias { get; set; } = 1f;
-        public static float shadowDistance { get; set; } = 150f;
-        public static int antiAliasing { get; set; }
 
-        public static int GetQualityLevel() { return _level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { _level = Mathf.Clamp(index, 0, names.Length - 1); }
     }
 }

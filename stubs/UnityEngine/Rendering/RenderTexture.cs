@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public GraphicsFormat graphicsFormat { get; set; } = GraphicsFormat.R8G8B8A8_UNorm;
-        public bool IsCreated() { return _created; }
-        public bool Create() { _created = true; return true; }
         public void Release() { _created = false; }
     }
 }

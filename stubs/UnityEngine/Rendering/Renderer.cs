@@ -12,12 +12,6 @@ namespace UnityEngine
         private bool _enabled = true;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
-        public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Material sharedMaterial
         {

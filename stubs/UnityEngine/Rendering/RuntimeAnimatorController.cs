@@ -11,6 +11,5 @@ namespace UnityEngine
 
         /// <summary>The controller's layer names, in order (stand-in: the Animator answers layer queries from them).</summary>
         internal List<string> layers { get { return _layers; } }
-        public AnimationClip[] animationClips { get { return _animationClips.ToArray(); } }
     }
 }

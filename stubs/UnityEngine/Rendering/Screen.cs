@@ -8,9 +8,7 @@ namespace UnityEngine
 
         public static int width { get { return _current.width; } }
         public static int height { get { return _current.height; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution { get { return _current; } }
         public static Resolution[] resolutions
         {
@@ -24,17 +22,11 @@ namespace UnityEngine
                 };
             }
         }
-        public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             _current = new Resolution { width = width, height = height, refreshRate = _current.refreshRate };
             fullScreen = fullscreen;
-        }
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode != FullScreenMode.Windowed);
-            fullScreenMode = fullscreenMode;
         }
     }
 

@@ -16,16 +16,6 @@ namespace UnityEngine
         /// <summary>The property names the shader declares.</summary>
         internal List<string> properties { get { return _properties; } }
 
-        public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return Animator.StringToHash(name); }
-
         public static void SetGlobalFloat(string name, float value) { _globalFloats[name] = value; }
-        public static float GetGlobalFloat(string name) { return _globalFloats.Get(name); }
-        public static void SetGlobalColor(string name, Color value) { _globalColors[name] = value; }
-        public static Color GetGlobalColor(string name) { return _globalColors.Get(name); }
-        public static void SetGlobalVector(string name, Vector4 value) { _globalVectors[name] = value; }
-        public static Vector4 GetGlobalVector(string name) { return _globalVectors.Get(name); }
-        public static void SetGlobalTexture(string name, Texture value) { _globalTextures[name] = value; }
-        public static Texture GetGlobalTexture(string name) { return _globalTextures.Get(name); }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
         [SerializeField] private Mesh _sharedMesh;
         [SerializeField] private Bounds _localBounds;
 
-        public Mesh sharedMesh { get { return _sharedMesh; } set { _sharedMesh = value; } }
         public Bounds localBounds { get { return _localBounds; } set { _localBounds = value; } }
-        public Transform[] bones { get; set; } = new Transform[0];
     }
 }

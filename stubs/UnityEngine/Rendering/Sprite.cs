@@ -9,12 +9,6 @@ namespace UnityEngine
         [SerializeField] private Vector2 _pivot;
         [SerializeField] private float _pixelsPerUnit = 100f;
 
-        public Texture2D texture { get { return _texture; } }
-        public Rect rect { get { return _rect; } }
-        public Vector2 pivot { get { return _pivot; } }
-        public float pixelsPerUnit { get { return _pixelsPerUnit; } }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(_rect.width / _pixelsPerUnit, _rect.height / _pixelsPerUnit, 0f)); } }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {

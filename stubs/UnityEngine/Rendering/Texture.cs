@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public virtual int width { get { return _width; } set { _width = value; } }
         public virtual int height { get { return _height; } set { _height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }

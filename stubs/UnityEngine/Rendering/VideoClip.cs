@@ -9,7 +9,5 @@ namespace UnityEngine.Video
         [SerializeField] private uint _height;
 
         public double length { get { return _length; } set { _length = value; } }
-        public uint width { get { return _width; } }
-        public uint height { get { return _height; } }
     }
 }

@@ -20,14 +20,10 @@ namespace UnityEngine.Video
         public VideoClip clip { get; set; }
         public string url { get; set; } = "";
         public bool isLooping { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get { return _playing; } }
-        public bool isPaused { get { return _paused; } }
         public bool isPrepared { get; private set; }
         public double time { get; set; }
         public double length { get { return clip != null ? clip.length : 0.0; } }
         public float playbackSpeed { get; set; } = 1f;
-        public RenderTexture targetTexture { get; set; }
         public Camera targetCamera { get; set; }
         public Renderer targetMaterialRenderer { get; set; }
 
@@ -49,7 +45,6 @@ namespace UnityEngine.Video
             _paused = false;
             if (!wasPlaying) started?.Invoke(this);
         }
-        public void Pause() { if (_playing) { _playing = false; _paused = true; } }
         public void Stop() { _playing = false; _paused = false; time = 0.0; isPrepared = false; }
 
         /// <summary>Advances a playing clip by a frame; at its end loops or stops, raising loopPointReached.</summary>

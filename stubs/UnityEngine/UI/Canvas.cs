@@ -6,18 +6,13 @@ namespace UnityEngine
     /// <summary>The root of a UI hierarchy: keeps how and in which order it is drawn.</summary>
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
     }
 
     /// <summary>Fades and blocks a UI subtree as one.</summary>
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
 
         private float _alpha = 1f;
     }
