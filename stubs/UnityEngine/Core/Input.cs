@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input (outside code: Unity engine). The host sets key, button and axis
-// state with SetKey, SetAxis and SetMousePosition, the stand-in's own calls.
+// Stand-in for UnityEngine.Input (outside code: Unity engine). The host sets key and axis state with
+// SetKey and SetAxis, the stand-in's own calls.
 using System.Collections.Generic;
 
 namespace UnityEngine
