@@ -70,6 +70,26 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void OptionsSwitchTheMenuModeAndQuitEndsThePlayer()
+        {
+            Boot();
+            EngineHost.Seconds(6f);
+            var menu = Object.FindObjectOfType<MainMenu>();
+            Press(KeyCode.Return);
+            Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            Assert.Equal(MainMenu.MenuMode.Options, menu.menuMode);
+            Assert.True(GameObject.Find("OptionsMenuCanvas") != null);
+
+            menu.SetMenuMode(MainMenu.MenuMode.MainMenu);
+            Press(KeyCode.UpArrow);
+            Press(KeyCode.UpArrow);
+            Assert.True(Selected("Quit"));
+            Press(KeyCode.Return);
+            Assert.True(EngineHost.quitRequested);
+        }
+
+        [Fact]
         public void ContinueWithASaveLoadsTheGameFromTheSlot()
         {
             Boot();
