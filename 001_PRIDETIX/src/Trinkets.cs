@@ -8,67 +8,27 @@ using UnityEngine;
 /// </summary>
 public static class Trinkets
 {
-    private static SaveChunk _saveChunk = default;
-    private static string _fileID = "trinkets";
+    private static readonly OwnedCollection<TrinketData> _trinkets = new OwnedCollection<TrinketData>("trinkets", "trinketIDs",
+        t => ScriptableObjectSingleton<TrinketDatabase>.instance.GetIDFromTrinket(t),
+        id => ScriptableObjectSingleton<TrinketDatabase>.instance.GetTrinketFromID(id));
 
-    public static List<TrinketData> ownedTrinkets { get; private set; } = new List<TrinketData>();
+    public static List<TrinketData> ownedTrinkets { get { return _trinkets.owned; } }
 
-    public static SecureEvent<TrinketData> trinketCollectedEvent { get; private set; } = new SecureEvent<TrinketData>();
+    public static SecureEvent<TrinketData> trinketCollectedEvent { get { return _trinkets.collectedEvent; } }
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSplashScreen)]
     private static void Initialize()
     {
-        _saveChunk = new(_fileID);
-        _saveChunk.chunkSaveEvent.AddListener(ChunkSaved);
-        _saveChunk.chunkLoadEvent.AddListener(ChunkLoaded);
-        Saving.AddSaveChunk(_saveChunk);
-
-        Quitting.quitToMenuEvent.AddListener(QuitReceived);
-    }
-
-    private static void ChunkLoaded()
-    {
-        ownedTrinkets.Clear();
-        foreach (string id in _saveChunk.savableValues.GetStringArray("trinketIDs").values)
-        {
-            ownedTrinkets.Add(ScriptableObjectSingleton<TrinketDatabase>.instance.GetTrinketFromID(id));
-        }
-    }
-
-    private static void ChunkSaved()
-    {
-        List<string> ids = new();
-        foreach (TrinketData trinket in ownedTrinkets)
-        {
-            ids.Add(ScriptableObjectSingleton<TrinketDatabase>.instance.GetIDFromTrinket(trinket));
-        }
-        _saveChunk.savableValues.SetStringArray("trinketIDs", new(ids.ToArray()));
+        _trinkets.Register();
     }
 
     public static bool HasTrinket(TrinketData trinketData)
     {
-        return ownedTrinkets.Contains(trinketData);
+        return _trinkets.Has(trinketData);
     }
 
-    /// <summary>
-    /// Adds a trinket not owned yet, raises the collected event and saves; returns false for one
-    /// already owned.
-    /// </summary>
     public static bool CollectTrinket(TrinketData trinketData)
     {
-        if (HasTrinket(trinketData))
-        {
-            return false;
-        }
-
-        ownedTrinkets.Add(trinketData);
-        trinketCollectedEvent.Invoke(trinketData);
-        Saving.SaveChunk(_saveChunk);
-        return true;
-    }
-
-    private static void QuitReceived()
-    {
-        ownedTrinkets.Clear();
+        return _trinkets.Collect(trinketData);
     }
 }
