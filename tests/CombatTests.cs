@@ -27,30 +27,37 @@ namespace PRIDETIX.Tests
             return root;
         }
 
+        /// <summary>Plays a copy of the attack prefab with one grunt action at the given time; grunts counts them.</summary>
+        private static Attack PlayGruntAttack(GameObject prefab, float eventTime, out System.Func<int> grunts)
+        {
+            var grunt = new GameObject("Grunt").AddComponent<AttackAction_CombatGrunt>();
+            Set(grunt, "_eventTime", eventTime);
+            grunt.transform.SetParent(prefab.transform, false);
+            Attack attack = Object.Instantiate(prefab.GetComponent<Attack>());
+            attack.gameObject.SetActive(true);
+            attack.PlayAttack(null);
+            int count = 0;
+            ((AttackAction_CombatGrunt)attack.attackActions[0]).gruntEvent.AddListener(() => count++);
+            grunts = () => count;
+            return attack;
+        }
+
         [Fact]
         public void AttackSamplesItsActionsThenFinishesAndGoes()
         {
             GameObject prefab = Inactive("Swing", typeof(Attack));
             Set(prefab.GetComponent<Attack>(), "_length", 0.5f);
             Set(prefab.GetComponent<Attack>(), "_lifetime", 0.7f);
-            var grunt = new GameObject("Grunt").AddComponent<AttackAction_CombatGrunt>();
-            Set(grunt, "_eventTime", 0.2f);
-            grunt.transform.SetParent(prefab.transform, false);
-
-            Attack attack = Object.Instantiate(prefab.GetComponent<Attack>());
-            attack.gameObject.SetActive(true);
-            attack.PlayAttack(null);
-            int grunts = 0;
-            ((AttackAction_CombatGrunt)attack.attackActions[0]).gruntEvent.AddListener(() => grunts++);
+            Attack attack = PlayGruntAttack(prefab, 0.2f, out System.Func<int> grunts);
 
             EngineHost.Seconds(0.1f);
-            Assert.Equal(0, grunts);
+            Assert.Equal(0, grunts());
             EngineHost.Seconds(0.2f);
-            Assert.Equal(1, grunts);
+            Assert.Equal(1, grunts());
             Assert.False(attack.attackFinished);
             EngineHost.Seconds(0.3f);
             Assert.True(attack.attackFinished);
-            Assert.Equal(1, grunts);
+            Assert.Equal(1, grunts());
             EngineHost.Seconds(0.2f);
             Assert.True(attack == null);
         }
@@ -58,21 +65,13 @@ namespace PRIDETIX.Tests
         [Fact]
         public void TerminatedAttackFiresNothingMore()
         {
-            GameObject prefab = Inactive("Swing", typeof(Attack));
-            var grunt = new GameObject("Grunt").AddComponent<AttackAction_CombatGrunt>();
-            Set(grunt, "_eventTime", 0.5f);
-            grunt.transform.SetParent(prefab.transform, false);
-            Attack attack = Object.Instantiate(prefab.GetComponent<Attack>());
-            attack.gameObject.SetActive(true);
-            attack.PlayAttack(null);
-            int grunts = 0;
-            ((AttackAction_CombatGrunt)attack.attackActions[0]).gruntEvent.AddListener(() => grunts++);
+            Attack attack = PlayGruntAttack(Inactive("Swing", typeof(Attack)), 0.5f, out System.Func<int> grunts);
 
             EngineHost.Seconds(0.2f);
             attack.TerminateAttack();
             EngineHost.Seconds(0.5f);
 
-            Assert.Equal(0, grunts);
+            Assert.Equal(0, grunts());
             Assert.True(attack == null);
         }
 
