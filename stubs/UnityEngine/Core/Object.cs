@@ -12,7 +12,6 @@ namespace UnityEngine
         private readonly int _instanceId = ++_nextId;
         private string _name = "";
         internal bool destroyed;
-        internal bool destroyQueued;
 
         public virtual string name { get { return _name; } set { _name = value; } }
         public HideFlags hideFlags { get; set; }

@@ -55,11 +55,16 @@ namespace UnityEngine
                 if (!Object.IsAlive(go) || !go.activeInHierarchy) continue;
                 foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    if (mb.destroyed) continue;
-                    mb.DoAwake();
-                    if (mb.enabled && go.activeInHierarchy) mb.DoEnable();
+                    if (!mb.destroyed) Wake(mb);
                 }
             }
+        }
+
+        /// <summary>Awake once, then OnEnable while the behaviour is enabled on an active object.</summary>
+        private static void Wake(MonoBehaviour mb)
+        {
+            mb.DoAwake();
+            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) mb.DoEnable();
         }
 
         internal static void ComponentAdded(Component c)
@@ -67,9 +72,7 @@ namespace UnityEngine
             if (!(c is MonoBehaviour mb)) return;
             behaviours.Add(mb);
             if (_batchDepth > 0) { if (!_batchObjects.Contains(c.gameObject)) _batchObjects.Add(c.gameObject); return; }
-            if (!c.gameObject.activeInHierarchy) return;
-            mb.DoAwake();
-            if (mb.enabled && !mb.destroyed && c.gameObject.activeInHierarchy) mb.DoEnable();
+            if (c.gameObject.activeInHierarchy) Wake(mb);
         }
         internal static void Register(MonoBehaviour mb, GameObject go)
         {
@@ -87,8 +90,7 @@ namespace UnityEngine
                     if (mb.destroyed) continue;
                     if (active)
                     {
-                        mb.DoAwake();
-                        if (mb.enabled && go.activeInHierarchy) mb.DoEnable();
+                        Wake(mb);
                     }
                     else
                     {
@@ -121,7 +123,6 @@ namespace UnityEngine
                 if (Time.time + t < _destroyQueue[queued].due) _destroyQueue[queued] = (obj, Time.time + t);
                 return;
             }
-            obj.destroyQueued = true;
             _destroyQueue.Add((obj, Time.time + t));
         }
         #endregion
