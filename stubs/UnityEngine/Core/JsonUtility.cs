@@ -68,7 +68,7 @@ namespace UnityEngine
             return obj;
         }
 
-        private static object ReadInto(JsonObject node, object target)
+        internal static object ReadInto(JsonObject node, object target)
         {
             if (node == null) return target;
             foreach (FieldInfo f in Serializer.SerializedFields(target.GetType()))
