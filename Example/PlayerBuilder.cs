@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PRIDETIX.Common.GameEvents;
 using PRIDETIX.OpenWorld.RegionLoading;
 using UnityEngine;
@@ -131,12 +130,7 @@ namespace Example
 
         public static void Set(object target, string field, object value)
         {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name + "." + field);
+            target.Set(field, value);
         }
     }
 }
