@@ -98,7 +98,7 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void FailAndQuitResetTheMissionToNotStarted()
+        public void TimeRunningOutFailsAndQuitResetTheMissionToNotStarted()
         {
             Boot();
             var heard = new List<string>();
@@ -106,9 +106,11 @@ namespace PRIDETIX.Tests
             Missions.missionFailEvent.AddListener(failed);
             Missions.missionQuitEvent.AddListener(quit);
             MissionData main = Mission(MissionData.MissionType.Main);
+            Set(main.missionSteps[0].missionStepPrefab.AddComponent<Mission_Timer>(), "_time", 1f);
 
+            // The step's timer running out fails the mission.
             Missions.StartMission(main);
-            Missions.FailMission(main);
+            EngineHost.Seconds(1.1f);
             Missions.MissionLogEntry entry = Missions.GetMissionLogEntry(main);
             Assert.Equal(Missions.MissionState.NotStarted, entry.missionState);
             Assert.Null(entry.missionInstance);

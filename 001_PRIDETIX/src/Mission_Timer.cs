@@ -3,8 +3,9 @@ using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 
 /// <summary>
-/// Counts a mission's time down to zero, then runs the time-up events once. While enabled it has
-/// the timer event show it on the HUD ("Enable" true with this object as "TimerObject").
+/// Counts a mission's time down to zero, then fails the mission it sits under and runs the time-up
+/// events once. While enabled it has the timer event show it on the HUD ("Enable" true with this
+/// object as "TimerObject").
 /// </summary>
 public class Mission_Timer : MonoBehaviour
 {
@@ -38,6 +39,8 @@ public class Mission_Timer : MonoBehaviour
         if (currentTime <= 0f)
         {
             timeUp = true;
+            MissionInstance missionInstance = GetComponentInParent<MissionInstance>();
+            if (missionInstance != null) Missions.FailMission(missionInstance.missionData);
             GameEventManager.Execute(_timeUpEvents);
         }
     }
