@@ -27,26 +27,24 @@ namespace PRIDETIX.Tests
         public void EnteringADecibelDoorLoadsThePuzzle()
         {
             BootGame();
-            var scenes = new List<string>();
-            GlobalReferences.instance.changeSceneEvent.AddListener(info => scenes.Add(info.GetString("SceneName")));
             var prefab = Inactive("PuzzlePrefab", typeof(DecibelPuzzle));
             Set(prefab.GetComponent<DecibelPuzzle>(), "_bpm", 120f);
             var start = ScriptableObject.CreateInstance<PositionData>();
+            start.position = new Vector3(5f, 0f, 7f);
             var door = Make<DecibelDoor>("Door", null, ("_uniqueID", "forest.1"), ("_zone", MissionData.MissionZone.Forest),
                 ("_puzzlePrefab", prefab), ("_puzzleStartPosition", start));
-            Actor player = new GameObject("Player").AddComponent<Actor>();
-            EngineHost.RegisterScene("LordDecibel", () => { });
+            Actor player = new GameObject("Player", typeof(Actor), typeof(Actor_Player)).GetComponent<Actor>();
 
             Assert.True(door.InteractWith(player));
-            Assert.Equal(new[] { "LordDecibel" }, scenes);
             Assert.Equal("forest.1", DecibelDoor.currentID);
             // A prefab asset is active; the test's prefab is kept inactive so it does not run, so its copy is woken here.
             DecibelPuzzle spawned = Object.FindObjectsOfType<DecibelPuzzle>(true).Single(p => p.name == "PuzzlePrefab(Clone)");
             Assert.Equal(new Vector3(-50f, 0f, -50f), spawned.transform.position);
             spawned.gameObject.SetActive(true);
-            SceneManager.LoadScene("LordDecibel", LoadSceneMode.Additive);
             EngineHost.Frames(4);
 
+            Assert.True(SceneManager.GetSceneByName("LordDecibel").isLoaded);
+            Assert.Equal(start.position, player.transform.position);
             Assert.True(DecibelPuzzle.inPuzzle);
             Assert.Equal("LordDecibel", DecibelPuzzle.current.gameObject.scene.name);
             Assert.Equal(1, CustomValues.GetCustomValue("LordDecibel.InPuzzle"));
@@ -132,6 +130,8 @@ namespace PRIDETIX.Tests
             int cityBefore = Decibel.DoorsCompleteInRegion(MissionData.MissionZone.City);
 
             GameEventManager.Invoke(complete);
+            // Lets the overworld load that the exit started finish.
+            EngineHost.Frame();
 
             Assert.True(Decibel.IsDoorComplete("city.2"));
             Assert.Equal(cityBefore + 1, Decibel.DoorsCompleteInRegion(MissionData.MissionZone.City));

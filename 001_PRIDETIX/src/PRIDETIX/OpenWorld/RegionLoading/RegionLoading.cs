@@ -14,6 +14,16 @@ namespace PRIDETIX.OpenWorld.RegionLoading
         public static List<string> regionsCurrentlyLoading { get; private set; } = new List<string>();
         public static string currentRegionScene { get; private set; } = "";
 
+        /// <summary>
+        /// Registers after the first scene loads so that GlobalReferences.instance exists; doors and
+        /// puzzles raise the change-scene event with "SceneName" and "NewPosition".
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
+        private static void AddListeners()
+        {
+            GlobalReferences.instance.changeSceneEvent.AddListener(info => ChangeToScene(info.GetString("SceneName"), (PositionData)info.GetObject("NewPosition")));
+        }
+
         public static void ChangeToScene(string sceneName, PositionData position = null)
         {
             if (string.IsNullOrEmpty(sceneName) || regionsCurrentlyLoading.Contains(sceneName))
