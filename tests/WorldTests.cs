@@ -174,14 +174,12 @@ namespace PRIDETIX.Tests
                 new EventReceiver_FountainSymbols.Symbol { id = "sun", statueId = "east", symbol = new GameObject("SunIcon") },
                 new EventReceiver_FountainSymbols.Symbol { id = "moon", statueId = "west", symbol = new GameObject("MoonIcon") },
             };
-            var fountain = Make<EventReceiver_FountainSymbols>("Fountain", null, ("_symbolsToCollect", symbols), ("_pauseLoadedEventData", pause),
+            Make<EventReceiver_FountainSymbols>("Fountain", statueChannel, ("_symbolsToCollect", symbols), ("_pauseLoadedEventData", pause), ("_eventID", "statues"),
                 ("_doorButtonEventTrigger", Trigger(doorChannel, ("EventID", "fountain"))), ("_benMessage", new GameObject("BenMessage")));
-            // The statues' correct-symbol triggers reach the fountain as the scene wires them.
-            statueChannel.AddListener(info => fountain.Trigger(info.GetString("Statue"), info.GetString("Symbol")));
             FountainSymbolObject Statue(string id, string symbol) => Make<FountainSymbolObject>(id, null, ("_objectToRotate", new GameObject(id + "Head")),
                 ("_rotationAngles", new List<Vector3> { Vector3.zero, new Vector3(0f, 90f, 0f), new Vector3(0f, 180f, 0f), new Vector3(0f, 270f, 0f) }),
-                ("_rotationSpeed", 10f), ("_correctSymbol", Trigger(statueChannel, ("Statue", id), ("Symbol", symbol))),
-                ("_incorrectSymbol", Trigger(statueChannel, ("Statue", id), ("Symbol", "none"))));
+                ("_rotationSpeed", 10f), ("_correctSymbol", Trigger(statueChannel, ("EventID", "statues"), ("StatueID", id), ("SymbolID", symbol))),
+                ("_incorrectSymbol", Trigger(statueChannel, ("EventID", "statues"), ("StatueID", id), ("SymbolID", "none"))));
             FountainSymbolObject east = Statue("east", "sun"), west = Statue("west", "moon");
             Actor player = new GameObject("Player").AddComponent<Actor>();
             EngineHost.Frame();

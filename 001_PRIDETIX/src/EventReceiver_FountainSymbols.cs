@@ -33,6 +33,14 @@ public class EventReceiver_FountainSymbols : GameEventReceiver
         _pauseLoadedEventData.AddListener(ShowMapEvent);
     }
 
+    protected override void ReceiveEvent(GameEventInfo gameEventInfo)
+    {
+        if (gameEventInfo.GetString("EventID") != _eventID)
+            return;
+
+        Trigger(gameEventInfo.GetString("StatueID"), gameEventInfo.GetString("SymbolID"));
+    }
+
     /// <summary>
     /// Records the symbol shown on one statue. The door opens once every statue shows its matching
     /// symbol.
