@@ -409,13 +409,15 @@ namespace PRIDETIX.Tests
             EngineHost.Frames(3);
             Assert.True(reached);
 
-            // Slam: refused on the ground, done from the air.
+            // Slam: in the volume over the slab, refused on the ground, done from the air.
             var slammable = new GameObject("Slab").AddComponent<GroundSlammable>();
             slammable.transform.position = new Vector3(20f, 0f, 0f);
             Set(slammable, "_destroyObject", new GameObject("Cracks"));
+            var volume = Solid("SlamVolume", "Trigger", new Vector3(20f, 4f, -1f), new Vector3(6f, 8f, 6f));
+            volume.GetComponent<BoxCollider>().isTrigger = true;
+            Set(volume.AddComponent<TriggerObject_GroundSlam>(), "_groundSlammable", slammable);
             go.transform.position = new Vector3(20f, 0f, -2f);
             EngineHost.Seconds(0.5f);
-            actor.GetBehaviour<Actor_GroundSlam>().SetHoverSlammable(slammable);
             Press(KeyCode.Q);
             EngineHost.Seconds(0.5f);
             Assert.False(slammable.slammed);
@@ -424,6 +426,9 @@ namespace PRIDETIX.Tests
             Press(KeyCode.Q);
             EngineHost.Seconds(1f);
             Assert.True(slammable.slammed);
+            go.transform.position = new Vector3(0f, 0f, -2f);
+            EngineHost.Frames(2);
+            Assert.Null(actor.GetBehaviour<Actor_GroundSlam>().hoverSlammable);
         }
 
         [Fact]
