@@ -32,6 +32,7 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
     public GameEventData gainItemEvent;
     public GameEventData removeItemEvent;
     public GameEventData useItemEvent;
+    public GameEventData openMerchantEvent;
     public GameEventData closeMerchantEvent;
     public GameEventData openFastTravelEvent;
     public GameEventData acceptFastTravelEvent;

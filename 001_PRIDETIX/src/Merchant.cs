@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// A shop keeper. Its stock is copied into allMerchants under its id the first time it wakes, so
-/// counts bought down stay lowered while the game runs. Open shows the merchant menu for it; the
-/// close-merchant event with its id takes the menu away again.
+/// counts bought down stay lowered while the game runs. The open-merchant event with its id (an
+/// NPC's interaction or conversation trigger) shows the merchant menu for it; the close-merchant
+/// event with its id takes the menu away again.
 /// </summary>
 public class Merchant : MonoBehaviour
 {
@@ -35,11 +36,13 @@ public class Merchant : MonoBehaviour
         {
             allMerchants[_merchantID] = _stock.ConvertAll(x => x.Copy());
         }
+        ScriptableObjectSingleton<GlobalReferences>.instance.openMerchantEvent.AddListener(OpenMerchantReceived);
         ScriptableObjectSingleton<GlobalReferences>.instance.closeMerchantEvent.AddListener(CloseMerchantReceived);
     }
 
     private void OnDestroy()
     {
+        ScriptableObjectSingleton<GlobalReferences>.instance.openMerchantEvent.RemoveListener(OpenMerchantReceived);
         ScriptableObjectSingleton<GlobalReferences>.instance.closeMerchantEvent.RemoveListener(CloseMerchantReceived);
         if (currentMerchant == this)
         {
@@ -53,6 +56,14 @@ public class Merchant : MonoBehaviour
         if (_menu == null && _merchantMenuPrefab != null)
         {
             _menu = Instantiate(_merchantMenuPrefab);
+        }
+    }
+
+    private void OpenMerchantReceived(GameEventInfo gameEventInfo)
+    {
+        if (gameEventInfo.GetString("MerchantID") == _merchantID)
+        {
+            Open();
         }
     }
 
