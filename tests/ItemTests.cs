@@ -92,7 +92,10 @@ namespace PRIDETIX.Tests
             Set(merchant, "_merchantID", "Shop");
             Set(merchant, "_stock", new List<MerchantListItem>(stock));
             go.SetActive(true);
-            merchant.Open();
+            // An NPC's interaction raises the open-merchant event with the shop's id.
+            var open = new GameEventTrigger { gameEventData = GlobalReferences.instance.openMerchantEvent };
+            open.strings.Add(new GameEventTrigger.StringIDPair { id = "MerchantID", value = "Shop" });
+            open.Trigger(true);
             return merchant;
         }
 
@@ -141,17 +144,28 @@ namespace PRIDETIX.Tests
 
             var orb = ScriptableObject.CreateInstance<StatOrbData>();
             orb.zone = MissionData.MissionZone.Forest;
-            Assert.True(Stats.GainStat(Stats.StatType.Luck, orb));
-            Assert.False(Stats.GainStat(Stats.StatType.Luck, orb));
-            Assert.Equal(1, Stats.luckRaw);
-            Assert.Equal(1, Stats.statsInForest);
-
             var trinket = ScriptableObject.CreateInstance<TrinketData>();
             var record = ScriptableObject.CreateInstance<RecordData>();
-            Assert.True(Trinkets.CollectTrinket(trinket));
-            Assert.False(Trinkets.CollectTrinket(trinket));
-            Assert.True(Records.CollectRecord(record));
-            Assert.False(Records.CollectRecord(record));
+            // Two pickups of each where the player stands: the second of each finds it owned.
+            var pickups = new List<TriggerObject_Collectable>();
+            foreach (var (field, value) in new (string, Object)[] { ("_statOrb", orb), ("_trinket", trinket), ("_record", record), ("_statOrb", orb), ("_trinket", trinket), ("_record", record) })
+            {
+                GameObject go = Inactive("Pickup", typeof(BoxCollider), typeof(TriggerObject_Collectable));
+                go.layer = LayerMask.NameToLayer("Trigger");
+                go.GetComponent<BoxCollider>().isTrigger = true;
+                go.transform.position = new Vector3(0f, 0.5f, 0f);
+                pickups.Add(go.GetComponent<TriggerObject_Collectable>());
+                Set(pickups[pickups.Count - 1], field, value);
+                Set(pickups[pickups.Count - 1], "_statType", Stats.StatType.Luck);
+                go.SetActive(true);
+            }
+            Example.PlayerBuilder.Ground(Vector3.zero, new Vector3(10f, 1f, 10f));
+            Example.PlayerBuilder.Player("Player", Vector3.zero).SetActive(true);
+            EngineHost.Seconds(0.5f);
+
+            Assert.All(pickups, p => Assert.True(p.collected));
+            Assert.Equal(1, Stats.luckRaw);
+            Assert.Equal(1, Stats.statsInForest);
             Assert.Single(Trinkets.ownedTrinkets);
             Assert.Single(Records.ownedRecords);
         }

@@ -4,8 +4,9 @@ using PRIDETIX.Common.Utility;
 using UnityEngine;
 
 /// <summary>
-/// A pickup that a player collects by touching it, once: it runs its events, lets the voice lines
-/// react through collectableCollectedEvent and hides itself.
+/// A pickup that a player collects by touching it, once: it collects the stat orb, trinket or
+/// record it holds, runs its events, lets the voice lines react through collectableCollectedEvent
+/// and hides itself.
 /// </summary>
 public class TriggerObject_Collectable : TriggerObject
 {
@@ -14,6 +15,10 @@ public class TriggerObject_Collectable : TriggerObject
     /// </summary>
     public static SecureEvent collectableCollectedEvent { get; private set; } = new SecureEvent();
 
+    [SerializeField] private StatOrbData _statOrb;
+    [SerializeField] private Stats.StatType _statType;
+    [SerializeField] private TrinketData _trinket;
+    [SerializeField] private RecordData _record;
     [SerializeField] private List<GameEventTrigger> _collectedEvents;
     [SerializeField] private bool _triggerVOClip = true;
 
@@ -28,6 +33,9 @@ public class TriggerObject_Collectable : TriggerObject
     {
         base.TriggerAction(actor);
         collected = true;
+        if (_statOrb != null) Stats.GainStat(_statType, _statOrb);
+        if (_trinket != null) Trinkets.CollectTrinket(_trinket);
+        if (_record != null) Records.CollectRecord(_record);
         GameEventManager.Execute(_collectedEvents);
         if (_triggerVOClip) collectableCollectedEvent.Invoke();
         gameObject.SetActive(false);
