@@ -16,8 +16,9 @@ namespace PRIDETIX.Tests
         {
             Quitting.quitToMenuEvent.Invoke();
             LoadSlotReceiver.useSlot = false;
-            // Scene builders outlive the engine's reset: the Game scene loads empty again.
+            // Scene builders outlive the engine's reset: the Game and Overworld scenes load empty again.
             EngineHost.RegisterScene("Game", () => { });
+            EngineHost.RegisterScene("Overworld", () => { });
             base.Dispose();
         }
 
@@ -76,6 +77,18 @@ namespace PRIDETIX.Tests
             new GameObject("LoadSlot").AddComponent<LoadSlotReceiver>();
         }
 
+        /// <summary>The region streamed in beside the Game scene: a crate that saves its smashed state.</summary>
+        private static void Overworld()
+        {
+            GameObject crate = Inactive("Crate", typeof(Smashable));
+            var smashable = crate.GetComponent<Smashable>();
+            PlayerBuilder.Set(smashable, "_smashableObject", new GameObject("Whole"));
+            PlayerBuilder.Set(smashable, "_smashParticles", new GameObject("Bits").AddComponent<ParticleSystem>());
+            PlayerBuilder.Set(smashable, "_save", true);
+            PlayerBuilder.Set(smashable, "_uniqueID", "crate1");
+            crate.SetActive(true);
+        }
+
         [Fact]
         public void Job04_ContinueAfterQuitToMenuBringsBackWhatTheSlotSaved()
         {
@@ -90,11 +103,14 @@ namespace PRIDETIX.Tests
             MissionDatabase.instance.databaseEntries.Add(new MissionDatabase.MissionDatabaseEntry { missionID = "m1", missionData = mission });
             AlienData[] aliens = { Alien("Ben"), Alien("Rath"), Alien("XLR8") };
             EngineHost.RegisterScene("Game", () => GameScene(aliens));
+            EngineHost.RegisterScene("Overworld", Overworld);
 
             // New Game, then play: items, coins, a form locked, another taken and favourited, a mission started.
             LoadSlotReceiver.useSlot = false;
             SceneManager.LoadScene("Game");
             EngineHost.Frames(3);
+            SceneManager.LoadScene("Overworld", LoadSceneMode.Additive);
+            EngineHost.Frames(1);
             var transformation = Object.FindObjectOfType<Actor_Transformation>();
             Inventory.AddItem(potion, 3);
             Coins.AddCoins(25);
@@ -103,6 +119,8 @@ namespace PRIDETIX.Tests
             transformation.TransformActor(aliens[1].transformationPrefab, false);
             Missions.StartMission(mission);
             GetBox().SetActive(true);
+            Object.FindObjectOfType<Smashable>().SMASH();
+            CustomValues.ParseAssignment("FastTravel.Town = 1");
             Saving.SaveActiveSlot();
             Assert.True(Platform.serialization.ChunkExists(LoadSlotReceiver.chunkName));
 
@@ -113,12 +131,15 @@ namespace PRIDETIX.Tests
             Assert.Empty(Inventory.inventoryItems);
             Assert.Equal(0, Coins.coins);
             Assert.Empty(Missions.missionLog);
+            Assert.Empty(CustomValues.values);
 
             // Continue, as MainMenu's load choice sets it.
             LoadSlotReceiver.useSlot = true;
             LoadSlotReceiver.loadFromSlot = true;
             SceneManager.LoadScene("Game");
             EngineHost.Frames(3);
+            SceneManager.LoadScene("Overworld", LoadSceneMode.Additive);
+            EngineHost.Frames(1);
 
             transformation = Object.FindObjectOfType<Actor_Transformation>();
             Assert.Equal(3, Inventory.ItemCount(potion));
@@ -129,6 +150,8 @@ namespace PRIDETIX.Tests
             Assert.Equal(Missions.MissionState.InProgress, Missions.GetMissionLogEntry(mission).missionState);
             Assert.NotNull(Missions.GetMissionLogEntry(mission).missionInstance);
             Assert.True(GetBox().activeSelf);
+            Assert.Equal(Smashable.SmashableState.Smashed, Object.FindObjectOfType<Smashable>().currentState);
+            Assert.True(CustomValues.ParseConditional("FastTravel.Town==1"));
             Assert.True(Actor_Saving.hasLoadedSaveData);
             Assert.False(LoadSlotReceiver.loadFromSlot);
             Assert.Empty(EngineHost.exceptions);
