@@ -97,10 +97,16 @@ namespace PRIDETIX.Tests
             channel.AddListener(info => reached++);
             var door = Receiver<EventReceiver_EnableObject>(channel);
             Object.DestroyImmediate(door.gameObject);
+            var target = new GameObject("Bridge");
+            target.SetActive(false);
+            var trigger = new GameEventTrigger { gameEventData = channel };
+            trigger.objects.Add(new GameEventTrigger.ObjectIDPair { id = "GameObject", value = target });
+            trigger.bools.Add(new GameEventTrigger.BoolIDPair { id = "Active", value = true });
 
-            channel.Invoke();
+            trigger.Trigger(true);
 
             Assert.Equal(1, reached);
+            Assert.False(target.activeSelf);
         }
 
         [Fact]
