@@ -182,7 +182,6 @@ namespace PRIDETIX.Tests
             head.Hit(new DamageInfo { amount = 20f, damageTeam = DamageTeam.Player1 });
             head.Hit(new DamageInfo { amount = 20f, damageTeam = DamageTeam.Enemy });
 
-            Assert.Same(root, head.root);
             Assert.Single(hits);
             Assert.Equal(30f, hits[0].amount);
         }

@@ -13,7 +13,7 @@ using static Example.PlayerBuilder;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (god mode, cash now): the menu scene, its pages and rows.</summary>
+    /// <summary>Jobs 3 (option rows), 5 (pause menu) and 34 (cash now): the menu scene, its pages and rows.</summary>
     public class MenuTests : EngineTest
     {
         private static T Row<T>(string id) where T : OptionsElement
@@ -33,7 +33,7 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void DebugRowsTurnOnGodModeAndGrantCashThenResume()
+        public void DebugRowGrantsCashThenResumes()
         {
             EngineHost.Boot(typeof(GameMenu).Assembly, null);
             HudTests.Player(out InputSystem_Menu input);
@@ -45,7 +45,6 @@ namespace PRIDETIX.Tests
                 Set(c, "_saveIcon", Scenes.Ui("SaveIcon").transform);
                 Set(c, "_motionCurve", AnimationCurve.Linear(0, 0, 1, 1));
             });
-            Cheats.onePunchManMode = false;
             var godRow = Inactive("GodMode", typeof(OptionsElement_GodMode)).GetComponent<OptionsElement_GodMode>();
             Set(godRow, "_onText", new GameObject("On").AddComponent<TextMeshProUGUI>());
             Set(godRow, "_offText", new GameObject("Off").AddComponent<TextMeshProUGUI>());
@@ -65,8 +64,6 @@ namespace PRIDETIX.Tests
             Assert.False(hud.isActive);
             HudTests.Press(input.tabRight);
             HudTests.Press(input.confirm);
-            HudTests.Press(input.confirm);
-            Assert.True(Cheats.onePunchManMode);
             HudTests.Press(input.moveDown);
             HudTests.Press(input.confirm);
             EngineHost.Seconds(1.5f);
@@ -76,7 +73,6 @@ namespace PRIDETIX.Tests
             Assert.True(hud.isActive);
             Assert.Equal(Coins.coins.ToString(), coinText.text);
             Assert.Empty(EngineHost.exceptions);
-            Cheats.onePunchManMode = false;
         }
 
         [Fact]

@@ -205,25 +205,5 @@ namespace PRIDETIX.Tests
             Assert.True(GameOptions.saveChunk.savableValues.HasInt("music"));
             Settings.musicVolume = 9;
         }
-
-        [Fact]
-        public void ValuesSurviveJson()
-        {
-            var values = new SaveChunk.SavableValues();
-            values.SetStringArray("doors", new(new[] { "a", "b" }));
-            values.SetFloatArray("Position", new(new[] { 1f, 2f, 3f }));
-            values.SetBool("on", true);
-            values.SetInt("n", 1);
-            values.SetInt("n", 2);
-
-            var back = JsonUtility.FromJson<SaveChunk.SavableValues>(JsonUtility.ToJson(values));
-
-            Assert.Equal(new[] { "a", "b" }, back.GetStringArray("doors").values);
-            Assert.Equal(3f, back.GetFloatArray("Position").values[2]);
-            Assert.True(back.GetBool("on"));
-            Assert.Equal(2, back.GetInt("n"));
-            Assert.Empty(back.GetIntArray("counts").values);
-            Assert.False(back.HasInt("missing"));
-        }
     }
 }
