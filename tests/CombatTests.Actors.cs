@@ -101,9 +101,11 @@ namespace PRIDETIX.Tests
         [Fact]
         public void Job11_DamageRechargesThenDeathReviveAndTheDeathBoxSendsPlayersToTheCheckpoint()
         {
+            EngineHost.Boot(typeof(Death).Assembly, null);
             PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
             Actor_HealthAndDeath health = AddHealth(player, DamageTeam.Player1, 100f);
+            Set(player.AddComponent<Actor_DeathReset>(), "_reviveInteractable", new GameObject("Revive"));
             player.SetActive(true);
             EngineHost.Seconds(0.5f);
 
@@ -114,11 +116,15 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(1.5f);
             Assert.Equal(100f, health.currentHealth, 3);
 
+            // Killed away from the last safe ground: all players are dead, and the shared reset brings him back there.
+            player.transform.position = new Vector3(20f, 0f, 0f);
             health.hitboxRoot.Hit(new DamageInfo { amount = 500f, damageTeam = DamageTeam.Enemy });
-            Assert.True(health.dead);
-            health.TryRevive(0.5f);
+            EngineHost.Frame();
+            Assert.True(Death.allPlayersDead);
+            EngineHost.Seconds(3.6f);
             Assert.False(health.dead);
-            Assert.Equal(50f, health.currentHealth, 3);
+            Assert.Equal(100f, health.currentHealth, 3);
+            Assert.True(player.transform.position.x < 1f, "at " + player.transform.position);
 
             GameObject set = Inactive("CheckPoints", typeof(CheckPointSet));
             var checkpoint = new GameObject("CheckPoint").AddComponent<TriggerObject_CheckPoint>();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Example.PlayerBuilder;
@@ -119,11 +118,11 @@ namespace PRIDETIX.Tests
         [Fact]
         public void KillAllCodeHitsEveryEnemyButNotThePlayers()
         {
+            EngineHost.Boot(typeof(Cheats).Assembly, null);
             var enemyHits = new List<DamageInfo>();
             var playerHits = new List<DamageInfo>();
             Body("Grunt", DamageTeam.Enemy, Vector3.zero, enemyHits);
             Body("Player", DamageTeam.Player1, Vector3.right * 3, playerHits);
-            typeof(Cheats).GetMethod("Initialize", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 
             foreach (KeyCode key in new[] { KeyCode.K, KeyCode.I, KeyCode.L, KeyCode.L })
             {

@@ -115,6 +115,8 @@ namespace PRIDETIX.Tests
 
             Missions.StartMission(main);
             Missions.QuitCurrentMission();
+            // The Overworld load that failing started finishes, so RegionLoading holds no pending region into the next test.
+            EngineHost.Frame();
             Missions.missionFailEvent.RemoveListener(failed);
             Missions.missionQuitEvent.RemoveListener(quit);
             Assert.Equal(Missions.MissionState.NotStarted, entry.missionState);
