@@ -71,39 +71,5 @@ namespace PRIDETIX.Tests
             Assert.Equal(1, popups);
             Assert.Equal(1, resumed);
         }
-
-        [Fact]
-        public void XboxUserEngagesAndSetsRichPresence()
-        {
-            Users.UsersManager.SetAppCurrentUser(null);
-            Users.User engaged = null;
-            PlatformUserEngagement_Xbox.currentUserChangedEvent.AddListener(u => engaged = u);
-            var engagement = new PlatformUserEngagement_Xbox();
-            var presence = new PlatformRichPresence_Xbox();
-            EngineHost.Frames(2);
-            Assert.Null(engaged);
-
-            var user = new Users.User(7, "uid7", "Gamer");
-            Users.UsersManager.SetAppCurrentUser(user);
-            EngineHost.Frames(2);
-            TextSystems.UserPresenceState state = TextSystems.UserPresenceState.Unknown;
-            TextSystems.PresenceService.GetPresenceAsync(7, "uid7", (record, op) => state = record.UserState);
-
-            Assert.Same(user, engaged);
-            Assert.True(engagement.engaged);
-            Assert.True(engagement.CanChangeUserMidGame());
-            Assert.Equal(TextSystems.UserPresenceState.Online, state);
-
-            // The user is lost: back to the main menu, quitting the game.
-            int quits = 0, signedOut = 0;
-            GlobalReferences.instance.quitToMenuEvent.AddListener(info => quits++);
-            PlatformUserEngagement_Xbox.noUserSignedIn.AddListener(() => signedOut++);
-            engagement.Test_ReturnToMainMenu();
-            EngineHost.Frames(3);
-            Assert.Equal(1, quits);
-            Assert.Equal(1, signedOut);
-            Assert.False(engagement.engaged);
-            Users.UsersManager.SetAppCurrentUser(null);
-        }
     }
 }

@@ -4,64 +4,12 @@ using Users;
 namespace PRIDETIX.Common.Platform
 {
 	/// <summary>
-	/// Xbox: waits for a signed-in user, engages the app's current user and tells achievements
-	/// when the user changes or signs out.
+	/// Xbox: the user events that PlatformAchievements_Xbox follows, raised when the app's current
+	/// user changes or no user is signed in.
 	/// </summary>
-	public class PlatformUserEngagement_Xbox : PlatformUserEngagement
+	public static class PlatformUserEngagement_Xbox
 	{
 		public static SecureEvent<User> currentUserChangedEvent { get; private set; } = new SecureEvent<User>();
 		public static SecureEvent noUserSignedIn { get; private set; } = new SecureEvent();
-
-		public User currentUser { get; private set; }
-
-		public PlatformUserEngagement_Xbox()
-		{
-			_initPredicate = () => UsersManager.IsSomeoneSignedIn;
-			Initialize();
-		}
-
-		protected override void Initialized()
-		{
-			base.Initialized();
-			Engage();
-		}
-
-		protected override void Engage()
-		{
-			User user = UsersManager.GetAppCurrentUser();
-			if (user == null)
-			{
-				noUserSignedIn?.Invoke();
-				return;
-			}
-
-			if (user != currentUser)
-			{
-				currentUser = user;
-				currentUserChangedEvent?.Invoke(user);
-			}
-
-			base.Engage();
-		}
-
-		public override bool CanChangeUserMidGame()
-		{
-			return true;
-		}
-
-		/// <summary>
-		/// Takes up whichever user is now the app's current one.
-		/// </summary>
-		public override void ChangeUser()
-		{
-			Engage();
-		}
-
-		protected override void ReturnToMainMenu()
-		{
-			currentUser = null;
-			noUserSignedIn?.Invoke();
-			base.ReturnToMainMenu();
-		}
 	}
 }
