@@ -15,7 +15,6 @@ public class ButtonPrompt
     public Vector3 position;
     public bool spammer;
     public bool stickToScreenEdge;
-    public bool immediateDisplay;
     public PRIDETIX.Common.Utility.SecureEvent buttonPressedEvent = new PRIDETIX.Common.Utility.SecureEvent();
 
     /// <summary>
@@ -30,7 +29,6 @@ public class ButtonPrompt
         position = newPosition;
         spammer = newSpammer;
         stickToScreenEdge = newStickToScreenEdge;
-        this.immediateDisplay = immediateDisplay;
     }
 
     public void Destroy()
