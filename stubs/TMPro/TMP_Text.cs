@@ -11,10 +11,8 @@ namespace TMPro
         [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected Material m_sharedMaterial;
         [SerializeField] protected TMP_SpriteAsset m_spriteAsset;
-        [SerializeField] protected float m_fontSize = 36f;
         [SerializeField] protected VertexGradient m_fontColorGradient = new VertexGradient(Color.white);
         [SerializeField] protected bool m_isRightToLeft;
-        [SerializeField] protected int m_maxVisibleCharacters = 99999;
 
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
         public TMP_FontAsset font { get { return m_fontAsset; } set { m_fontAsset = value; } }

@@ -3,10 +3,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A drawable UI element: keeps its colour and material.</summary>
+    /// <summary>A drawable UI element: keeps its colour.</summary>
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
