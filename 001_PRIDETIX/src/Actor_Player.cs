@@ -3,10 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Marks an actor as a player. Players are listed in the order they joined; the first one is the
-/// lead player, whose device, camera and saves come first. (Aggro lives in Actor_Player.Aggro.cs,
-/// which needs the enemy classes.)
+/// lead player, whose device, camera and saves come first.
 /// </summary>
-public partial class Actor_Player : ActorBehaviour
+public class Actor_Player : ActorBehaviour
 {
     public static List<Actor> players { get; private set; } = new List<Actor>();
 
@@ -36,5 +35,14 @@ public partial class Actor_Player : ActorBehaviour
     private void OnDestroy()
     {
         players.Remove(_registeredActor);
+    }
+
+    /// <summary>
+    /// True while any enemy has this player as its aggro target.
+    /// </summary>
+    public bool HasAggro()
+    {
+        HashSet<Actor_Enemy> enemies;
+        return actor != null && Actor_Enemy.aggroedEnemies.TryGetValue(actor, out enemies) && enemies.Count > 0;
     }
 }
