@@ -142,8 +142,8 @@ public class Actor_AlienAbilityDetection : ActorBehaviour
 		foreach (Collider collider in Physics.OverlapSphere(actor.transform.position + Vector3.up, _radius, 1 << LayerMask.NameToLayer("Ground")))
 		{
 			Flammable flammable = collider.GetComponent<Flammable>();
-			// Enemy flammables and anything already past Unburnt are skipped, so only fresh
-			// burnable scenery suggests this form.
+			// Enemy flammables and anything no longer Normal (on fire or burnt) are skipped, so only
+			// fresh burnable scenery suggests this form.
 			if (flammable != null && !(flammable is Flammable_Enemy) && flammable.flammableState == Flammable.FlammableState.Normal)
 				return _heatblastAlien;
 
