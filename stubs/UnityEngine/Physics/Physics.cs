@@ -57,9 +57,11 @@ namespace UnityEngine
         #region Sweeps
         /// <summary>
         /// Moves a box of half size <paramref name="expand"/> (zero for a ray) from origin along direction and
-        /// gives every collider it meets within maxDistance, nearest first. Colliders it starts inside are left out.
+        /// gives every collider it meets within maxDistance, nearest first. Colliders it starts inside are left out,
+        /// unless <paramref name="startInside"/> (Unity's cast-all sweeps): then they come at distance 0, with a zero
+        /// point and the normal against the direction.
         /// </summary>
-        private static List<RaycastHit> Sweep(Vector3 origin, Vector3 direction, Vector3 expand, float maxDistance, int layerMask, QueryTriggerInteraction triggers)
+        private static List<RaycastHit> Sweep(Vector3 origin, Vector3 direction, Vector3 expand, float maxDistance, int layerMask, QueryTriggerInteraction triggers, bool startInside = false)
         {
             var hits = new List<RaycastHit>();
             if (direction.sqrMagnitude < 1e-12f) return hits;
@@ -68,6 +70,11 @@ namespace UnityEngine
             {
                 Bounds b = c.bounds;
                 var swept = new Bounds(b.center, b.size + expand * 2f);
+                if (startInside && swept.Contains(origin))
+                {
+                    hits.Add(new RaycastHit { collider = c, distance = 0f, normal = -dir, point = Vector3.zero });
+                    continue;
+                }
                 if (!Entry(swept, origin, dir, out float distance, out Vector3 normal) || distance > maxDistance) continue;
                 Vector3 at = origin + dir * distance;
                 hits.Add(new RaycastHit { collider = c, distance = distance, normal = normal, point = expand == Vector3.zero ? at : b.ClosestPoint(at) });
@@ -138,7 +145,7 @@ namespace UnityEngine
         }
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return Sweep(origin, direction, Vector3.one * radius, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+            return Sweep(origin, direction, Vector3.one * radius, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
         }
         public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default(Quaternion), float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
@@ -150,7 +157,7 @@ namespace UnityEngine
         }
         public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default(Quaternion), float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return Sweep(center, direction, RotatedExtents(halfExtents, Orientation(orientation)), maxDistance, layerMask, queryTriggerInteraction).ToArray();
+            return Sweep(center, direction, RotatedExtents(halfExtents, Orientation(orientation)), maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
         }
         /// <summary>An omitted orientation (all zero) means none, as in Unity's overloads without one.</summary>
         private static Quaternion Orientation(Quaternion q) { return q.x == 0f && q.y == 0f && q.z == 0f && q.w == 0f ? Quaternion.identity : q; }
