@@ -117,7 +117,7 @@ namespace PRIDETIX.Tests
 
             Missions.StartMission(main);
             Missions.QuitCurrentMission();
-            // The Overworld load that failing started finishes, so RegionLoading holds no pending region into the next test.
+            // The Overworld load that ending the mission started finishes, so RegionLoading holds no pending region into the next test.
             EngineHost.Frame();
             Missions.missionFailEvent.RemoveListener(failed);
             Missions.missionQuitEvent.RemoveListener(quit);

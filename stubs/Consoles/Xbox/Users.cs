@@ -9,16 +9,9 @@ namespace Users
         public string UID { get; }
         /// <summary>Gamertag.</summary>
         public string OnlineID { get; }
-
-        public User(int id, string uid, string onlineId)
-        {
-            Id = id;
-            UID = uid;
-            OnlineID = onlineId;
-        }
     }
 
-    /// <summary>No user is signed in until a test or host signs one in with SetAppCurrentUser.</summary>
+    /// <summary>No user is signed in.</summary>
     public static class UsersManager
     {
         private static User _appCurrentUser;
@@ -28,12 +21,6 @@ namespace Users
         public static User GetAppCurrentUser()
         {
             return _appCurrentUser;
-        }
-
-        /// <summary>Stand-in only: signs a user in as the app's current user, or out with null.</summary>
-        public static void SetAppCurrentUser(User user)
-        {
-            _appCurrentUser = user;
         }
     }
 }
