@@ -35,7 +35,6 @@ namespace Example
             root.AddComponent<Actor_Player>();
             var input = root.AddComponent<Actor_Input>();
             var movement = root.AddComponent<Actor_Movement>();
-            var movementControl = root.AddComponent<Actor_PlayerMovementControl>();
             var camera2 = root.AddComponent<Actor_Camera2>();
             var playerCamera = root.AddComponent<Actor_PlayerCamera>();
             var teleport = root.AddComponent<Actor_Teleport>();
@@ -43,12 +42,30 @@ namespace Example
             root.AddComponent<Actor_SafeGroundDetection>();
             var triggerObjects = root.AddComponent<Actor_TriggerObjects>();
             var tether = root.AddComponent<Actor_MultiplayerTether>();
+            root.AddComponent<Actor_Interaction>();
+            root.AddComponent<Actor_Conversation>();
+            root.AddComponent<Actor_Rumple>();
+            root.AddComponent<Actor_DebugFly>();
+            Set(root.AddComponent<Actor_Animation>(), "_animator", Child(root, "Model", Vector3.zero).AddComponent<Animator>());
+            Set(root.GetComponent<Actor_Animation>(), "_aoc", new AnimatorOverrideController());
+            Set(root.AddComponent<Actor_DeathReset>(), "_reviveInteractable", Child(root, "ReviveInteractable", Vector3.zero));
+            Set(root.AddComponent<Actor_Attack>(), "_yawRotator", root.transform);
+            root.AddComponent<Actor_PlayerAttackControl>();
+
+            // Each form brings its own movement control: Ben's (the lead's) and Kevin's (the other players').
+            var ben = ScriptableObject.CreateInstance<AlienData>();
+            ben.name = "Ben";
+            ben.transformationPrefab = Form(ben, typeof(Actor_PlayerMovementControl_Ben));
+            ben.transformationPrefabKevin = Form(ben, typeof(Actor_PlayerMovementControl));
+            var transformation = root.AddComponent<Actor_Transformation>();
+            Set(transformation, "_benAlien", ben);
+            Set(transformation, "_aliens", new List<AlienData> { ben });
+            Set(transformation, "_transformParticles", new GameObject("TransformParticles"));
+            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
+                Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
 
             Set(movement, "_customCharacterController", controller);
             Set(movement, "_gravity", -30f);
-            Set(movementControl, "_jumpPower", 10f);
-            Set(movementControl, "_walkSpeed", 3f);
-            Set(movementControl, "_runSpeed", 7f);
 
             // Input: the systems the behaviours read and the keyboard controllers that feed them.
             GameObject inputObject = Child(root, "Input", Vector3.zero);
@@ -108,6 +125,20 @@ namespace Example
             Set(tether, "_warningRadius", 12f);
             Set(tether, "_teleportRadius", 20f);
             return root;
+        }
+
+        /// <summary>A form of the alien, inactive like a prefab asset, whose movement control walks, runs and jumps.</summary>
+        private static GameObject Form(AlienData alien, System.Type movementControl)
+        {
+            var form = new GameObject(alien.name + "Form", typeof(Transformation));
+            form.SetActive(false);
+            form.GetComponent<Transformation>().alienData = alien;
+            var control = (Actor_PlayerMovementControl)form.AddComponent(movementControl);
+            Set(control, "_jumpPower", 10f);
+            Set(control, "_walkSpeed", 3f);
+            Set(control, "_runSpeed", 7f);
+            form.GetComponent<Transformation>().behaviours.Add(control);
+            return form;
         }
 
         /// <summary>A solid box on the Ground layer whose top face is at the given height.</summary>

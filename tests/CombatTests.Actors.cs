@@ -53,9 +53,7 @@ namespace PRIDETIX.Tests
         {
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
             AddHealth(player, DamageTeam.Player1, 100f);
-            var attack = player.AddComponent<Actor_Attack>();
-            Set(attack, "_yawRotator", player.transform);
-            var control = player.AddComponent<Actor_PlayerAttackControl>();
+            var control = player.GetComponent<Actor_PlayerAttackControl>();
             Set(control, "_lightAttacks", light);
             Set(control, "_heavyAttacks", heavy);
             return player;

@@ -13,7 +13,6 @@ namespace PRIDETIX.Tests
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
-            player.AddComponent<Actor_DebugFly>();
             player.SetActive(true);
             EngineHost.Seconds(0.5f);
             float groundY = player.transform.position.y;

@@ -229,7 +229,6 @@ namespace PRIDETIX.Tests
             Set(hitbox, "_damageTeam", DamageTeam.Player1);
             Set(player.AddComponent<Actor_HealthAndDeath>(), "_hitboxRoot", hitbox);
             Set(player.GetComponent<Actor_HealthAndDeath>(), "_maxHealth", 100f);
-            player.AddComponent<Actor_Conversation>();
             var vo = player.AddComponent<Actor_VO_XLR8>();
             Set(vo, "_getHitEvent", "event:/VO/XLR8/GetHit");
             Set(vo, "_getHitProbability", 0f);

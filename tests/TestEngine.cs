@@ -39,15 +39,12 @@ namespace PRIDETIX.Tests
             EngineHost.Frames(2);
         }
 
-        /// <summary>An Actor_Transformation on the player: the first alien is Ben's, each of its events its own channel.</summary>
+        /// <summary>The player prefab's Actor_Transformation with the given aliens: the first alien is Ben's.</summary>
         protected static Actor_Transformation AddTransformation(GameObject player, params AlienData[] aliens)
         {
-            var transformation = player.AddComponent<Actor_Transformation>();
+            var transformation = player.GetComponent<Actor_Transformation>();
             Example.PlayerBuilder.Set(transformation, "_benAlien", aliens[0]);
             Example.PlayerBuilder.Set(transformation, "_aliens", new List<AlienData>(aliens));
-            Example.PlayerBuilder.Set(transformation, "_transformParticles", new GameObject("Particles"));
-            foreach (string field in new[] { "_enableEvent", "_disableEvent", "_enableAllEvent", "_disableAllEvent", "_unlockEvent", "_lockEvent", "_unlockAllEvent", "_lockAllEvent", "_transformEvent" })
-                Example.PlayerBuilder.Set(transformation, field, ScriptableObject.CreateInstance<GameEventData>());
             return transformation;
         }
     }
