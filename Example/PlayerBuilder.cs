@@ -51,6 +51,12 @@ namespace Example
             Set(root.AddComponent<Actor_DeathReset>(), "_reviveInteractable", Child(root, "ReviveInteractable", Vector3.zero));
             Set(root.AddComponent<Actor_Attack>(), "_yawRotator", root.transform);
             root.AddComponent<Actor_PlayerAttackControl>();
+            var coins = root.AddComponent<Actor_Coins>();
+            Set(coins, "_attractCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+            Set(coins, "_heightCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)));
+            Set(coins, "_heightOffset", 1f);
+            Set(coins, "_collectTime", 0.5f);
+            Set(coins, "_coinTrailPrefab", new GameObject("CoinTrail"));
 
             // Each form brings its own movement control: Ben's (the lead's) and Kevin's (the other players').
             var ben = ScriptableObject.CreateInstance<AlienData>();

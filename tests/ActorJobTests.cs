@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PRIDETIX.Tests
 {
-    /// <summary>Jobs 7, 8 and 32 through the player as its prefab joins the classes.</summary>
+    /// <summary>Jobs 7, 8, 23 (coins) and 32 through the player as its prefab joins the classes.</summary>
     public class ActorJobTests : EngineTest
     {
         private static Vector3 Flat(Vector3 v) { v.y = 0f; return v; }
@@ -99,15 +99,39 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void Job32_SecondPlayerJoinsSplitsTheScreenAndIsTetheredBack()
+        public void Job23_ACoinNearThePlayerFliesToHimAndCounts()
         {
-            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
-            GameObject lead = SpawnPlayer(Vector3.zero);
-            GlobalReferences.instance.secondPlayerPrefab = PlayerBuilder.Player("Player 2", Vector3.zero);
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            SpawnPlayer(Vector3.zero);
+            var coin = new GameObject("Coin").AddComponent<Coin>();
+            coin.transform.position = new Vector3(0f, 0.5f, 3f);
+            int before = Coins.coins;
+
+            EngineHost.Seconds(3f);
+            Assert.Equal(before + 1, Coins.coins);
+            Assert.True(coin == null);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void Job32_TheCoopRowBringsInASecondPlayerWhoSplitsTheScreenAndIsTetheredBack()
+        {
+            Scenes.Register();
+            EngineHost.Boot(typeof(Multiplayer).Assembly, "Game");
+            EngineHost.Seconds(0.5f);
+            GameObject lead = Actor_Player.players[0].gameObject;
             try
             {
-                Multiplayer.BeginMultiplayer();
-                EngineHost.Seconds(0.5f);
+                // Pause, tab to the options page, into its first subpage and down to the co-op row; then close.
+                Press(KeyCode.Escape);
+                EngineHost.Seconds(1f);
+                Press(KeyCode.E);
+                Press(KeyCode.Return);
+                for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
+                Press(KeyCode.Return);
+                Press(KeyCode.Backspace);
+                Press(KeyCode.Backspace);
+                EngineHost.Seconds(1f);
                 Assert.Equal(2, Actor_Player.players.Count);
                 Actor second = Actor_Player.players[1];
                 Assert.False(second.GetBehaviour<Actor_Player>().isLeadPlayer);
@@ -123,7 +147,6 @@ namespace PRIDETIX.Tests
             finally
             {
                 Multiplayer.EndMultiplayer();
-                GlobalReferences.instance.secondPlayerPrefab = null;
             }
             EngineHost.Frame();
             Assert.Single(Actor_Player.players);

@@ -19,17 +19,16 @@ namespace PRIDETIX.Tests
             return line;
         }
 
+        /// <summary>A player as the builder makes him, with a button prompt, or an NPC that can talk.</summary>
         private static Actor Character(string name, CharacterData data, Vector3 position, bool player)
         {
-            GameObject go = Inactive(name, typeof(Actor));
+            GameObject go = player ? Example.PlayerBuilder.Player(name, position) : Inactive(name, typeof(Actor), typeof(Actor_Conversation));
             go.transform.position = position;
             if (player)
             {
-                go.AddComponent<Actor_Player>();
-                go.AddComponent<Actor_Interaction>();
                 go.AddComponent<Actor_ButtonPrompt>();
             }
-            Set(go.AddComponent<Actor_Conversation>(), "_characterData", data);
+            Set(go.GetComponent<Actor_Conversation>(), "_characterData", data);
             go.SetActive(true);
             return go.GetComponent<Actor>();
         }
@@ -77,11 +76,10 @@ namespace PRIDETIX.Tests
             Assert.False(second.GetBehaviour<Actor_ButtonPrompt>().buttonActive);
             Assert.False(talkObject.GetComponent<Interactable_Talk>().InteractWith(second));
 
-            interaction.Interact(interaction.hoverInteractable);
+            Press(KeyCode.E);
             Actor_Conversation conversation = lead.GetBehaviour<Actor_Conversation>();
             Assert.True(conversation.gameplayStopped);
             Assert.True(npc.GetBehaviour<Actor_Conversation>().conversing);
-            EngineHost.Frames(1);
             Assert.False(lead.GetBehaviour<Actor_ButtonPrompt>().buttonActive);
 
             EngineHost.Seconds(2.5f);

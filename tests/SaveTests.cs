@@ -162,24 +162,35 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void OptionSavedInOptionsChunkIsReadBack()
+        public void Job03_MusicTurnedDownOnTheMainMenuOptionsIsInForceAfterARestart()
         {
-            Boot();
-            // What OptionsElement_Music does as the options page saves and loads.
-            UnityEngine.Events.UnityAction<SaveChunk.SavableValues> save = values => values.SetInt("music", Settings.musicVolume);
-            UnityEngine.Events.UnityAction<SaveChunk.SavableValues> load = values => Settings.musicVolume = values.GetInt("music");
-            GameOptions.optionsSavedEvent.AddListener(save);
-            GameOptions.optionsLoadedEvent.AddListener(load);
-            Settings.musicVolume = 3;
-            GameOptions.Save();
+            Scenes.Register();
+            MainMenu.hasLoaded = false;
+            EngineHost.Boot(typeof(Saving).Assembly, "MainMenu");
+            EngineHost.Seconds(2f);
+            Press(KeyCode.Return);
+            Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            // Options: down past the hidden controls subpage to audio, into its music row, three steps down.
+            Press(KeyCode.DownArrow);
+            Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            for (int i = 0; i < 3; i++) Press(KeyCode.LeftArrow);
+            Press(KeyCode.Backspace);
+            Press(KeyCode.Backspace);
+            Assert.Equal(MainMenu.MenuMode.MainMenu, Object.FindObjectOfType<MainMenu>().menuMode);
 
+            // A restart: the settings and the mixer start over, the options are read back on the title screen.
             Settings.musicVolume = 9;
-            EngineHost.Boot(typeof(Saving).Assembly, null);
+            FMODUnity.RuntimeManager.GetVCA("vca:/Music").setVolume(1f);
+            MainMenu.hasLoaded = false;
+            EngineHost.Boot(typeof(Saving).Assembly, "MainMenu");
+            EngineHost.Frames(2);
 
-            GameOptions.optionsSavedEvent.RemoveListener(save);
-            GameOptions.optionsLoadedEvent.RemoveListener(load);
-            Assert.Equal(3, Settings.musicVolume);
-            Assert.True(GameOptions.saveChunk.savableValues.HasInt("music"));
+            FMODUnity.RuntimeManager.GetVCA("vca:/Music").getVolume(out float volume, out _);
+            Assert.Equal(6, Settings.musicVolume);
+            Assert.Equal(6f / 9f, volume, 3);
+            Assert.Empty(EngineHost.exceptions);
             Settings.musicVolume = 9;
         }
 

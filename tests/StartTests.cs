@@ -70,7 +70,7 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void OptionsSwitchTheMenuModeAndQuitEndsThePlayer()
+        public void OptionsOpenAndBackspaceLeavesThemAndQuitEndsThePlayer()
         {
             Boot();
             EngineHost.Seconds(6f);
@@ -81,7 +81,8 @@ namespace PRIDETIX.Tests
             Assert.Equal(MainMenu.MenuMode.Options, menu.menuMode);
             Assert.True(GameObject.Find("OptionsMenuCanvas") != null);
 
-            menu.SetMenuMode(MainMenu.MenuMode.MainMenu);
+            Press(KeyCode.Backspace);
+            Assert.Equal(MainMenu.MenuMode.MainMenu, menu.menuMode);
             Press(KeyCode.UpArrow);
             Press(KeyCode.UpArrow);
             Assert.True(Selected("Quit"));
