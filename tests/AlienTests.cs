@@ -429,7 +429,7 @@ namespace PRIDETIX.Tests
         [Fact]
         public void Job16_SuperSpeedChargesIntoTier1AndDropsOnReleaseAndARailCarriesAlongItsPath()
         {
-            AlienData ben = Alien("Ben"), xlr8 = Alien("XLR8", typeof(Actor_SuperSpeed), typeof(Actor_RailGrind));
+            AlienData ben = Alien("Ben"), xlr8 = Alien("XLR8", typeof(Actor_SuperSpeed), typeof(Actor_RailGrind), typeof(Actor_XLR8MovementControl));
             Set(Form<Actor_RailGrind>(xlr8), "_minGrindSpeed", 6f);
             Set(Form<Actor_RailGrind>(xlr8), "_maxGrindSpeed", 12f);
             GameObject go = Player(ben, xlr8);
@@ -443,6 +443,14 @@ namespace PRIDETIX.Tests
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);
             EngineHost.Seconds(0.4f);
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.Tier1, speed.superSpeedState);
+            // W at Tier1 runs 30 m/s along the camera's forward, on top of the walk control's run of 7.
+            Input.SetKey(KeyCode.W, true);
+            EngineHost.Seconds(0.1f);
+            Vector3 from = go.transform.position;
+            EngineHost.Seconds(0.3f);
+            Input.SetKey(KeyCode.W, false);
+            Assert.Equal(0f, go.transform.position.x - from.x, 0);
+            Assert.InRange(go.transform.position.z - from.z, 10f, 12f);
             Input.SetKey(KeyCode.R, false);
             EngineHost.Frames(2);
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);

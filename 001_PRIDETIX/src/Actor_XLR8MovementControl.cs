@@ -62,10 +62,10 @@ public class Actor_XLR8MovementControl : Actor_PlayerMovementControl {
 						_currentRotation = _currentMoveForward.XZ().AngleInDegrees();
 					} else {
 						float desiredRotation = input.normalized.XZ().AngleInDegrees();
-						// Turning is smoothed over about 0.2 seconds; the 90 minus angle converts
+						// Turning is smoothed over about 0.2 seconds, then the heading converts
 						// back to a direction vector.
 						_currentRotation = Mathf.SmoothDampAngle(_currentRotation, desiredRotation, ref _rotationVelocity, 0.2f, float.PositiveInfinity, Time.deltaTime);
-						_currentMoveForward = (90.0f - _currentRotation).AngleToVector3Direction();
+						_currentMoveForward = _currentRotation.AngleToVector3Direction();
 					}
 				}
 				
