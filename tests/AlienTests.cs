@@ -46,15 +46,6 @@ namespace PRIDETIX.Tests
             return go;
         }
 
-        /// <summary>The form's animation without its rig: it keeps the scooter's roll and pitch and plays nothing.</summary>
-        public class PoseOnlyAnimation : Actor_Animation_Fighter
-        {
-            public override void InitializeBehaviour(Actor newActor) { initialized = true; }
-            public override void UpdateBehaviour() { }
-            public override void LateUpdateBehaviour() { }
-            public override void FixedUpdateBehaviour() { }
-        }
-
         private static T Form<T>(AlienData alien) where T : Component
         {
             return alien.transformationPrefab.GetComponentInChildren<T>(true);
@@ -583,8 +574,11 @@ namespace PRIDETIX.Tests
         [Fact]
         public void Job19_BenScootsForwardDodgesAlongItsCurveAndClimbsALedge()
         {
-            AlienData ben = Alien("Ben", typeof(PoseOnlyAnimation), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
-            Set(Form<PoseOnlyAnimation>(ben), "_animator", Part(ben, "Model", Vector3.zero).gameObject.AddComponent<Animator>());
+            AlienData ben = Alien("Ben", typeof(Actor_Attack), typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
+            var animation = Form<Actor_Animation_Ben>(ben);
+            Set(animation, "_animator", Part(ben, "Model", Vector3.zero).gameObject.AddComponent<Animator>());
+            Set(animation, "_aoc", new AnimatorOverrideController());
+            Set(animation, "_meshHolder", Part(ben, "MeshHolder", Vector3.zero));
             Set(Form<Actor_Scooter>(ben), "_scooterSpeed", 10f);
             Set(Form<Actor_Scooter>(ben), "_scooterMesh", Part(ben, "Scooter", Vector3.zero).gameObject);
             var dodge = Form<Actor_Dodge>(ben);
@@ -631,7 +625,6 @@ namespace PRIDETIX.Tests
             Assert.InRange(go.transform.position.z - start, 1.6f, 2.4f);
 
             // Ledge: falling beside a wall while pushing into it hops up onto its top.
-            go.AddComponent<CharacterController>();
             Solid("Wall", "Ground", new Vector3(60f, 1f, 2.5f), new Vector3(4f, 2f, 3f));
             go.transform.position = new Vector3(60f, 0.2f, 0f);
             Input.SetKey(KeyCode.W, true);

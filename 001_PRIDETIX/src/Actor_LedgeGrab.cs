@@ -239,7 +239,7 @@ public class Actor_LedgeGrab : ActorBehaviour
             // The curve raises the lerped path, so its value at 1 should be near zero, or the
             // character ends up off the land point.
             newPos.y += _hopUpCurve.Evaluate(timer) * 1f;
-            actor.GetComponent<CharacterController>().Teleport(newPos);
+            actor.transform.position = newPos;
             if (timer > 0.85f && !landTriggered)
             {
                 landTriggered = true;
