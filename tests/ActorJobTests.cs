@@ -129,5 +129,57 @@ namespace PRIDETIX.Tests
             Assert.Single(Actor_Player.players);
             Assert.Equal(new Rect(0f, 0f, 1f, 1f), lead.GetComponent<Actor_Camera2>().camera.rect);
         }
+
+        [Fact]
+        public void Job32_EachHudTakesItsPlayersHalfAndAWaterRescueMovesOnlyThePlayerInTheWater()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject lead = SpawnPlayer(Vector3.zero);
+            GlobalReferences.instance.secondPlayerPrefab = PlayerBuilder.Player("Player 2", Vector3.zero);
+            var scalers = new RectTransform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                var hud = new GameObject("HUD" + i, typeof(RectTransform), typeof(Canvas));
+                ((RectTransform)hud.transform).sizeDelta = new Vector2(1920f, 1080f);
+                PlayerBuilder.Set(hud.AddComponent<HUD>(), "_playerIndex", i);
+                scalers[i] = (RectTransform)new GameObject("Scaler", typeof(RectTransform)).transform;
+                scalers[i].SetParent(hud.transform);
+                var split = scalers[i].gameObject.AddComponent<HUD_Multiplayer>();
+                PlayerBuilder.Set(split, "_canvasRect", hud.transform);
+                PlayerBuilder.Set(split, "_scaler", scalers[i]);
+            }
+            try
+            {
+                EngineHost.Frame();
+                Assert.Equal(new Vector2(10000f, 0f), scalers[1].offsetMin);
+                Multiplayer.BeginMultiplayer();
+                EngineHost.Seconds(0.5f);
+                Assert.Equal(new Vector2(-960f, 0f), scalers[0].offsetMax);
+                Assert.Equal(new Vector2(960f, 0f), scalers[1].offsetMin);
+
+                // The lead wades into water and is brought back to safe ground; the second player stays put.
+                Transform second = Actor_Player.players[1].transform;
+                Vector3 secondAt = second.position;
+                var water = new GameObject("Water");
+                water.layer = LayerMask.NameToLayer("Trigger");
+                water.transform.position = new Vector3(0f, 0f, 10f);
+                water.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+                water.GetComponent<BoxCollider>().isTrigger = true;
+                water.AddComponent<WaterZone>();
+                water.AddComponent<UnsafeDryLandZone>();
+                lead.transform.position = new Vector3(0f, 0f, 10f);
+                EngineHost.Seconds(0.2f);
+                Assert.True(lead.GetComponent<Actor_Water>().inWater);
+                lead.GetComponent<Actor_Water>().ResetToSafety();
+                EngineHost.Seconds(1.5f);
+                Assert.True(lead.transform.position.z < 1f);
+                Assert.Equal(secondAt, second.position);
+            }
+            finally
+            {
+                Multiplayer.EndMultiplayer();
+                GlobalReferences.instance.secondPlayerPrefab = null;
+            }
+        }
     }
 }

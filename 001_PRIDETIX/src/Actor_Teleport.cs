@@ -95,11 +95,11 @@ public class Actor_Teleport : ActorBehaviour
     }
 
     /// <summary>
-    /// Keeps the actor's current facing.
+    /// Keeps the actor's current facing, and moves this actor only.
     /// </summary>
     public void Teleport(Vector3 position)
     {
-        Teleport(position, actor.transform.eulerAngles.y);
+        Teleport(position, actor.transform.eulerAngles.y, false);
     }
 
     public void Teleport(Vector3 position, float angle, bool useEvent = true, bool useDelay = false)

@@ -35,7 +35,8 @@ public class HUD : MonoBehaviour
 
     /// <summary>
     /// Players may spawn after the HUD, so the HUD looks for its player every frame until found,
-    /// and lets go again when that player is destroyed.
+    /// and lets go again when that player is destroyed. Its HUD_Multiplayer element keeps it to
+    /// its player's part of the screen.
     /// </summary>
     private void Update()
     {
@@ -44,6 +45,21 @@ public class HUD : MonoBehaviour
             if (_playerIndex < Actor_Player.players.Count && Actor_Player.players[_playerIndex] != null)
             {
                 Initialize(Actor_Player.players[_playerIndex]);
+            }
+        }
+
+        // Every frame, so the split follows a second player joining and leaving; a HUD without
+        // its player is pushed off screen.
+        HUD_Multiplayer multiplayerHud = GetComponentInChildren<HUD_Multiplayer>();
+        if (multiplayerHud != null)
+        {
+            if (currentActor != null)
+            {
+                multiplayerHud.SetUIScaling(Actor_Player.players.Count, _playerIndex);
+            }
+            else
+            {
+                multiplayerHud.DisableUI();
             }
         }
     }
