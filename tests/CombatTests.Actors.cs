@@ -172,6 +172,32 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void Job12_HealthBarsWaitForAnEnemyToAggroThenShowOneBarForIt()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject player = PlayerBuilder.Player("Player", new Vector3(0f, 0f, -8f));
+            AddHealth(player, DamageTeam.Player1, 100f);
+            player.SetActive(true);
+            GameObject bar = new GameObject("Bar", typeof(RectTransform), typeof(CanvasGroup), typeof(HUD_EnemyHealthBar));
+            bar.transform.SetParent(Inactive("Prefabs").transform);
+            Set(bar.GetComponent<HUD_EnemyHealthBar>(), "_fader", bar.GetComponent<CanvasGroup>());
+            Set(bar.GetComponent<HUD_EnemyHealthBar>(), "_bar", new GameObject("Fill").AddComponent<UnityEngine.UI.Slider>());
+            Set(bar.GetComponent<HUD_EnemyHealthBar>(), "_damageBar", new GameObject("Damage").AddComponent<UnityEngine.UI.Slider>());
+            Set(bar.GetComponent<HUD_EnemyHealthBar>(), "_crit", new GameObject("Crit", typeof(RectTransform)).transform);
+            var bars = (RectTransform)new GameObject("Bars", typeof(RectTransform)).transform;
+            HUD hud = HudTests.Hud<HUD_EnemyHealthBars>(out _, e => { Set(e, "_healthBarPrefab", bar); Set(e, "_parent", bars); });
+            hud.canvas.worldCamera = player.GetComponent<Actor_Camera2>().camera;
+            EngineHost.Seconds(0.5f);
+            Assert.Empty(EngineHost.exceptions);
+
+            GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy));
+            AddHealth(enemy, DamageTeam.Enemy, 20f);
+            enemy.SetActive(true);
+            EngineHost.Seconds(0.5f);
+            Assert.Same(enemy.GetComponent<Actor>(), bars.GetComponentInChildren<HUD_EnemyHealthBar>().parentActor);
+        }
+
+        [Fact]
         public void Job31_HexLeavesTheShieldStageAndIsRevivedIntoTheStairsStage()
         {
             CustomValues.ClearAllValues();

@@ -48,8 +48,9 @@ public class HUD_EnemyHealthBars : HUD_Element
         if (_parentHud.currentActor == null) { return; }
 
 
-        //Generate a new health bar for each enemy that ISNT in the list of health bars
-        foreach (var enemy in Actor_Enemy.aggroedEnemies[_parentHud.currentActor])
+        //Generate a new health bar for each enemy that ISNT in the list of health bars; the player
+        //has no entry until an enemy first aggroes him
+        foreach (var enemy in Actor_Enemy.aggroedEnemies.ContainsKey(_parentHud.currentActor) ? Actor_Enemy.aggroedEnemies[_parentHud.currentActor] : new HashSet<Actor_Enemy>())
         {
             if (enemy.actor == null) { continue; }
 
