@@ -133,6 +133,44 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void MerchantMenuBuysTheSelectedItemAndAnEmptyCellBuysNothing()
+        {
+            ItemData potion = Item(30);
+            ItemDatabase.instance.databaseEntries.Add(new ItemDatabase.DatabaseEntry { id = "potion", itemData = potion });
+            Shop(new MerchantListItem { itemData = potion, count = 2 });
+            Coins.AddCoins(100);
+            HudTests.Player(out var menu);
+            var cell = new GameObject("Cell", typeof(RectTransform), typeof(GridMenuCell_Merchant)).GetComponent<GridMenuCell_Merchant>();
+            cell.transform.SetParent(Inactive("Prefabs").transform);
+            var shop = new GameObject("MerchantMenu", typeof(RectTransform)).AddComponent<GridMenu_Merchant>();
+            shop.gameObject.SetActive(false);
+            var grid = new GameObject("Grid", typeof(RectTransform));
+            grid.transform.SetParent(shop.transform);
+            Set(shop, "_gridParent", grid.transform);
+            Set(shop, "_gridGroup", grid.AddComponent<UnityEngine.UI.OffsetGridLayoutGroup>());
+            Set(shop, "_gridCellPrefab", cell.gameObject);
+            Set(shop, "_selectionCursor", new GameObject("Cursor", typeof(RectTransform)).transform);
+            foreach (var (owner, field) in new (object, string)[] { (shop, "_itemIcon"), (cell, "_spriteImage"), (cell, "_backgroundImage"), (cell, "_tagImage") })
+                Set(owner, field, new GameObject(field).AddComponent<UnityEngine.UI.Image>());
+            foreach (var (owner, field) in new (object, string)[] { (shop, "_itemName"), (shop, "_itemDescription"), (shop, "_moneyText"), (cell, "_countText"), (cell, "_costText") })
+                Set(owner, field, new GameObject(field).AddComponent<TMPro.TextMeshProUGUI>());
+            foreach (var (owner, field) in new (object, string)[] { (shop, "_interactionControls"), (shop, "_notEnoughMoney"), (shop, "_soldOutText"), (cell, "_countBox"), (cell, "_tagObject"), (cell, "_soldOutText"), (cell, "_costObject") })
+                Set(owner, field, new GameObject(field));
+            shop.gameObject.SetActive(true);
+            EngineHost.Frame();
+
+            HudTests.Press(menu.confirm);
+            Assert.Equal(70, Coins.coins);
+            Assert.Equal(1, Inventory.ItemCount(potion));
+            // The grid's second cell is empty: buying there does nothing.
+            HudTests.Press(menu.moveRight);
+            HudTests.Press(menu.confirm);
+            EngineHost.Frame();
+            Assert.Equal(70, Coins.coins);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
         public void CollectablesAreOwnedOnceAndCounted()
         {
             var coin = new GameObject("Coin").AddComponent<Coin>();

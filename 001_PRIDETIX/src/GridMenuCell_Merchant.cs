@@ -78,9 +78,13 @@ public class GridMenuCell_Merchant : GridMenuCell
 
     public override bool CanInteract()
     {
+        // Empty cells have no object and cannot be bought.
+        if (_currentObject == null)
+            return false;
+
         ItemData data = (ItemData)_currentObject.objectData;
 
-        // Affordability is the only condition tested here. Equal coins and cost count as enough.
+        // Otherwise affordability is the only condition. Equal coins and cost count as enough.
         if (Coins.coins >= data.cost)
             return true;
 
