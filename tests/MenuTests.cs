@@ -176,5 +176,43 @@ namespace PRIDETIX.Tests
             Assert.Equal(8, values.GetInt("Brightness"));
             Assert.True(values.GetBool("Rumble"));
         }
+
+        /// <summary>A console pad's rumble that counts what it is asked for.</summary>
+        private class CountingRumble : PRIDETIX.Common.Platform.PlatformRumble
+        {
+            public int rumbles;
+            public override System.Collections.IEnumerator Rumble(int controller, float power) { rumbles++; yield break; }
+        }
+
+        [Fact]
+        public void ScreenShakeRumblesThePadOnlyWhileTheRumbleOptionIsOn()
+        {
+            var pad = new CountingRumble();
+            var rumble = typeof(PRIDETIX.Common.Platform.Platform).GetProperty("rumble");
+            rumble.SetValue(null, pad);
+            try
+            {
+                GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+                player.AddComponent<Actor_Rumple>();
+                var shake = new GameEventTrigger { gameEventData = ScriptableObject.CreateInstance<GameEventData>() };
+                shake.floats.Add(new GameEventTrigger.FloatIDPair { id = "Amount", value = 1f });
+                Set(player.GetComponent<Actor_Camera2>(), "_screenShakeEvent", shake.gameEventData);
+                player.SetActive(true);
+                EngineHost.Seconds(0.5f);
+
+                shake.Trigger(true);
+                EngineHost.Frame();
+                Assert.Equal(1, pad.rumbles);
+                Settings.rumple = false;
+                shake.Trigger(true);
+                EngineHost.Frame();
+                Assert.Equal(1, pad.rumbles);
+            }
+            finally
+            {
+                rumble.SetValue(null, null);
+                Settings.rumple = true;
+            }
+        }
     }
 }
