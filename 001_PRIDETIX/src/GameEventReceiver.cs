@@ -2,8 +2,9 @@ using PRIDETIX.Common.GameEvents;
 using UnityEngine;
 
 /// <summary>
-/// Base of the components that act on a game event: joins its channel in Awake, leaves it on
-/// destroy, and hands each raised event's info to ReceiveEvent, which subclasses override.
+/// Base of the components that act on a game event: joins its channel in Awake, and hands each
+/// raised event's info to ReceiveEvent, which subclasses override. It declares no OnDestroy, which
+/// a subclass may declare for itself: the channel drops a destroyed receiver when next raised.
 /// </summary>
 public class GameEventReceiver : MonoBehaviour
 {
@@ -14,14 +15,6 @@ public class GameEventReceiver : MonoBehaviour
         if (_gameEventData != null)
         {
             _gameEventData.AddListener(ReceiveEvent);
-        }
-    }
-
-    protected virtual void OnDestroy()
-    {
-        if (_gameEventData != null)
-        {
-            _gameEventData.RemoveListener(ReceiveEvent);
         }
     }
 

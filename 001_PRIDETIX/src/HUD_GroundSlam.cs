@@ -13,8 +13,10 @@ public class HUD_GroundSlam : HUD_Element
 		_groundSlam = _currentActor.GetBehaviour<Actor_GroundSlam>();
 	}
 
-	private void Update()
+	protected override void Update()
 	{
+		base.Update();
+
 		if (_groundSlam == null || _groundSlam.hoverSlammable == null)
 		{
 			_marker.gameObject.SetActive(false);

@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// One wall of a mission's bounds: a player crossing it while it is resettable puts the reset
-/// object (else the player) back at the reset position, facing its angle.
+/// One wall of a mission's bounds: a player crossing it puts the reset object (else the player)
+/// back at the reset position, facing its angle; resettable, it does so at every crossing.
 /// </summary>
 public class TriggerObject_MissionBounds : TriggerObject
 {
     private PositionData _resetPosition;
     private Transform _resetObject;
-    private bool _resettable;
 
     public void SetResetPosition(PositionData resetPosition)
     {
@@ -27,7 +26,7 @@ public class TriggerObject_MissionBounds : TriggerObject
 
     public override bool CanTrigger(Actor actor)
     {
-        return base.CanTrigger(actor) && _resettable && _resetPosition != null && actor.GetBehaviour<Actor_Player>() != null;
+        return base.CanTrigger(actor) && _resetPosition != null && actor.GetBehaviour<Actor_Player>() != null;
     }
 
     protected override void TriggerAction(Actor actor)
