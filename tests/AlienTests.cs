@@ -439,14 +439,14 @@ namespace PRIDETIX.Tests
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);
             EngineHost.Seconds(0.4f);
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.Tier1, speed.superSpeedState);
-            // W at Tier1 runs 30 m/s along the camera's forward, on top of the walk control's run of 7.
+            // W at Tier1 runs 30 m/s along the camera's forward: XLR8's control alone moves him.
             Input.SetKey(KeyCode.W, true);
             EngineHost.Seconds(0.1f);
             Vector3 from = go.transform.position;
             EngineHost.Seconds(0.3f);
             Input.SetKey(KeyCode.W, false);
             Assert.Equal(0f, go.transform.position.x - from.x, 0);
-            Assert.InRange(go.transform.position.z - from.z, 10f, 12f);
+            Assert.InRange(go.transform.position.z - from.z, 8.5f, 9.5f);
             Input.SetKey(KeyCode.R, false);
             EngineHost.Frames(2);
             Assert.Equal(Actor_SuperSpeed.SuperSpeedState.None, speed.superSpeedState);
@@ -579,7 +579,7 @@ namespace PRIDETIX.Tests
         [Fact]
         public void Job19_BenScootsForwardDodgesAlongItsCurveAndClimbsALedge()
         {
-            AlienData ben = Alien("Ben", typeof(Actor_Attack), typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
+            AlienData ben = Alien("Ben", typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
             var animation = Form<Actor_Animation_Ben>(ben);
             Set(animation, "_animator", Part(ben, "Model", Vector3.zero).gameObject.AddComponent<Animator>());
             Set(animation, "_aoc", new AnimatorOverrideController());

@@ -189,7 +189,6 @@ namespace PRIDETIX.Tests
             try
             {
                 GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
-                player.AddComponent<Actor_Rumple>();
                 var shake = new GameEventTrigger { gameEventData = ScriptableObject.CreateInstance<GameEventData>() };
                 shake.floats.Add(new GameEventTrigger.FloatIDPair { id = "Amount", value = 1f });
                 Set(player.GetComponent<Actor_Camera2>(), "_screenShakeEvent", shake.gameEventData);
