@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
+using Xunit;
 
 namespace PRIDETIX.Tests
 {
@@ -15,10 +16,18 @@ namespace PRIDETIX.Tests
             PlayerPrefs.Save();
         }
 
+        /// <summary>Fails the test on any exception the game logged that the test did not expect.</summary>
         public virtual void Dispose()
         {
+            var unexpected = new List<Exception>(EngineHost.exceptions);
+            unexpected.RemoveAll(e => _expected.Exists(t => t.IsInstanceOfType(e)));
             EngineHost.Reset();
+            Assert.Empty(unexpected);
         }
+
+        private readonly List<Type> _expected = new List<Type>();
+        /// <summary>The test expects the game to log exceptions of this type.</summary>
+        protected void Expect<T>() where T : Exception { _expected.Add(typeof(T)); }
 
         /// <summary>An inactive object with the given components, so fields can be set before Awake;
         /// SetActive(true) then wakes it as a scene would.</summary>

@@ -39,8 +39,12 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
-            exceptions.Add(e);
             Debug.LogException(e);
+        }
+        /// <summary>Keeps an exception logged through Debug.LogException, once.</summary>
+        internal static void Logged(Exception e)
+        {
+            if (!exceptions.Contains(e)) exceptions.Add(e);
         }
 
         #region Lifecycle
