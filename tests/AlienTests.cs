@@ -301,8 +301,14 @@ namespace PRIDETIX.Tests
             statue.layer = LayerMask.NameToLayer("Ground");
             statue.transform.position = go.transform.position + go.transform.forward * 6f + Vector3.up;
             statue.AddComponent<BoxCollider>();
+            // The encasing prefab, active under an inactive holder as a prefab asset is, with the scaler it grows.
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
             var encasingPrefab = new GameObject("Encasing");
-            encasingPrefab.AddComponent<CrystalEncasing>();
+            encasingPrefab.transform.SetParent(holder.transform);
+            var scaler = new GameObject("Scaler");
+            scaler.transform.SetParent(encasingPrefab.transform);
+            Set(encasingPrefab.AddComponent<CrystalEncasing>(), "_crystalScaler", scaler.transform);
             var encasable = statue.AddComponent<CrystalEncasable>();
             Set(encasable, "_encasingPrefab", encasingPrefab);
             go.GetComponent<Actor_Transformation>().TransformActor(beam.transformationPrefab, false);

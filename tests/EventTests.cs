@@ -107,6 +107,8 @@ namespace PRIDETIX.Tests
 
             Assert.Equal(1, reached);
             Assert.False(target.activeSelf);
+            Expect<System.InvalidOperationException>();
+            Assert.Single(EngineHost.exceptions);
         }
 
         [Fact]

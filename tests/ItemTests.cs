@@ -20,6 +20,7 @@ namespace PRIDETIX.Tests
         {
             var item = ScriptableObject.CreateInstance<ItemData>();
             item.cost = cost;
+            ItemDatabase.instance.databaseEntries.Add(new ItemDatabase.DatabaseEntry { id = "item" + ItemDatabase.instance.databaseEntries.Count, itemData = item });
             return item;
         }
 
@@ -184,6 +185,9 @@ namespace PRIDETIX.Tests
             orb.zone = MissionData.MissionZone.Forest;
             var trinket = ScriptableObject.CreateInstance<TrinketData>();
             var record = ScriptableObject.CreateInstance<RecordData>();
+            StatOrbDatabase.instance.databaseEntries.Add(new StatOrbDatabase.DatabaseEntry { id = "orb", statOrbData = orb });
+            TrinketDatabase.instance.databaseEntries.Add(new TrinketDatabase.DatabaseEntry { id = "trinket", trinketData = trinket });
+            RecordDatabase.instance.databaseEntries.Add(new RecordDatabase.DatabaseEntry { id = "record", RecordData = record });
             // Two pickups of each where the player stands: the second of each finds it owned.
             var pickups = new List<TriggerObject_Collectable>();
             foreach (var (field, value) in new (string, Object)[] { ("_statOrb", orb), ("_trinket", trinket), ("_record", record), ("_statOrb", orb), ("_trinket", trinket), ("_record", record) })
@@ -213,6 +217,7 @@ namespace PRIDETIX.Tests
         {
             var record = ScriptableObject.CreateInstance<RecordData>();
             record.fmodEvent = "event:/Music/Record1";
+            RecordDatabase.instance.databaseEntries.Add(new RecordDatabase.DatabaseEntry { id = "record", RecordData = record });
             Records.CollectRecord(record);
             var jukeBox = new GameObject("JukeBox").AddComponent<GridMenu_JukeBox>();
             jukeBox.GatherObjectData();

@@ -93,8 +93,16 @@ namespace PRIDETIX.Tests
         [Fact]
         public void ContinueWithASaveLoadsTheGameFromTheSlot()
         {
+            // A New Game saved, then a restart.
             Boot();
-            PRIDETIX.Common.Platform.Platform.serialization.Save(LoadSlotReceiver.chunkName, "{}");
+            EngineHost.Seconds(6f);
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Saving.SaveActiveSlot();
+            Boot();
             EngineHost.Seconds(6f);
             Press(KeyCode.Return);
             Assert.True(Selected("Continue"));
@@ -104,6 +112,7 @@ namespace PRIDETIX.Tests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.False(LoadSlotReceiver.loadFromSlot);
             Assert.True(PRIDETIX.Common.Platform.Platform.serialization.ChunkExists(LoadSlotReceiver.chunkName));
+            Assert.True(Actor_Saving.hasLoadedSaveData);
         }
 
         [Fact]

@@ -12,6 +12,8 @@ namespace PRIDETIX.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            // The game's static state (inventory, collectables, missions...) clears as on quitting to the menu.
+            Quitting.quitToMenuEvent.Invoke();
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
         }

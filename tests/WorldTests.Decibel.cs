@@ -32,7 +32,9 @@ namespace PRIDETIX.Tests
             var start = ScriptableObject.CreateInstance<PositionData>();
             start.position = new Vector3(5f, 0f, 7f);
             var door = Make<DecibelDoor>("Door", null, ("_uniqueID", "forest.1"), ("_zone", MissionData.MissionZone.Forest),
-                ("_puzzlePrefab", prefab), ("_puzzleStartPosition", start));
+                ("_puzzlePrefab", prefab), ("_puzzleStartPosition", start), ("_interactableData", ScriptableObject.CreateInstance<InteractableData>()),
+                ("_completedDoor", new GameObject("Completed")), ("_incompleteDoor", new GameObject("Incomplete")), ("_spriteAnimator", new GameObject("Sprite").AddComponent<Animator>()),
+                ("_difficultyAnimators", new RuntimeAnimatorController[3]));
             Actor player = new GameObject("Player", typeof(Actor), typeof(Actor_Player)).GetComponent<Actor>();
 
             Assert.True(door.InteractWith(player));
@@ -99,8 +101,8 @@ namespace PRIDETIX.Tests
             player.SetActive(true);
             Object sentTo = null;
             GlobalReferences.instance.teleportPlayerToObjectEvent.AddListener(info => sentTo = info.GetObject("PositionObject"));
-            GameObject tileObject = At("Tile", Vector3.zero);
-            var tile = tileObject.AddComponent<Decibel_TranceTile>();
+            var tile = Make<Decibel_TranceTile>("Tile", null, ("_collider", new GameObject("TileCollider").AddComponent<BoxCollider>()),
+                ("_beatActiveObject", new GameObject("Lit")), ("_activeBeats", new List<bool> { true }));
             EngineHost.Frame();
 
             tile.Trigger(player.GetComponent<Actor>());

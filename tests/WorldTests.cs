@@ -179,7 +179,8 @@ namespace PRIDETIX.Tests
             FountainSymbolObject Statue(string id, string symbol) => Make<FountainSymbolObject>(id, null, ("_objectToRotate", new GameObject(id + "Head")),
                 ("_rotationAngles", new List<Vector3> { Vector3.zero, new Vector3(0f, 90f, 0f), new Vector3(0f, 180f, 0f), new Vector3(0f, 270f, 0f) }),
                 ("_rotationSpeed", 10f), ("_correctSymbol", Trigger(statueChannel, ("EventID", "statues"), ("StatueID", id), ("SymbolID", symbol))),
-                ("_incorrectSymbol", Trigger(statueChannel, ("EventID", "statues"), ("StatueID", id), ("SymbolID", "none"))));
+                ("_incorrectSymbol", Trigger(statueChannel, ("EventID", "statues"), ("StatueID", id), ("SymbolID", "none"))),
+                ("_interactableData", ScriptableObject.CreateInstance<InteractableData>()));
             FountainSymbolObject east = Statue("east", "sun"), west = Statue("west", "moon");
             Actor player = new GameObject("Player").AddComponent<Actor>();
             EngineHost.Frame();
@@ -249,6 +250,8 @@ namespace PRIDETIX.Tests
             Set(bucketPrefab, "_pickup", pickup);
             Set(bucketPrefab, "_liquidTop", liquidTop.transform);
             Set(bucketPrefab, "_liquidTopRenderer", liquidTop.AddComponent<MeshRenderer>());
+            bucket.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            liquidTop.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 
             var cauldron = At("Cauldron", new Vector3(8f, 0.5f, 0f)).AddComponent<Flammable>();
             Set(cauldron, "_renderers", new List<Renderer>());
