@@ -43,7 +43,7 @@ namespace Example
             var triggerObjects = root.AddComponent<Actor_TriggerObjects>();
             var tether = root.AddComponent<Actor_MultiplayerTether>();
             root.AddComponent<Actor_Interaction>();
-            root.AddComponent<Actor_Conversation>();
+            root.AddComponent<Actor_Conversation_Player>().Set("_player1Data", benData).Set("_player2Data", player2Data);
             root.AddComponent<Actor_Rumple>();
             root.AddComponent<Actor_DebugFly>();
             Set(root.AddComponent<Actor_Animation>(), "_animator", Child(root, "Model", Vector3.zero).AddComponent<Animator>());
@@ -169,5 +169,12 @@ namespace Example
         {
             target.Set(field, value);
         }
+
+        private static CharacterData _benData, _player2Data;
+
+        /// <summary>The character data assets that the player prefab's conversation behaviour holds, made when first asked after a reset:
+        /// the lead's (Ben's) and player 2's. Conversations find the players by them.</summary>
+        public static CharacterData benData { get { return _benData != null ? _benData : (_benData = ScriptableObject.CreateInstance<CharacterData>()); } }
+        public static CharacterData player2Data { get { return _player2Data != null ? _player2Data : (_player2Data = ScriptableObject.CreateInstance<CharacterData>()); } }
     }
 }

@@ -19,16 +19,19 @@ namespace PRIDETIX.Tests
             return line;
         }
 
-        /// <summary>A player as the builder makes him, with a button prompt, or an NPC that can talk.</summary>
-        private static Actor Character(string name, CharacterData data, Vector3 position, bool player)
+        /// <summary>A player as the builder makes him, with a button prompt, or an NPC that can talk as the given character.</summary>
+        private static Actor Character(string name, Vector3 position, CharacterData npc = null)
         {
-            GameObject go = player ? Example.PlayerBuilder.Player(name, position) : Inactive(name, typeof(Actor), typeof(Actor_Conversation));
+            GameObject go = npc == null ? Example.PlayerBuilder.Player(name, position) : Inactive(name, typeof(Actor), typeof(Actor_Conversation));
             go.transform.position = position;
-            if (player)
+            if (npc == null)
             {
                 go.AddComponent<Actor_ButtonPrompt>();
             }
-            Set(go.GetComponent<Actor_Conversation>(), "_characterData", data);
+            else
+            {
+                Set(go.GetComponent<Actor_Conversation>(), "_characterData", npc);
+            }
             go.SetActive(true);
             return go.GetComponent<Actor>();
         }
@@ -46,23 +49,28 @@ namespace PRIDETIX.Tests
         public void LeadPlayerTalksToNpcThroughItsConversation()
         {
             Texto.SetLanguage(TextoLanguage.English);
-            var ben = ScriptableObject.CreateInstance<CharacterData>();
             var max = ScriptableObject.CreateInstance<CharacterData>();
-            Actor lead = Character("Ben", ben, Vector3.zero, true);
-            Actor second = Character("Kevin", ScriptableObject.CreateInstance<CharacterData>(), new Vector3(0f, 0f, 1f), true);
-            Actor npc = Character("Max", max, new Vector3(1f, 0f, 0f), false);
+            Actor lead = Character("Ben", Vector3.zero);
+            Actor second = Character("Kevin", new Vector3(0f, 0f, 1f));
+            Actor npc = Character("Max", new Vector3(1f, 0f, 0f), max);
 
             var prefab = new GameObject("TalkToMax");
             Set(prefab.AddComponent<Conversation>(), "_actions", new List<ConversationAction>
             {
-                Action<ConAct_Speak>(prefab, 1f), Action<ConAct_Wait>(prefab, 0.5f), Action<ConAct_TutorialPrompt>(prefab, 0.5f),
+                Action<ConAct_Speak>(prefab, 1f), Action<ConAct_Speak>(prefab, 1f), Action<ConAct_Wait>(prefab, 0.5f), Action<ConAct_TutorialPrompt>(prefab, 0.5f),
             });
+            // Max greets Ben; Ben, whom the conversation finds by the prefab's character data, answers with his talk clip.
             Set(prefab.GetComponent<Conversation>().actions[0], "_characterData", max);
             Set(prefab.GetComponent<Conversation>().actions[0], "_line", Line("{\"_lines\":[\"Hey Ben!\"]}"));
+            var talk = new AnimationClip();
+            Set(prefab.GetComponent<Conversation>().actions[1], "_characterData", benData);
+            Set(prefab.GetComponent<Conversation>().actions[1], "_line", Line("{\"_lines\":[\"Hi Max.\"]}"));
+            Set(prefab.GetComponent<Conversation>().actions[1], "_speakerAnimationClip", talk);
             GameObject talkObject = Inactive("MaxTalk", typeof(Interactable_Talk), typeof(BoxCollider));
             talkObject.transform.SetParent(npc.transform, false);
             talkObject.GetComponent<BoxCollider>().isTrigger = true;
             Set(talkObject.GetComponent<Interactable_Talk>(), "_conversationPrefab", prefab);
+            Set(talkObject.GetComponent<Interactable_Talk>(), "_interactableData", ScriptableObject.CreateInstance<InteractableData>());
             talkObject.SetActive(true);
 
             var heard = new List<string>();
@@ -82,9 +90,10 @@ namespace PRIDETIX.Tests
             Assert.True(npc.GetBehaviour<Actor_Conversation>().conversing);
             Assert.False(lead.GetBehaviour<Actor_ButtonPrompt>().buttonActive);
 
-            EngineHost.Seconds(2.5f);
+            EngineHost.Seconds(3.5f);
 
-            Assert.Equal(new[] { "Hey Ben!", "ConAct_Wait", "ConAct_TutorialPrompt" }, heard);
+            Assert.Equal(new[] { "Hey Ben!", "Hi Max.", "ConAct_Wait", "ConAct_TutorialPrompt" }, heard);
+            Assert.Same(talk, ((AnimatorOverrideController)lead.GetComponent<Actor_Animation>().animator.runtimeAnimatorController)["Conversation_Base1"]);
             Assert.False(conversation.conversing);
             Assert.False(conversation.gameplayStopped);
             Assert.False(npc.GetBehaviour<Actor_Conversation>().conversing);

@@ -97,11 +97,13 @@ public class Conversation : MonoBehaviour
                 continue;
 
             currentAction = action;
+            // The action knows its conversation before the actors that are told of it read it.
+            IEnumerator run = action.Run(this);
             foreach (Actor_Conversation actor in actors)
                 actor.ConversationActionStarted(action);
             conversationActionEvent.Invoke(action);
 
-            yield return action.Run(this);
+            yield return run;
         }
 
         EndConversation();

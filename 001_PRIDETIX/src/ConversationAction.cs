@@ -13,10 +13,11 @@ public abstract class ConversationAction : MonoBehaviour
     public bool maintainDOF { get { return _maintainDOF; } }
     public Conversation parentConversation { get; private set; }
 
+    /// <summary>Sets the action's conversation at once; the routine returned performs it.</summary>
     public IEnumerator Run(Conversation conversation)
     {
         parentConversation = conversation;
-        yield return Perform();
+        return Perform();
     }
 
     protected abstract IEnumerator Perform();
