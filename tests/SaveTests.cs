@@ -126,7 +126,6 @@ namespace PRIDETIX.Tests
 
             // Quit to menu as the pause menu raises it: the static state goes with the scene.
             new GameEventTrigger { gameEventData = GlobalReferences.instance.quitToMenuEvent }.Trigger(true);
-            SceneManager.LoadScene("MainMenu");
             EngineHost.Frames(2);
             Assert.Empty(Inventory.inventoryItems);
             Assert.Equal(0, Coins.coins);

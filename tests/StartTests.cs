@@ -107,6 +107,34 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void QuitRowOfThePauseMenuLandsOnTheMainMenuWithContinueOffered()
+        {
+            // New Game, the intro skipped, and play until the autosave 45 seconds in.
+            Boot();
+            EngineHost.Seconds(6f);
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(1.5f);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(46f);
+
+            // Pause, tab to the options page and down to the quit subpage; entering it quits.
+            Press(KeyCode.Escape);
+            EngineHost.Seconds(1f);
+            Press(KeyCode.E);
+            for (int i = 0; i < 4; i++) Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            EngineHost.Seconds(2f);
+
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("GameMenu").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("Overworld").isLoaded);
+            Assert.Equal(MainMenu.MenuMode.MainMenu, Object.FindObjectOfType<MainMenu>().menuMode);
+            Assert.True(Selected("Continue"));
+        }
+
+        [Fact]
         public void TransitionsRunOneAfterAnotherAndSetTheActiveScene()
         {
             Boot();

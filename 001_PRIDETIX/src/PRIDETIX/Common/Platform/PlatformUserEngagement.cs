@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace PRIDETIX.Common.Platform
 {
 	/// <summary>
@@ -35,13 +33,6 @@ namespace PRIDETIX.Common.Platform
 		{
 			engaged = false;
 			GlobalReferences.instance.quitToMenuEvent?.Invoke();
-			SceneTransition.Transition(new SceneTransitionRequest
-			{
-				loadScenes = new List<string> { "MainMenu" },
-				unloadScenes = new List<string> { "Game" },
-				activeSceneName = "MainMenu",
-				useLoadingScreen = true
-			});
 		}
 
 		/// <summary>
