@@ -6,9 +6,9 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// Builds the objects of the game's scenes as their prefabs hold them: the player (behaviours, character
-    /// controller, input, camera rig) and plain level geometry. Built inactive, so SetActive(true) wakes them as a
-    /// scene load would; an inactive player also serves as the prefab that Multiplayer clones.
+    /// Builds the objects of the game's scenes as their prefabs hold them: the player (behaviours, hitbox and
+    /// health, character controller, input, camera rig) and plain level geometry. Built inactive, so SetActive(true)
+    /// wakes them as a scene load would; an inactive player also serves as the prefab that Multiplayer clones.
     /// </summary>
     public static class PlayerBuilder
     {
@@ -49,6 +49,16 @@ namespace Example
             Set(root.AddComponent<Actor_Animation>(), "_animator", Child(root, "Model", Vector3.zero).AddComponent<Animator>());
             Set(root.GetComponent<Actor_Animation>(), "_aoc", new AnimatorOverrideController());
             Set(root.AddComponent<Actor_DeathReset>(), "_reviveInteractable", Child(root, "ReviveInteractable", Vector3.zero));
+            GameObject body = Child(root, "Hitbox", Vector3.up);
+            body.layer = LayerMask.NameToLayer("Hitbox");
+            body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            body.AddComponent<HitboxCollider>();
+            Set(body.AddComponent<HitboxRoot>(), "_damageTeam", DamageTeam.Player1);
+            var health = root.AddComponent<Actor_HealthAndDeath>();
+            Set(health, "_maxHealth", 100f);
+            Set(health, "_rechargeWaitTime", 3f);
+            Set(health, "_rechargeRate", 20f);
+            Set(health, "_hitboxRoot", body.GetComponent<HitboxRoot>());
             Set(root.AddComponent<Actor_Attack>(), "_yawRotator", root.transform);
             root.AddComponent<Actor_PlayerAttackControl>();
             var coins = root.AddComponent<Actor_Coins>();
@@ -133,11 +143,14 @@ namespace Example
             return root;
         }
 
-        /// <summary>A form of the alien, inactive like a prefab asset, whose movement control walks, runs and jumps.</summary>
+        /// <summary>A form of the alien, kept like a prefab asset (active, under an inactive holder, so its copies
+        /// are active), whose movement control walks, runs and jumps.</summary>
         private static GameObject Form(AlienData alien, System.Type movementControl)
         {
+            var holder = new GameObject(alien.name + "Prefab");
+            holder.SetActive(false);
             var form = new GameObject(alien.name + "Form", typeof(Transformation));
-            form.SetActive(false);
+            form.transform.SetParent(holder.transform, false);
             form.GetComponent<Transformation>().alienData = alien;
             var control = (Actor_PlayerMovementControl)form.AddComponent(movementControl);
             Set(control, "_jumpPower", 10f);

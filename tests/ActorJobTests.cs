@@ -17,6 +17,20 @@ namespace PRIDETIX.Tests
             return player;
         }
 
+        /// <summary>In the Game scene: pause, tab to the options page, into its first subpage and down to the co-op row; then close.</summary>
+        private static void PressTheCoopRow()
+        {
+            Press(KeyCode.Escape);
+            EngineHost.Seconds(1f);
+            Press(KeyCode.E);
+            Press(KeyCode.Return);
+            for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            Press(KeyCode.Backspace);
+            Press(KeyCode.Backspace);
+            EngineHost.Seconds(1f);
+        }
+
         [Fact]
         public void Job7_KeysMoveThePlayerCameraRelativeAndJumpLandsOnTheBox()
         {
@@ -122,16 +136,7 @@ namespace PRIDETIX.Tests
             GameObject lead = Actor_Player.players[0].gameObject;
             try
             {
-                // Pause, tab to the options page, into its first subpage and down to the co-op row; then close.
-                Press(KeyCode.Escape);
-                EngineHost.Seconds(1f);
-                Press(KeyCode.E);
-                Press(KeyCode.Return);
-                for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
-                Press(KeyCode.Return);
-                Press(KeyCode.Backspace);
-                Press(KeyCode.Backspace);
-                EngineHost.Seconds(1f);
+                PressTheCoopRow();
                 Assert.Equal(2, Actor_Player.players.Count);
                 Actor second = Actor_Player.players[1];
                 Assert.False(second.GetBehaviour<Actor_Player>().isLeadPlayer);
@@ -151,6 +156,31 @@ namespace PRIDETIX.Tests
             EngineHost.Frame();
             Assert.Single(Actor_Player.players);
             Assert.Equal(new Rect(0f, 0f, 1f, 1f), lead.GetComponent<Actor_Camera2>().camera.rect);
+        }
+
+        [Fact]
+        public void Job32_WhenBenAndPlayer2AreDownedTheSharedResetBringsBothBack()
+        {
+            Scenes.Register();
+            EngineHost.Boot(typeof(Multiplayer).Assembly, "Game");
+            EngineHost.Seconds(0.5f);
+            try
+            {
+                PressTheCoopRow();
+
+                // A hit downs Ben and one downs player 2 in the same frame: all players are dead, and the shared reset revives both.
+                foreach (Actor player in Actor_Player.players)
+                    player.GetBehaviour<Actor_HealthAndDeath>().hitboxRoot.Hit(new DamageInfo { amount = 500f, damageTeam = DamageTeam.Enemy });
+                EngineHost.Frame();
+                Assert.True(Death.allPlayersDead);
+                EngineHost.Seconds(4f);
+                foreach (Actor player in Actor_Player.players)
+                    Assert.Equal(100f, player.GetBehaviour<Actor_HealthAndDeath>().currentHealth, 3);
+            }
+            finally
+            {
+                Multiplayer.EndMultiplayer();
+            }
         }
 
         [Fact]

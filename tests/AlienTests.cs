@@ -577,9 +577,9 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
-        public void Job19_BenScootsForwardDodgesAlongItsCurveAndClimbsALedge()
+        public void Job19_BenScootsForwardAndDodgesAlongItsCurve()
         {
-            AlienData ben = Alien("Ben", typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge), typeof(Actor_LedgeGrab));
+            AlienData ben = Alien("Ben", typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge));
             var animation = Form<Actor_Animation_Ben>(ben);
             Set(animation, "_animator", Part(ben, "Model", Vector3.zero).gameObject.AddComponent<Animator>());
             Set(animation, "_aoc", new AnimatorOverrideController());
@@ -591,20 +591,6 @@ namespace PRIDETIX.Tests
             Set(dodge, "_dodgeForce", 10f);
             Set(dodge, "_dodgeCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
             Set(dodge, "_dodgeDelay", 0.2f);
-            var ledge = Form<Actor_LedgeGrab>(ben);
-            Set(ledge, "_yawRotator", Part(ben, "LedgeYaw", Vector3.zero));
-            Set(ledge, "_yawRotatorReference", Part(ben, "LedgeYawReference", Vector3.zero));
-            Set(ledge, "_forwardLowerBoxcaster", Part(ben, "LowerCast", new Vector3(0f, 1.5f, 0f)));
-            Set(ledge, "_forwardLowerDistance", 1.5f);
-            Set(ledge, "_forwardUpperBoxcaster", Part(ben, "UpperCast", new Vector3(0f, 2.5f, 0f)));
-            Set(ledge, "_forwardUpperDistance", 1.5f);
-            Set(ledge, "_downwardBoxcaster", Part(ben, "DownCast", new Vector3(0f, 3f, 1.2f)));
-            Set(ledge, "_downwardDistance", 2f);
-            Set(ledge, "_hopUpCurve", AnimationCurve.Constant(0f, 1f, 0f));
-            foreach (string caster in new[] { "LowerCast", "UpperCast", "DownCast" })
-            {
-                ben.transformationPrefab.transform.Find(caster).localScale = Vector3.one * 0.3f;
-            }
             GameObject go = Player(ben);
             Actor actor = go.GetComponent<Actor>();
 
@@ -628,16 +614,42 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(0.6f);
             Assert.False(actor.GetBehaviour<Actor_Dodge>().dodging);
             Assert.InRange(go.transform.position.z - start, 1.6f, 2.4f);
+        }
 
-            // Ledge: falling beside a wall while pushing into it hops up onto its top.
-            Solid("Wall", "Ground", new Vector3(60f, 1f, 2.5f), new Vector3(4f, 2f, 3f));
-            go.transform.position = new Vector3(60f, 0.2f, 0f);
-            Input.SetKey(KeyCode.W, true);
+        [Fact]
+        public void Job19_JumpingAtAWallWithForwardHeldClimbsOntoItsLedge()
+        {
+            // The ledge grab sits on the player prefab's own Ben form.
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject go = PlayerBuilder.Player("Player", Vector3.zero);
+            AlienData ben = go.GetComponent<Actor_Transformation>().aliens[0];
+            var ledge = Part(ben, "LedgeGrab", Vector3.zero).gameObject.AddComponent<Actor_LedgeGrab>();
+            ben.transformationPrefab.GetComponent<Transformation>().behaviours.Add(ledge);
+            Set(ledge, "_yawRotator", Part(ben, "LedgeYaw", Vector3.zero));
+            Set(ledge, "_yawRotatorReference", Part(ben, "LedgeYawReference", Vector3.zero));
+            Set(ledge, "_forwardLowerBoxcaster", Part(ben, "LowerCast", new Vector3(0f, 1.5f, 0f)));
+            Set(ledge, "_forwardLowerDistance", 1.5f);
+            Set(ledge, "_forwardUpperBoxcaster", Part(ben, "UpperCast", new Vector3(0f, 2.5f, 0f)));
+            Set(ledge, "_forwardUpperDistance", 1.5f);
+            Set(ledge, "_downwardBoxcaster", Part(ben, "DownCast", new Vector3(0f, 3f, 1.2f)));
+            Set(ledge, "_downwardDistance", 2f);
+            Set(ledge, "_hopUpCurve", AnimationCurve.Constant(0f, 1f, 0f));
+            foreach (string caster in new[] { "LowerCast", "UpperCast", "DownCast" })
+            {
+                ben.transformationPrefab.transform.Find(caster).localScale = Vector3.one * 0.3f;
+            }
+            go.SetActive(true);
             EngineHost.Seconds(0.5f);
+
+            // A 2 m wall ahead: jumping at it with forward held hops up onto its top.
+            Solid("Wall", "Ground", new Vector3(0f, 1f, 6f), new Vector3(4f, 2f, 10f));
+            Input.SetKey(KeyCode.W, true);
+            Press(KeyCode.Space);
+            EngineHost.Seconds(1f);
             Input.SetKey(KeyCode.W, false);
             Assert.Equal(2f, go.transform.position.y, 0);
             Assert.True(go.transform.position.z > 1.5f);
-            Assert.False(actor.GetBehaviour<Actor_LedgeGrab>().grabbing);
+            Assert.False(go.GetComponent<Actor>().GetBehaviour<Actor_LedgeGrab>().grabbing);
         }
 
         [Fact]

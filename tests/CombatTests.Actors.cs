@@ -9,23 +9,27 @@ namespace PRIDETIX.Tests
     /// <summary>The combat jobs through actors built as their prefabs join the classes.</summary>
     public partial class CombatTests
     {
-        /// <summary>Gives an actor health fed by one hitbox root of the team (a body-sized box on the Hitbox layer).</summary>
+        /// <summary>Tunes the health a player's prefab carries, or gives another actor health fed by one hitbox root of the team (a body-sized box on the Hitbox layer).</summary>
         private static Actor_HealthAndDeath AddHealth(GameObject actor, DamageTeam team, float maxHealth, float rechargeWait = 2f, float rechargeRate = 50f)
         {
-            var body = new GameObject("Hitbox");
-            body.layer = LayerMask.NameToLayer("Hitbox");
-            body.transform.SetParent(actor.transform, false);
-            body.transform.localPosition = Vector3.up;
-            body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-            body.AddComponent<HitboxCollider>();
-            HitboxRoot root = body.AddComponent<HitboxRoot>();
-            Set(root, "_damageTeam", team);
-            var health = actor.AddComponent<Actor_HealthAndDeath>();
+            var health = actor.GetComponent<Actor_HealthAndDeath>();
+            if (health == null)
+            {
+                var body = new GameObject("Hitbox");
+                body.layer = LayerMask.NameToLayer("Hitbox");
+                body.transform.SetParent(actor.transform, false);
+                body.transform.localPosition = Vector3.up;
+                body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+                body.AddComponent<HitboxCollider>();
+                HitboxRoot root = body.AddComponent<HitboxRoot>();
+                Set(root, "_damageTeam", team);
+                health = actor.AddComponent<Actor_HealthAndDeath>();
+                Set(health, "_hitboxRoot", root);
+            }
             Set(health, "_maxHealth", maxHealth);
             Set(health, "_rechargeWaitTime", rechargeWait);
             Set(health, "_rechargeRate", rechargeRate);
             Set(health, "_staggerTime", 0.3f);
-            Set(health, "_hitboxRoot", root);
             return health;
         }
 
@@ -147,8 +151,6 @@ namespace PRIDETIX.Tests
             PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
             GameObject far = PlayerBuilder.Player("Far", new Vector3(0f, 0f, 20f));
             GameObject near = PlayerBuilder.Player("Near", new Vector3(0f, 0f, -8f));
-            AddHealth(far, DamageTeam.Player1, 100f);
-            AddHealth(near, DamageTeam.Player2, 100f);
             GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy));
             Actor_HealthAndDeath enemyHealth = AddHealth(enemy, DamageTeam.Enemy, 20f);
             var coin = new GameObject("Coin");
@@ -180,7 +182,6 @@ namespace PRIDETIX.Tests
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
             GameObject player = PlayerBuilder.Player("Player", new Vector3(0f, 0f, -8f));
-            AddHealth(player, DamageTeam.Player1, 100f);
             player.SetActive(true);
             GameObject bar = new GameObject("Bar", typeof(RectTransform), typeof(CanvasGroup), typeof(HUD_EnemyHealthBar));
             bar.transform.SetParent(Inactive("Prefabs").transform);

@@ -56,17 +56,11 @@ namespace PRIDETIX.Tests
             return go.GetComponent<HUD>();
         }
 
-        /// <summary>100 health fed by one hitbox root, recharging only after 100 s.</summary>
+        /// <summary>The player's own 100 health, recharging only after 100 s.</summary>
         internal static Actor_HealthAndDeath AddHealth(GameObject player)
         {
-            var body = new GameObject("Hitbox");
-            body.transform.SetParent(player.transform, false);
-            body.AddComponent<BoxCollider>();
-            body.AddComponent<HitboxCollider>();
-            var health = player.AddComponent<Actor_HealthAndDeath>();
-            Set(health, "_maxHealth", 100f);
+            var health = player.GetComponent<Actor_HealthAndDeath>();
             Set(health, "_rechargeWaitTime", 100f);
-            Set(health, "_hitboxRoot", body.AddComponent<HitboxRoot>());
             return health;
         }
 

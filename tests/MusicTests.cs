@@ -224,11 +224,7 @@ namespace PRIDETIX.Tests
         public void VoiceLinePlaysWithItsProbability()
         {
             GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
-            var hitbox = new GameObject("Hitbox").AddComponent<HitboxRoot>();
-            hitbox.transform.SetParent(player.transform, false);
-            Set(hitbox, "_damageTeam", DamageTeam.Player1);
-            Set(player.AddComponent<Actor_HealthAndDeath>(), "_hitboxRoot", hitbox);
-            Set(player.GetComponent<Actor_HealthAndDeath>(), "_maxHealth", 100f);
+            HitboxRoot hitbox = player.GetComponent<Actor_HealthAndDeath>().hitboxRoot;
             var vo = player.AddComponent<Actor_VO_XLR8>();
             Set(vo, "_getHitEvent", "event:/VO/XLR8/GetHit");
             Set(vo, "_getHitProbability", 0f);
