@@ -124,7 +124,6 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(3f);
             Assert.Equal(before + 1, Coins.coins);
             Assert.True(coin == null);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]

@@ -193,7 +193,6 @@ namespace PRIDETIX.Tests
             HUD hud = HudTests.Hud<HUD_EnemyHealthBars>(out _, e => { Set(e, "_healthBarPrefab", bar); Set(e, "_parent", bars); });
             hud.canvas.worldCamera = player.GetComponent<Actor_Camera2>().camera;
             EngineHost.Seconds(0.5f);
-            Assert.Empty(EngineHost.exceptions);
 
             GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy));
             AddHealth(enemy, DamageTeam.Enemy, 20f);

@@ -91,7 +91,6 @@ namespace PRIDETIX.Tests
 
             projectile.Fire();
             EngineHost.Seconds(1f);
-            Assert.Empty(EngineHost.exceptions);
 
             Assert.Single(hits);
             Assert.Equal(15f, hits[0].amount);

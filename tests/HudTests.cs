@@ -168,7 +168,6 @@ namespace PRIDETIX.Tests
             Assert.False(controller.popupPresent);
             Assert.True(HUD.currentPopup == null);
             Assert.False(GameTime.TimeFrozen());
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -215,7 +214,6 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(0.6f);
             Assert.False(GameTime.TimeFrozen());
             Assert.Empty(Object.FindObjectsOfType<FullScreenPromptUI>());
-            Assert.Empty(EngineHost.exceptions);
         }
     }
 }

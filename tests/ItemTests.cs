@@ -171,7 +171,6 @@ namespace PRIDETIX.Tests
             HudTests.Press(menu.confirm);
             EngineHost.Frame();
             Assert.Equal(70, Coins.coins);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]

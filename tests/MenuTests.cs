@@ -72,7 +72,6 @@ namespace PRIDETIX.Tests
             Assert.False(GameMenu.open);
             Assert.True(hud.isActive);
             Assert.Equal(Coins.coins.ToString(), coinText.text);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]

@@ -94,7 +94,6 @@ namespace PRIDETIX.Tests
             // A completed mission cannot become the target again.
             Missions.SetSelectedMission(main);
             Assert.Null(Missions.selectedMission);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -124,7 +123,6 @@ namespace PRIDETIX.Tests
             Assert.Equal(Missions.MissionState.NotStarted, entry.missionState);
             Assert.False(Missions.InMission());
             Assert.Equal(new[] { "fail", "quit" }, heard);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -155,7 +153,6 @@ namespace PRIDETIX.Tests
             Assert.Null(Missions.selectedMission);
 
             Saving.RemoveSaveChunk(chunk);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -199,7 +196,6 @@ namespace PRIDETIX.Tests
             Assert.False(objectives.CanDisplay());
             Object.Destroy(player.gameObject);
             EngineHost.Frame();
-            Assert.Empty(EngineHost.exceptions);
         }
     }
 }

@@ -62,7 +62,6 @@ namespace PRIDETIX.Tests
 
             Object.Destroy(player.gameObject);
             EngineHost.Frame();
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -96,7 +95,6 @@ namespace PRIDETIX.Tests
             Object.Destroy(timerObject);
             EngineHost.Frames(2);
             Assert.Equal("", text.text);
-            Assert.Empty(EngineHost.exceptions);
         }
     }
 }

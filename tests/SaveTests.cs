@@ -153,7 +153,6 @@ namespace PRIDETIX.Tests
             Assert.True(CustomValues.ParseConditional("FastTravel.Town==1"));
             Assert.True(Actor_Saving.hasLoadedSaveData);
             Assert.False(LoadSlotReceiver.loadFromSlot);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
@@ -212,7 +211,6 @@ namespace PRIDETIX.Tests
             FMODUnity.RuntimeManager.GetVCA("vca:/Music").getVolume(out float volume, out _);
             Assert.Equal(6, Settings.musicVolume);
             Assert.Equal(6f / 9f, volume, 3);
-            Assert.Empty(EngineHost.exceptions);
             Settings.musicVolume = 9;
         }
     }

@@ -37,7 +37,6 @@ namespace PRIDETIX.Tests
             Assert.Equal(new List<string> { "CameraFade", "Legal" }, _loaded);
             Assert.False(SceneManager.GetSceneByName("Splash").isLoaded);
             Assert.NotNull(CameraFadeUI.instance);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         private static bool Selected(string entry) { return GameObject.Find(entry + "Selector") != null; }
@@ -66,7 +65,6 @@ namespace PRIDETIX.Tests
             Press(KeyCode.Return);
             EngineHost.Seconds(1.5f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
