@@ -17,19 +17,8 @@ namespace PRIDETIX.Tests
             return player;
         }
 
-        /// <summary>In the Game scene: pause, tab to the options page, into its first subpage and down to the co-op row; then close.</summary>
-        private static void PressTheCoopRow()
-        {
-            Press(KeyCode.Escape);
-            EngineHost.Seconds(1f);
-            Press(KeyCode.E);
-            Press(KeyCode.Return);
-            for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
-            Press(KeyCode.Return);
-            Press(KeyCode.Backspace);
-            Press(KeyCode.Backspace);
-            EngineHost.Seconds(1f);
-        }
+        /// <summary>The co-op row: three rows down on the pause menu options' first subpage.</summary>
+        private static void PressTheCoopRow() { PressPauseOptionsRow(0, 3); }
 
         [Fact]
         public void Job7_KeysMoveThePlayerCameraRelativeAndJumpLandsOnTheBox()

@@ -11,12 +11,6 @@ namespace PRIDETIX.Tests
     /// <summary>Jobs 9 and 13 to 19: the transformation and each form's abilities, on a keyboard player.</summary>
     public class AlienTests : EngineTest
     {
-        public override void Dispose()
-        {
-            Quitting.quitToMenuEvent.Invoke();
-            base.Dispose();
-        }
-
         private static AlienData Alien(string name, params System.Type[] behaviours)
         {
             AlienData data = ScriptableObject.CreateInstance<AlienData>();

@@ -99,16 +99,7 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(0.5f);
 
             // Pause, tab to the options page, down past the settings and quit subpages to the debug one, to its camera-mode row.
-            Press(KeyCode.Escape);
-            EngineHost.Seconds(1f);
-            Press(KeyCode.E);
-            for (int i = 0; i < 5; i++) Press(KeyCode.DownArrow);
-            Press(KeyCode.Return);
-            for (int i = 0; i < 4; i++) Press(KeyCode.DownArrow);
-            Press(KeyCode.Return);
-            Press(KeyCode.Backspace);
-            Press(KeyCode.Backspace);
-            EngineHost.Seconds(1f);
+            PressPauseOptionsRow(5, 4);
 
             Assert.True(Camera_TrailerTools.trailerToolsEnabled);
             Assert.True(Object.FindObjectOfType<Camera_TrailerTools>().GetComponentInChildren<Camera>().gameObject.activeInHierarchy);

@@ -13,7 +13,6 @@ namespace PRIDETIX.Tests
         public ItemTests()
         {
             EngineHost.Boot(typeof(Inventory).Assembly, null);
-            Quitting.QuitToMenu();
         }
 
         private static ItemData Item(int cost = 0)

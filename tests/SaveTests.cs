@@ -14,7 +14,6 @@ namespace PRIDETIX.Tests
     {
         public override void Dispose()
         {
-            Quitting.quitToMenuEvent.Invoke();
             LoadSlotReceiver.useSlot = false;
             // Scene builders outlive the engine's reset: the Game and Overworld scenes load empty again.
             EngineHost.RegisterScene("Game", () => { });

@@ -13,7 +13,7 @@ namespace PRIDETIX.Tests
         {
             EngineHost.Reset();
             // The game's static state (inventory, collectables, missions...) clears as on quitting to the menu.
-            Quitting.quitToMenuEvent.Invoke();
+            Quitting.QuitToMenu();
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
         }
@@ -48,6 +48,22 @@ namespace PRIDETIX.Tests
             EngineHost.Frame();
             Input.SetKey(key, false);
             EngineHost.Frames(2);
+        }
+
+        /// <summary>In the Game scene: pause, tab to the options page, into the subpage that many rows down, press the row that many
+        /// rows down in it; then close the subpage and the menu.</summary>
+        protected static void PressPauseOptionsRow(int subpage, int row)
+        {
+            Press(KeyCode.Escape);
+            EngineHost.Seconds(1f);
+            Press(KeyCode.E);
+            for (int i = 0; i < subpage; i++) Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            for (int i = 0; i < row; i++) Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            Press(KeyCode.Backspace);
+            Press(KeyCode.Backspace);
+            EngineHost.Seconds(1f);
         }
 
         /// <summary>The player prefab's Actor_Transformation with the given aliens: the first alien is Ben's.</summary>
