@@ -54,11 +54,14 @@ namespace Example
             body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
             body.AddComponent<HitboxCollider>();
             Set(body.AddComponent<HitboxRoot>(), "_damageTeam", DamageTeam.Player1);
-            var health = root.AddComponent<Actor_HealthAndDeath>();
+            var health = root.AddComponent<Actor_HealthAndDeath_Character>();
             Set(health, "_maxHealth", 100f);
             Set(health, "_rechargeWaitTime", 3f);
             Set(health, "_rechargeRate", 20f);
             Set(health, "_hitboxRoot", body.GetComponent<HitboxRoot>());
+            Set(health, "_staggerTime", 0.5f);
+            Set(health, "_movementRecoverySpeed", 20f);
+            Set(health, "_additiveMovementMaximum", 2f);
             Set(root.AddComponent<Actor_Attack>(), "_yawRotator", root.transform);
             root.AddComponent<Actor_PlayerAttackControl>();
             var coins = root.AddComponent<Actor_Coins>();

@@ -12,6 +12,7 @@ namespace Example
     {
         public static void Main(string[] args)
         {
+            PhysicsSettings();
             Scenes.Register();
             EngineHost.Boot(typeof(PRIDETIX.Common.Utility.Logster).Assembly, "Splash");
             Console.WriteLine("scene loaded: " + SceneManager.GetActiveScene().name);
@@ -31,6 +32,12 @@ namespace Example
                 Step();
             }
             Console.WriteLine(EngineHost.quitRequested ? "quit" : "end of input");
+        }
+
+        /// <summary>The project's physics settings: the Hitbox layer takes part in no collision; queries still find it.</summary>
+        public static void PhysicsSettings()
+        {
+            for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Hitbox"), layer);
         }
 
         private static void Step()

@@ -320,8 +320,8 @@ namespace PRIDETIX.Tests
             var lifting = Form<Actor_HeavyPickUp>(fourArms);
             Set(lifting, "_throwForce", 10f);
             Set(lifting, "_pickUpCheckPoint", Part(fourArms, "CheckPoint", new Vector3(0f, 0.5f, 1.5f)));
-            Set(lifting, "_leftHand", Part(fourArms, "LeftHand", new Vector3(-0.5f, 2.5f, 0f)));
-            Set(lifting, "_rightHand", Part(fourArms, "RightHand", new Vector3(0.5f, 2.5f, 0f)));
+            Set(lifting, "_leftHand", Part(fourArms, "LeftHand", new Vector3(-0.5f, 2.6f, 0f)));
+            Set(lifting, "_rightHand", Part(fourArms, "RightHand", new Vector3(0.5f, 2.6f, 0f)));
             Set(Form<Actor_PushPull>(fourArms), "_alignmentCurve", Linear());
             Set(Form<Actor_GroundSlam>(fourArms), "_slamCurve", Linear());
             GameObject go = Player(ben, fourArms);
@@ -329,18 +329,20 @@ namespace PRIDETIX.Tests
             go.GetComponent<Actor_Transformation>().TransformActor(fourArms.transformationPrefab, false);
             EngineHost.Seconds(0.6f);
 
-            // Pick up the rock ahead, carry it between the hands, throw it forward.
+            // Pick up the rock ahead, carry it between the hands, throw it forward: spinning past its thrower's hitbox, it reaches the aim 10 m ahead.
             var rock = Solid("Rock", "Ground", new Vector3(0f, 0.5f, 1.5f), Vector3.one).AddComponent<HeavyPickUp>();
             Press(KeyCode.R);
             EngineHost.Seconds(0.5f);
             var heavy = actor.GetBehaviour<Actor_HeavyPickUp>();
             Assert.Same(rock, heavy.currentPickup);
-            Assert.Equal(2.5f, rock.transform.position.y, 2);
+            Assert.Equal(2.6f, rock.transform.position.y, 2);
             Assert.False(actor.GetBehaviour<Actor_Transformation>().CanTransform(null));
             Press(KeyCode.R);
             EngineHost.Seconds(0.5f);
             Assert.False(heavy.holding);
             Assert.True(rock.released && rock.transform.position.z > 2.5f);
+            EngineHost.Seconds(0.4f);
+            Assert.Equal(10f, rock.transform.position.z, 0);
 
             // Smash: start by the smashable, then fifteen jump presses break it.
             var smashable = Solid("Wall", "Smashable", new Vector3(8f, 0.5f, 0f), Vector3.one).AddComponent<Smashable>();
@@ -614,6 +616,30 @@ namespace PRIDETIX.Tests
             EngineHost.Seconds(0.6f);
             Assert.False(actor.GetBehaviour<Actor_Dodge>().dodging);
             Assert.InRange(go.transform.position.z - start, 1.6f, 2.4f);
+        }
+
+        [Fact]
+        public void Job19_AHitDuringBensDodgeDoesNoDamageAndAfterItHurtsAndPushesHimBack()
+        {
+            AlienData ben = Alien("Ben", typeof(Actor_Dodge));
+            var dodge = Form<Actor_Dodge>(ben);
+            Set(dodge, "_dodgeLength", 0.4f);
+            Set(dodge, "_dodgeForce", 10f);
+            Set(dodge, "_dodgeCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
+            Set(dodge, "_dodgeDelay", 0.2f);
+            Actor actor = Player(ben).GetComponent<Actor>();
+            var health = actor.GetBehaviour<Actor_HealthAndDeath>();
+            var hit = new DamageInfo { amount = 30f, damageTeam = DamageTeam.Enemy, force = new Vector3(0f, 0f, -10f) };
+
+            Press(KeyCode.LeftControl);
+            health.hitboxRoot.Hit(hit);
+            Assert.Equal(100f, health.currentHealth);
+            EngineHost.Seconds(0.6f);
+            float z = actor.transform.position.z;
+            health.hitboxRoot.Hit(hit);
+            EngineHost.Seconds(0.5f);
+            Assert.Equal(70f, health.currentHealth);
+            Assert.True(actor.transform.position.z < z - 1f);
         }
 
         [Fact]

@@ -12,6 +12,7 @@ namespace PRIDETIX.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            Example.Program.PhysicsSettings();
             // The game's static state (inventory, collectables, missions...) clears as on quitting to the menu.
             Quitting.QuitToMenu();
             PlayerPrefs.DeleteAll();
