@@ -27,11 +27,7 @@ namespace UnityEngine
         }
         internal static void ForgetDestroyed() { _ignoredPairs.RemoveWhere(p => !Object.IsAlive(p.Item1) || !Object.IsAlive(p.Item2)); }
         public static bool GetIgnoreCollision(Collider collider1, Collider collider2) { return _ignoredPairs.Contains((collider1, collider2)); }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore) { _ignoredLayers[layer1] |= 1 << layer2; _ignoredLayers[layer2] |= 1 << layer1; }
-            else { _ignoredLayers[layer1] &= ~(1 << layer2); _ignoredLayers[layer2] &= ~(1 << layer1); }
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { _ignoredLayers[layer1] |= 1 << layer2; _ignoredLayers[layer2] |= 1 << layer1; }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (_ignoredLayers[layer1] & (1 << layer2)) != 0; }
 
         /// <summary>Whether two colliders may touch: different bodies, not ignored by pair or by layer.</summary>
