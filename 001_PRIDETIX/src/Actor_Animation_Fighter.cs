@@ -116,7 +116,7 @@ public class Actor_Animation_Fighter : Actor_Animation
         }
 
         // Checking if Attacking
-        if (_attack.attacking)
+        if (_attack != null && _attack.attacking)
         {
             _timeSinceAttacking = 0f;
         }
