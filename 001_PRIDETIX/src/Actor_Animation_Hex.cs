@@ -34,9 +34,10 @@ public class Actor_Animation_Hex : Actor_Animation_Enemy
     /// </summary>
     protected override void PlayAttack(Attack attack)
     {
-        _customAnim = attack.GetComponent<Attack_CustomAnimation>();
-        if (_customAnim != null)
+        Attack_CustomAnimation customAnim = attack.GetComponent<Attack_CustomAnimation>();
+        if (customAnim != null)
         {
+            _customAnim = customAnim;
             if (_routine != null)
             {
                 StopCoroutine(_routine);
