@@ -344,7 +344,7 @@ public class Actor_Camera : ActorBehaviour
 
         // Runs even while paused. Once a conversation turns it on, the region agent stays active
         // until the conversation ends, and only for the lead player.
-        if (_player.isLeadPlayer == true && _regionAgentActive == true)
+        if (_player != null && _player.isLeadPlayer == true && _regionAgentActive == true)
         {
             _regionAgent.SetActive(true);
 
