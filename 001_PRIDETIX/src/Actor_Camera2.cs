@@ -179,8 +179,7 @@ public class Actor_Camera2 : ActorBehaviour
             _lodEffect.SetLeadPlayer(_player.isLeadPlayer);
         }
 
-        // Reads _player without the null check used above.
-        if (Multiplayer.multiplayer == true && Multiplayer.cameraSplit == true)
+        if (_player != null && Multiplayer.multiplayer == true && Multiplayer.cameraSplit == true)
         {
             if (_player.isLeadPlayer == true)
             {
@@ -237,7 +236,7 @@ public class Actor_Camera2 : ActorBehaviour
     {
         // Stays active from a conversation start until the conversation ends, and only for the
         // lead player.
-        if (_player.isLeadPlayer == true && _regionAgentActive == true)
+        if (_player != null && _player.isLeadPlayer == true && _regionAgentActive == true)
         {
             _regionAgent.SetActive(true);
 
