@@ -172,11 +172,12 @@ public class Actor_Enemy : ActorBehaviour
                 // so the switch happens as soon as the attack is over.
                 if (_attack != null && !_attack.attacking)
                 {
+                    Actor previousTarget = aggroTarget;
                     foreach (Actor player in Actor_Player.players)
                     {
                         // There is no break here, so with three or more players the last eligible
                         // player in the loop becomes the target.
-                        if (player != aggroTarget && Vector3.Distance(actor.transform.position, player.transform.position) < _aggroDistance && CanAggro(player))
+                        if (player != previousTarget && Vector3.Distance(actor.transform.position, player.transform.position) < _aggroDistance && CanAggro(player))
                         {
                             LoseAggro();
                             GainAggro(player);
