@@ -123,6 +123,7 @@ public class Actor_EnemyAI_Shield : Actor_EnemyAI_Base
     {
         base.LoseAggroReceived(aggroTarget);
 
+        _shieldStunTimer = 0;
         ChangeState(State_Frozen());
     }
 
