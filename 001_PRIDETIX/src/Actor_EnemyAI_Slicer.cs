@@ -177,9 +177,9 @@ public class Actor_EnemyAI_Slicer : Actor_EnemyAI_Base
 
             MoveTowardsTarget(-_runSpeed);
 
-            // Retreat ends in a wind-up as soon as the target is within the outer radius while
-            // aggroed.
-            if (_distanceToTarget < _attackDistanceRange.y && _enemy.aggroed)
+            // Retreat ends in a wind-up once the target is beyond the inner radius and within the
+            // outer radius while aggroed.
+            if (_distanceToTarget >= _attackDistanceRange.x && _distanceToTarget < _attackDistanceRange.y && _enemy.aggroed)
             {
                 ChangeState(State_WaitingToAttack());
                 yield break;
