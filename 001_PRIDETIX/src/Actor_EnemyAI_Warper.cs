@@ -103,6 +103,12 @@ public class Actor_EnemyAI_Warper : Actor_EnemyAI_Base
     {
         base.DamageReceived(damageInfo);
         _mostRecentDamage = damageInfo;
+        if (warping)
+        {
+            _warpParticles.Play();
+            _mesh.SetActive(true);
+            warping = false;
+        }
         // Any hit interrupts the current state, including a warp or a stun; State_GettingHit
         // returns to the stun if time remains on it.
         ChangeState(State_GettingHit());
