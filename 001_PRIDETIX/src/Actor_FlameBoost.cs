@@ -168,6 +168,10 @@ public class Actor_FlameBoost : ActorBehaviour
 						boosting = true;
 					}
 				}
+				else
+				{
+					_doubleTapQueued = false;
+				}
 			}
 		}
 
