@@ -670,12 +670,14 @@ public class Actor_FreeRunning : ActorBehaviour
     {
         if (_buttonPrompt != null)
         {
-            Vector3 promptPosition = currentElement.jumpPoint.transform.position;
+            FreeRunElement promptJumpPoint = currentElement.jumpPoint;
 
             if (currentElement is FreeRun_SwingPole && !reverseElementRotation)
             {
-                promptPosition = (currentElement as FreeRun_SwingPole).reverseJumpPoint.transform.position;
+                promptJumpPoint = (currentElement as FreeRun_SwingPole).reverseJumpPoint;
             }
+
+            Vector3 promptPosition = promptJumpPoint.transform.position;
 
             if (_jumpOffButtonPrompt == null)
             {
