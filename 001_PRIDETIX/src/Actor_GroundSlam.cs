@@ -106,7 +106,10 @@ public class Actor_GroundSlam : ActorBehaviour
     {
         //  Lateral pull
         _slamMovementLateral = new MovementSource(Vector3.zero, null, MovementPriorityLevel.GroundSlam, MovementSource.MotionType.Override, "GroundSlam Lat");
-        _movement.movementGroup.AddMovementSource(_slamMovementLateral);
+        if (_movement != null)
+        {
+            _movement.movementGroup.AddMovementSource(_slamMovementLateral);
+        }
         
         Vector3 startingPosition = actor.transform.position;
         Vector3 targetPosition = _currentSlammable.transform.position;
@@ -129,8 +132,11 @@ public class Actor_GroundSlam : ActorBehaviour
         StopGroundSlam();
 
         //give player float
-        _movement.customCharacterController.SetFallSpeed(0f); 
-        // Clears the fall speed, then jumps with power 10 for a lift after the slam.
-        _movement.Jump(10f);
+        if (_movement != null)
+        {
+            _movement.customCharacterController.SetFallSpeed(0f); 
+            // Clears the fall speed, then jumps with power 10 for a lift after the slam.
+            _movement.Jump(10f);
+        }
     }
 }
