@@ -72,7 +72,7 @@ public class Actor_ImageEffects : ActorBehaviour
             return false;
         }
 
-        if (_conversation.gameplayStopped)
+        if (_conversation != null && _conversation.gameplayStopped)
         {
             return false;
         }
