@@ -227,6 +227,8 @@ public class Actor_LedgeGrab : ActorBehaviour
         // The hop starts from wherever the character is now, not from the computed hang point.
         _grabPoint = startPoint;
         actor.transform.position = _grabPoint;
+        ledgeGrabEvent.Invoke();
+        hopUpEvent.Invoke();
 
         bool landTriggered = false;
         timer = 0f;
@@ -243,6 +245,7 @@ public class Actor_LedgeGrab : ActorBehaviour
             if (timer > 0.85f && !landTriggered)
             {
                 landTriggered = true;
+                landEvent.Invoke();
             }
             yield return new WaitForFixedUpdate();
         }
