@@ -46,6 +46,11 @@ public class Actor_LordDecibel : ActorBehaviour
     private IEnumerator _currentBoogieRoutine;
     private IEnumerator _currentTeleportRoutine;
 
+    private MovementSource _tranceMovementSource;
+    private RotationSource _tranceRotationSource;
+    private MovementSource _boogieMovementSource;
+    private RotationSource _boogieRotationSource;
+
     private bool _canAcceptNewBoogieTiles;
 
     private ButtonPrompt _grabButtonPrompt;
@@ -183,6 +188,15 @@ public class Actor_LordDecibel : ActorBehaviour
             StopCoroutine(_currentTranceRoutine);
             _currentTranceRoutine = null;
         }
+
+        if (_tranceMovementSource != null)
+        {
+            _tranceMovementSource.Destroy();
+            _tranceRotationSource.Destroy();
+            _tranceMovementSource = null;
+            _tranceRotationSource = null;
+        }
+        _tranceParticles.gameObject.SetActive(false);
     }
 
     private IEnumerator TranceRoutine()
@@ -192,8 +206,8 @@ public class Actor_LordDecibel : ActorBehaviour
 
         // A zero override movement at trance priority holds the player in place while the trance
         // plays.
-        MovementSource tranceMovementSource = new MovementSource(Vector3.zero, null, MovementPriorityLevel.DanceTrance, MovementSource.MotionType.Override, "Trance Tile");
-        RotationSource tranceRotationSource = new RotationSource(actor.transform.eulerAngles.y, RotationPriorityLevel.DanceTrance, "Trance Tile", 10);
+        MovementSource tranceMovementSource = _tranceMovementSource = new MovementSource(Vector3.zero, null, MovementPriorityLevel.DanceTrance, MovementSource.MotionType.Override, "Trance Tile");
+        RotationSource tranceRotationSource = _tranceRotationSource = new RotationSource(actor.transform.eulerAngles.y, RotationPriorityLevel.DanceTrance, "Trance Tile", 10);
 
         Actor_Movement movement = actor.GetBehaviour<Actor_Movement>();
         if(movement != null)
@@ -222,6 +236,8 @@ public class Actor_LordDecibel : ActorBehaviour
 
         tranceMovementSource.Destroy();
         tranceRotationSource.Destroy();
+        _tranceMovementSource = null;
+        _tranceRotationSource = null;
         _tranceParticles.gameObject.SetActive(false);
         StopTrance();
     }
@@ -535,6 +551,14 @@ public class Actor_LordDecibel : ActorBehaviour
     {
         _boogieTileQueue.Clear();
 
+        if (_boogieMovementSource != null)
+        {
+            _boogieMovementSource.Destroy();
+            _boogieRotationSource.Destroy();
+            _boogieMovementSource = null;
+            _boogieRotationSource = null;
+        }
+
         if (_currentBoogieRoutine != null)
         {
             StopCoroutine(_currentBoogieRoutine);
@@ -565,8 +589,8 @@ public class Actor_LordDecibel : ActorBehaviour
             newYawRotation = boogieTile.transform.eulerAngles.y;
         }
 
-        MovementSource boogieMovementSource = new MovementSource(new Vector3(directionToTile.x, 0f, directionToTile.y) * centerSpeed, null, MovementPriorityLevel.Boogieing, MovementSource.MotionType.Override, "Boogie Tile");
-        RotationSource boogieRotationSource = new RotationSource(newYawRotation, RotationPriorityLevel.Boogieing, "Boogie Tile", 10f);
+        MovementSource boogieMovementSource = _boogieMovementSource = new MovementSource(new Vector3(directionToTile.x, 0f, directionToTile.y) * centerSpeed, null, MovementPriorityLevel.Boogieing, MovementSource.MotionType.Override, "Boogie Tile");
+        RotationSource boogieRotationSource = _boogieRotationSource = new RotationSource(newYawRotation, RotationPriorityLevel.Boogieing, "Boogie Tile", 10f);
 
         Actor_Movement movement = actor.GetBehaviour<Actor_Movement>();
         if (movement != null)
@@ -605,6 +629,8 @@ public class Actor_LordDecibel : ActorBehaviour
 
         boogieMovementSource.Destroy();
         boogieRotationSource.Destroy();
+        _boogieMovementSource = null;
+        _boogieRotationSource = null;
 
         _boogieTileQueue.Remove(boogieTile);
 
