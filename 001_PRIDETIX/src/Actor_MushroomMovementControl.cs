@@ -134,7 +134,7 @@ public class Actor_MushroomMovementControl : ActorBehaviour
             // The integer overload gives -45 to 44 degrees of spread.
             currentRotation += Random.Range(-45,45);
             
-            delta = new Vector3(Mathf.Cos(currentRotation * Mathf.Deg2Rad),0,Mathf.Sin(currentRotation * Mathf.Deg2Rad));
+            delta = new Vector3(Mathf.Sin(currentRotation * Mathf.Deg2Rad),0,Mathf.Cos(currentRotation * Mathf.Deg2Rad));
             // The first hop goes in a random flat direction.
             if (_firstJump)
             {
