@@ -114,6 +114,11 @@ public class Actor_PlayerMovementControlOld : ActorBehaviour
             _movement.alignInputYawEvent.RemoveListener(ForceYawRotation);
         }
 
+        if (_teleportEvent != null)
+        {
+            _teleportEvent.RemoveListener(ReceiveTeleport);
+        }
+
         // Reads _userInputMovement after Destroy above, so this relies on the field still holding
         // its last vector.
         _previousTransformVelocity = _userInputMovement.movement;
@@ -266,7 +271,7 @@ public class Actor_PlayerMovementControlOld : ActorBehaviour
         if (_dodge != null) {
             Vector3 movement = new Vector3(_input.inputSystem_Character.moveAxis.x, 0f, _input.inputSystem_Character.moveAxis.y);
 
-            if (movement.magnitude > 0.1f) {
+            if (movement.magnitude > 0.1f && _cameraYawRotator != null) {
                 movement = _cameraYawRotator.TransformDirection(movement);
             }
             if (_input.inputSystem_Character.dodge.onDown) {
