@@ -178,7 +178,7 @@ public class Actor_PushPull : ActorBehaviour {
             pushPullValue = Mathf.SmoothDamp(pushPullValue, 0f, ref _pushPullValueVelocity, 0.1f, Mathf.Infinity, Time.deltaTime);
         }
 
-        // This runs every frame whether or not a box is held, and it needs _camera2 to be set.
+        // This runs every frame whether or not a box is held; without _camera2 it does nothing.
         PerformObjectFade();
     }
 
@@ -394,7 +394,7 @@ public class Actor_PushPull : ActorBehaviour {
         if(_input != null) {
             // A dead zone of 0.25 on stick magnitude stops small drift from moving the box.
             if(_input.inputSystem_Character.moveAxis.axis.magnitude > 0.25f) {
-                if (CanPush()) {
+                if (CanPush() && _yawRotator != null) {
                     Vector3 dir = _yawRotator.TransformDirection(new Vector3(_input.inputSystem_Character.moveAxis.x, 0f, _input.inputSystem_Character.moveAxis.y));
                     Vector2Int pushDir = currentBox.WorldDirectionToPushDirection(dir, _closestGrabPoint);
                     // If the stick points away from the box, within 90° of the box-to-character
@@ -426,6 +426,9 @@ public class Actor_PushPull : ActorBehaviour {
     private void PerformObjectFade() {
         // The ray starts 1.5 units above the character's feet and goes to the camera, so every box
         // in the way becomes transparent, not just the first one hit.
+        if(_camera2 == null) {
+            return;
+        }
         Vector3 origin = actor.transform.position + Vector3.up * 1.5f;
         Vector3 dir = _camera2.camera.transform.position - origin;
         float dist = dir.magnitude;
