@@ -320,9 +320,9 @@ public class Actor_RailGrind : ActorBehaviour
             // Add camera source
             if (_cameraSource == null)
             {
-                // _camera2 is read here before the null check below, so this line needs an
-                // Actor_Camera2 on the actor.
-                _cameraSource = new CameraSource(CameraPriorityLevel.Grinding, _camera2.camera.transform.position, _camera2.camera.transform.rotation, 60, 0, false, "Grind");
+                // Without an Actor_Camera2 the source starts at the actor's transform and is not
+                // registered with a camera.
+                _cameraSource = new CameraSource(CameraPriorityLevel.Grinding, _camera2 != null ? _camera2.camera.transform.position : actor.transform.position, _camera2 != null ? _camera2.camera.transform.rotation : actor.transform.rotation, 60, 0, false, "Grind");
                 if (_camera2 != null)
                 {
                     _camera2.AddCameraSource(_cameraSource);
