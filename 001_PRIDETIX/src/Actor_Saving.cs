@@ -45,8 +45,11 @@ public class Actor_Saving : ActorBehaviour
 
 	public override void InitializeBehaviour(Actor newActor)
 	{
-		// Static flag reset on every init so other code can wait for the load below to finish.
-		hasLoadedSaveData = false;
+		// Static flag reset on the lead player's init so other code can wait for the load below to finish.
+		if (_player != null && _player.isLeadPlayer)
+		{
+			hasLoadedSaveData = false;
+		}
 
 		base.InitializeBehaviour(newActor);
 
