@@ -55,7 +55,7 @@ public class Actor_Sound_Ben : Actor_Sound
 
         if (string.IsNullOrEmpty(_scooterEvent) == false)
         {
-            if (_scooter.scooterEnabled && _movement.IsGrounded())
+            if (_scooter != null && _scooter.scooterEnabled && _movement.IsGrounded())
             {
                 if (_scooterSoundPlaying == false)
                 {
