@@ -31,7 +31,7 @@ public class Actor_Sound_Diamondhead : Actor_Sound
         // Surf loop
         if (!string.IsNullOrEmpty(_surfLoopEvent))
         {
-            if (_crystalBridge.bridgeState == Actor_CrystalBridge.BridgeState.Bridging)
+            if (_crystalBridge != null && _crystalBridge.bridgeState == Actor_CrystalBridge.BridgeState.Bridging)
             {
                 if (!_surfSoundPlaying)
                 {
