@@ -32,7 +32,7 @@ public class Actor_TriggerObjects : ActorBehaviour
         // with this actor.
         if(_boxCollider != null)
         {
-            Destroy(_boxCollider);
+            Destroy(_boxCollider.gameObject);
         }
     }
 
