@@ -98,6 +98,7 @@ public class CameraZone : MonoBehaviour
     {
         for (int i = _cameraZoneControllers.Count - 1; i >= 0; i--)
         {
+            if (i >= _cameraZoneControllers.Count) continue;
             Exit(_cameraZoneControllers[i].controller);
         }
     }
