@@ -79,9 +79,8 @@ public class DecibelDoor : Interactable
         // loads.
         GameObject decibelPuzzle = Instantiate(_puzzlePrefab, new Vector3(-50, 0, -50), Quaternion.identity);
 
-        // Stores _uniqueID, not the uniqueID property, so a data asset's id is not what
-        // FinishPuzzle records here.
-        currentID = _uniqueID;
+        // Stores the uniqueID property, so FinishPuzzle records the same id the door checks.
+        currentID = uniqueID;
         currentZone = _zone;
     }
 
