@@ -97,6 +97,16 @@ public class Decibel_PushCart : MonoBehaviour
         transform.position += _currentVelocity * _moveSpeed * Time.deltaTime;
     }
 
+    private void OnDestroy()
+    {
+        if (_cartPushSoundPlaying)
+        {
+            _cartPushSoundPlaying = false;
+            _cartPushInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            _cartPushInstance.release();
+        }
+    }
+
     /// <summary>
     /// Starts one looping instance when movement begins and fades and releases it when movement
     /// ends.
