@@ -17,6 +17,7 @@ public class FXAct_SoundEffect : FXAct_Event
         {
             _fmodEventInstance = RuntimeManager.CreateInstance(_fmodEvent);
             _fmodEventInstance.start();
+            _fmodEventInstance.release();
         }
     }
 
