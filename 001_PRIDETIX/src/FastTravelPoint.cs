@@ -36,9 +36,8 @@ public class FastTravelPoint : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Clears the whole set, not just this point, so destroying any one point removes every
-        // registered point until the others run Start again.
-        fastTravelPoints.Clear();
+        // Removes only this point from the set; other registered points stay.
+        fastTravelPoints.Remove(this);
     }
     
     public void TravelToPoint()
