@@ -17,8 +17,8 @@ public class FootIK : MonoBehaviour
 
     public void Solve( float heightOffset , Vector3 forward , Vector3 groundNormal )
     {
-        // x and z are swapped to get the axis the leg bends around.
-        Vector3 rotationReference = new Vector3( forward.z , forward.y , forward.x );
+        // The axis the leg bends around is perpendicular to forward in the horizontal plane.
+        Vector3 rotationReference = Vector3.Cross( Vector3.up , forward );
         Quaternion cachedRotation = _foot.transform.rotation;
         Vector3 raycastPosition = _foot.transform.position;
         raycastPosition.y += heightOffset;
