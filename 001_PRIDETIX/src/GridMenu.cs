@@ -285,6 +285,7 @@ public class GridMenu : MonoBehaviour
             {
                 GatherObjectData();
                 Populate();
+                _selectedCellIndex = Mathf.Clamp(_selectedCellIndex, 0, Mathf.Max(0, _cellObjects.Count - 1));
             }
         }
     }
