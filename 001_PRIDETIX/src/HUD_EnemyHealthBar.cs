@@ -133,7 +133,7 @@ public class HUD_EnemyHealthBar : MonoBehaviour
 
 
         //Map actor to UI position to display over their head
-        if (_gameCamera != null && _parent != null)
+        if (_gameCamera != null && _parent != null && parentActor != null)
         {
             Vector3 viewportPoint = _gameCamera.WorldToViewportPoint(parentActor.transform.position + Vector3.up * 2f);
 
