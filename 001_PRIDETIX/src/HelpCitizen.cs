@@ -64,6 +64,7 @@ public class HelpCitizen : TriggerObject
             }
 
             _enemySpawnGroup.Spawn();
+            _winTriggered = false;
             _npc.SetActive(true);
         }
 
