@@ -145,21 +145,21 @@ public class HexFight_HexAttack : MonoBehaviour
     IEnumerator AttackRoutine() {
         while (true) {
 
-            //empty the projectiles list for this attack
-            _castedProjectiles.Clear();
+            //projectiles left unfired by a restarted routine stay in the list and count toward this attack
             //create all projectiles
-            for (int i = 0; i < (int)Map.map(_previousCrystalsDestroyedValue, 0, 2, _projectileAmtRange.x, _projectileAmtRange.y); i++) {
+            for (int i = _castedProjectiles.Count; i < (int)Map.map(_previousCrystalsDestroyedValue, 0, 2, _projectileAmtRange.x, _projectileAmtRange.y); i++) {
                 yield return new WaitForSeconds(_timeBetweenCreateProjectile);
                 _castedProjectiles.Add(CreateProjectile());
             }
             //fire all projectiles
-            for (int i = 0; i < _castedProjectiles.Count; i++) {
+            while (_castedProjectiles.Count > 0) {
                 yield return new WaitForSeconds(Map.map(_previousCrystalsDestroyedValue, 0, 2, _timeBetweenShotsRange.x, _timeBetweenShotsRange.y));
                 // If no ground is under the player the same projectile retries after another
                 // delay, so a volley can stall while the player is airborne high up.
-                while (!FireProjectile(_castedProjectiles[i])) {
+                while (!FireProjectile(_castedProjectiles[0])) {
                     yield return new WaitForSeconds(Map.map(_previousCrystalsDestroyedValue, 0, 2, _timeBetweenShotsRange.x, _timeBetweenShotsRange.y));
                 }
+                _castedProjectiles.RemoveAt(0);
             }
             // Pause between volleys shifts toward the y end of the range as more crystals are
             // smashed.
