@@ -15,8 +15,9 @@ public class Interactable_PlayerBased : Interactable
         int playerIndex = Actor_Player.players[0] == sourceActor ? 0 : 1;
         foreach (var gameEventTrigger in _gameEventsToTrigger)
         {
-            // The "playerIndex" entry is added once per trigger and then never updated, so later
-            // interactions keep the index of the first player who used it.
+            // The "playerIndex" entry is replaced on every interaction so it always holds the
+            // index of the player who is interacting now.
+            gameEventTrigger.ints.RemoveAll(i => i.id == "playerIndex");
             if (gameEventTrigger.ints.Select(i => i.id).Where(i => i == "playerIndex").Count() == 0)
             {
                 gameEventTrigger.ints.Add(new()
