@@ -67,6 +67,7 @@ public class MainMenu : MonoBehaviour
     #region Flags
     private bool _canContinue;
     private bool _fadedFromBlack;
+    private bool _startingGame;
     #endregion
 
     private Coroutine _menuOptionsRoutine;
@@ -260,7 +261,7 @@ public class MainMenu : MonoBehaviour
         }
         else if (menuMode == MenuMode.MainMenu)
         {
-            if (_inputSystem.confirm.onDown)
+            if (_inputSystem.confirm.onDown && _startingGame == false)
             {
                 _confirmFmodEvent?.Play();
 
@@ -427,6 +428,7 @@ public class MainMenu : MonoBehaviour
     {
         LoadSlotReceiver.loadFromSlot = false;
         LoadSlotReceiver.useSlot = false;
+        _startingGame = true;
         StartCoroutine(NewGameRoutine());
     }
 
@@ -437,6 +439,7 @@ public class MainMenu : MonoBehaviour
             LoadSlotReceiver.useSlot = true;
             LoadSlotReceiver.loadFromSlot = true;
 
+            _startingGame = true;
             StartCoroutine(LoadGameRoutine());
         }
     }
