@@ -30,7 +30,14 @@ public class MissionBounds : MonoBehaviour
         // only takes effect at end of frame.
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            Destroy(transform.GetChild(i).gameObject);
+            if (Application.isPlaying)
+            {
+                Destroy(transform.GetChild(i).gameObject);
+            }
+            else
+            {
+                DestroyImmediate(transform.GetChild(i).gameObject);
+            }
         }
 
         // An open path has one segment fewer than its points, e.g. 4 points give 3 walls open, 4
