@@ -528,6 +528,11 @@ public class Missions
 			selectedMissionWaypoint = null;
 		}
 
+		foreach (MissionLogEntry logEntry in missionLog)
+		{
+			RemoveMapIcon(logEntry);
+		}
+
 		missionLog.Clear();
 		selectedMission = null;
 	}
