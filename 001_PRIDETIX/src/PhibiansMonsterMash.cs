@@ -146,6 +146,7 @@ public class PhibiansMonsterMash : MonoBehaviour {
 			// bucket stays with the player.
 			if (OnlyOneIngredient())
 			{
+				_currentMixture = "";
 				PlayConvoQuip(1);
 			}
 			else
