@@ -67,7 +67,7 @@ public class Whackamole_Sound : MonoBehaviour {
 
 	#region UnityMethods
 
-	private void Start () {
+	private void OnEnable () {
 		if (_whackamole != null)
 		{
 			_whackamole.changeWhackamoleStateEvent.AddListener(StateChangeReceived);
@@ -99,9 +99,8 @@ public class Whackamole_Sound : MonoBehaviour {
 	private void OnDisable () {
 		if (_whackamole != null)
 		{
-			// Removes every listener on the mole's event, including ones added by other
-			// components.
-			_whackamole.changeWhackamoleStateEvent.RemoveAllListeners();
+			// Removes only this component's listener from the mole's event.
+			_whackamole.changeWhackamoleStateEvent.RemoveListener(StateChangeReceived);
 		}
 	}
 
