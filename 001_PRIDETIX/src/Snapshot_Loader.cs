@@ -7,7 +7,7 @@ public class Snapshot_Loader : MonoBehaviour
     [SerializeField]
     private string _snapshot;
 
-    private static FMOD.Studio.EventInstance _snapshotInstance;
+    private FMOD.Studio.EventInstance _snapshotInstance;
 
     /// <summary>
     /// The snapshot is active while this component is enabled and fades out when it is disabled.
