@@ -78,7 +78,7 @@ public class Actor_Sound_Rath : Actor_Sound
         if (string.IsNullOrEmpty(_swingPoleLoopEvent) == false)
         {
             // if the actor is on a swingpole
-            if (_freeRunning.onElement == true && _freeRunning.currentElement != null && _freeRunning.currentElement as FreeRun_SwingPole)
+            if (_freeRunning != null && _freeRunning.onElement == true && _freeRunning.currentElement != null && _freeRunning.currentElement as FreeRun_SwingPole)
             {
                 // if it's the start of being on a swingpole
                 if (_swingPoleSoundPlaying == false)
@@ -108,11 +108,9 @@ public class Actor_Sound_Rath : Actor_Sound
                 _swingPoleEventInstance.set3DAttributes(FMODUnity.RuntimeUtils.To3DAttributes(actor.transform));
         }
 
-        // The rage check reads _roar without a null test, so a non-empty _rageLoopEvent requires a
-        // roar behaviour on the actor.
         if (string.IsNullOrEmpty(_rageLoopEvent) == false)
         {
-            if (_roar.enraged == true)
+            if (_roar != null && _roar.enraged == true)
             {
                 if (_rageLoopSoundPlaying == false)
                 {
