@@ -84,9 +84,7 @@ public class Actor_Sound_XLR8 : Actor_Sound
         // Super speed sound
         if (!string.IsNullOrEmpty(_superSpeedLoopEvent))
         {
-            // _superSpeed and _xlr8MovementControl are used without null checks once a loop event
-            // is set, so both behaviours must exist in that case.
-            if (_superSpeed.superSpeedState == Actor_SuperSpeed.SuperSpeedState.None)
+            if (_superSpeed == null || _xlr8MovementControl == null || _superSpeed.superSpeedState == Actor_SuperSpeed.SuperSpeedState.None)
             {
                 if (_playingSuperSpeedSound == true)
                 {
@@ -122,7 +120,7 @@ public class Actor_Sound_XLR8 : Actor_Sound
         {
             // Polls the grinding flag rather than the grind events, so the loop still stops when a
             // grind ends through cleanup paths.
-            if (_railGrind.grinding == false)
+            if (_railGrind == null || _railGrind.grinding == false)
             {
                 if (_playingGrindSound == true)
                 {
