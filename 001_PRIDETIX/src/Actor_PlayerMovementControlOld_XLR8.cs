@@ -25,7 +25,7 @@ public class Actor_PlayerMovementControlOld_XLR8 : Actor_PlayerMovementControlOl
 
         if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
         {
-            Vector3 cameraDirection = _cameraYawRotator.forward;
+            Vector3 cameraDirection = _cameraYawRotator != null ? _cameraYawRotator.forward : Vector3.forward;
             Vector3 shiftYMovement = Vector3.ProjectOnPlane(cameraDirection, _movement.groundNormal);
 
             if (_movement.grounded)
