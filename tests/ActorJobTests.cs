@@ -102,6 +102,36 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void Job8_AZoneEnteredThroughTwoTriggersGivesTheCameraBackWhenDestroyed()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject player = SpawnPlayer(Vector3.zero);
+            Camera camera = player.GetComponent<Actor_Camera2>().camera;
+            var zone = new GameObject("Zone");
+            var shot = new GameObject("Shot").transform;
+            shot.position = new Vector3(0f, 12f, 0f);
+            CameraZone_Static cameraZone = zone.AddComponent<CameraZone_Static>();
+            PlayerBuilder.Set(cameraZone, "_cameraPosition", shot);
+            PlayerBuilder.Set(cameraZone, "_fov", 40f);
+            // Two trigger volumes share the zone, so the player enters it twice.
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject trigger = Inactive("Trigger" + i, typeof(BoxCollider), typeof(TriggerObject_CameraZone));
+                trigger.layer = LayerMask.NameToLayer("Trigger");
+                trigger.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+                trigger.GetComponent<BoxCollider>().isTrigger = true;
+                PlayerBuilder.Set(trigger.GetComponent<TriggerObject_CameraZone>(), "_cameraZone", cameraZone);
+                trigger.SetActive(true);
+            }
+            EngineHost.Seconds(0.25f);
+            Assert.Equal(40f, camera.fieldOfView);
+
+            Object.Destroy(zone);
+            EngineHost.Seconds(0.5f);
+            Assert.Equal(60f, camera.fieldOfView);
+        }
+
+        [Fact]
         public void Job23_ACoinNearThePlayerFliesToHimAndCounts()
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));

@@ -579,6 +579,30 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void Job18_RathOnASwingPoleJumpsToItsReverseJumpPoint()
+        {
+            AlienData ben = Alien("Ben"), rath = Alien("Rath", typeof(Actor_FreeRunning));
+            var running = Form<Actor_FreeRunning>(rath);
+            Set(running, "_checkPoint", Part(rath, "GrabCheck", new Vector3(0f, 2f, 1f)));
+            Set(running, "_firstGrabRadius", 3f);
+            Set(running, "_firstGrabCurveVertical", Linear());
+            GameObject go = Player(ben, rath);
+            go.GetComponent<Actor_Transformation>().TransformActor(rath.transformationPrefab, false);
+            EngineHost.Seconds(0.5f);
+
+            // Facing the pole side-on without reversal, only the reverse jump point is a target.
+            var far = Solid("PoleB", "FreeRunning", new Vector3(0f, 3f, 7f), new Vector3(0.3f, 0.3f, 3f)).AddComponent<FreeRun_BalancePole>();
+            var swing = Solid("Swing", "FreeRunning", new Vector3(0f, 3f, 2f), new Vector3(3f, 0.3f, 0.3f)).AddComponent<FreeRun_SwingPole>();
+            Set(swing, "_reverseJumpPoint", far);
+            var freeRunning = go.GetComponent<Actor>().GetBehaviour<Actor_FreeRunning>();
+            Press(KeyCode.Space);
+            EngineHost.Seconds(0.5f);
+            Assert.Same(swing, freeRunning.currentElement);
+            Press(KeyCode.Space);
+            Assert.Same(far, freeRunning.currentElement);
+        }
+
+        [Fact]
         public void Job19_BenScootsForwardAndDodgesAlongItsCurve()
         {
             AlienData ben = Alien("Ben", typeof(Actor_Animation_Ben), typeof(Actor_Scooter), typeof(Actor_Dodge));
@@ -666,6 +690,11 @@ namespace PRIDETIX.Tests
             }
             go.SetActive(true);
             EngineHost.Seconds(0.5f);
+            var grab = go.GetComponent<Actor>().GetBehaviour<Actor_LedgeGrab>();
+            int grabs = 0, hops = 0, lands = 0;
+            grab.ledgeGrabEvent.AddListener(() => grabs++);
+            grab.hopUpEvent.AddListener(() => hops++);
+            grab.landEvent.AddListener(() => lands++);
 
             // A 2 m wall ahead: jumping at it with forward held hops up onto its top.
             Solid("Wall", "Ground", new Vector3(0f, 1f, 6f), new Vector3(4f, 2f, 10f));
@@ -675,7 +704,8 @@ namespace PRIDETIX.Tests
             Input.SetKey(KeyCode.W, false);
             Assert.Equal(2f, go.transform.position.y, 0);
             Assert.True(go.transform.position.z > 1.5f);
-            Assert.False(go.GetComponent<Actor>().GetBehaviour<Actor_LedgeGrab>().grabbing);
+            Assert.False(grab.grabbing);
+            Assert.Equal((1, 1, 1), (grabs, hops, lands));
         }
 
         [Fact]

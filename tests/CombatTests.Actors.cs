@@ -178,6 +178,59 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void Job12_InCoOpTheEnemySwitchesAggroToTheOtherPlayerWhenItsTimerRunsOut()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject other = PlayerBuilder.Player("Other", new Vector3(0f, 0f, 20f));
+            GameObject near = PlayerBuilder.Player("Near", new Vector3(0f, 0f, -8f));
+            GameObject enemy = Inactive("Enemy", typeof(Actor), typeof(Actor_Enemy), typeof(Actor_Attack));
+            Set(enemy.GetComponent<Actor_Attack>(), "_yawRotator", enemy.transform);
+            other.SetActive(true);
+            near.SetActive(true);
+            enemy.SetActive(true);
+            EngineHost.Seconds(0.5f);
+            Assert.Same(near.GetComponent<Actor>(), enemy.GetComponent<Actor_Enemy>().aggroTarget);
+
+            Set(enemy.GetComponent<Actor_Enemy>(), "_timeUntilSwitchAggro", 0f);
+            EngineHost.Frame();
+
+            Assert.Same(other.GetComponent<Actor>(), enemy.GetComponent<Actor_Enemy>().aggroTarget);
+        }
+
+        [Fact]
+        public void Job12_ShieldStunnedEnemyThatSwitchesAggroRecoversFromTheStun()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
+            GameObject other = PlayerBuilder.Player("Other", new Vector3(0f, 0f, 20f));
+            GameObject near = PlayerBuilder.Player("Near", new Vector3(0f, 0f, -8f));
+            GameObject enemy = Inactive("Shield", typeof(CharacterController), typeof(Actor), typeof(Actor_MovementSimple), typeof(Actor_Enemy), typeof(Actor_Attack), typeof(Actor_EnemyAI_Shield));
+            Set(enemy.GetComponent<Actor_MovementSimple>(), "_characterController", enemy.GetComponent<CharacterController>());
+            Set(enemy.GetComponent<Actor_Attack>(), "_yawRotator", enemy.transform);
+            var shield = enemy.GetComponent<Actor_EnemyAI_Shield>();
+            Set(shield, "_weight", 1f);
+            Set(shield, "_attackPrefab", SwingPrefab("Bash", 0f, DamageTeam.Enemy));
+            Set(shield, "_shieldStunParticles", new GameObject("Stars").AddComponent<ParticleSystem>());
+            Set(shield, "_dizzyEffect", new GameObject("Dizzy"));
+            Actor_HealthAndDeath health = AddHealth(enemy, DamageTeam.Enemy, 100000f);
+            other.SetActive(true);
+            near.SetActive(true);
+            enemy.SetActive(true);
+            EngineHost.Seconds(0.5f);
+
+            // Sourceless hits strike the shield; past the buildup each one may stun.
+            for (int i = 0; i < 200 && !shield.shieldStunned; i++)
+            {
+                health.hitboxRoot.Hit(new DamageInfo { amount = 1f, damageTeam = DamageTeam.Player1 });
+                EngineHost.Seconds(0.1f);
+            }
+            Assert.True(shield.shieldStunned);
+            Set(enemy.GetComponent<Actor_Enemy>(), "_timeUntilSwitchAggro", 0f);
+            EngineHost.Seconds(5f);
+
+            Assert.False(shield.shieldStunned);
+        }
+
+        [Fact]
         public void Job12_HealthBarsWaitForAnEnemyToAggroThenShowOneBarForIt()
         {
             PlayerBuilder.Ground(Vector3.zero, new Vector3(200f, 1f, 200f));
@@ -238,6 +291,32 @@ namespace PRIDETIX.Tests
             Assert.Equal(100f, health.currentHealth, 3);
             Assert.Equal(Actor_EnemyAI_Hex.HexStage.Stage3_Stairs, hex.GetComponent<Actor_EnemyAI_Hex>().stage);
             Assert.Equal(1, stairs);
+            CustomValues.ClearAllValues();
+        }
+
+        [Fact]
+        public void HexVolleyRestartedByAValueChangeKeepsItsUnfiredProjectiles()
+        {
+            CustomValues.ClearAllValues();
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(50f, 1f, 50f));
+            PlayerBuilder.Player("Player", Vector3.zero).SetActive(true);
+            GameObject arena = Inactive("HexAttack", typeof(HexFight_HexAttack));
+            var hexAttack = arena.GetComponent<HexFight_HexAttack>();
+            var projectiles = new GameObject("Projectiles");
+            Set(hexAttack, "_projectileParent", projectiles);
+            Set(hexAttack, "_projectilePrefab", Inactive("Ball", typeof(Projectile_Arced)).GetComponent<Projectile_Arced>());
+            Set(hexAttack, "_timeBetweenCreateProjectile", 0.1f);
+            Set(hexAttack, "_timeBetweenShotsRange", new Vector2(10f, 10f));
+            Set(hexAttack, "_projectileAmtRange", new Vector2Int(3, 3));
+            arena.SetActive(true);
+            EngineHost.Frame();
+
+            CustomValues.SetCustomValue("HexFight_Stage2_HexAttacking", 1);
+            EngineHost.Seconds(0.5f);
+            CustomValues.SetCustomValue("HexFight_Other", 1);
+            EngineHost.Seconds(0.5f);
+
+            Assert.Equal(3, projectiles.transform.childCount);
             CustomValues.ClearAllValues();
         }
 

@@ -69,6 +69,19 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void DestroyingOnePointKeepsTheOthersOnTheMap()
+        {
+            var kept = new GameObject("Kept").AddComponent<FastTravelPoint>();
+            var gone = new GameObject("Gone").AddComponent<FastTravelPoint>();
+            EngineHost.Frame();
+
+            Object.Destroy(gone.gameObject);
+            EngineHost.Frame();
+
+            Assert.Contains(kept, FastTravelPoint.fastTravelPoints);
+        }
+
+        [Fact]
         public void OnlyUnlockedPinsShowAndNavigationSkipsLockedOnes()
         {
             CustomValues.ClearAllValues();

@@ -173,6 +173,30 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void UsingUpTheOnlyItemOfTheLastGridRowKeepsTheSelectionInTheGrid()
+        {
+            HudTests.Player(out var menu);
+            // 16 items fill 4 rows of 5 cells; the last one is a consumable.
+            for (int i = 0; i < 16; i++)
+            {
+                ItemData item = Item();
+                item.inventoryPriority = i;
+                item.usable = item.consumable = i == 15;
+                Inventory.AddItem(item);
+            }
+            Example.Scenes.GameMenuScene();
+            EngineHost.Frame();
+
+            HudTests.Press(menu.tabLeft);
+            // Up from the first cell wraps to cell 15, the consumable, which is used up.
+            HudTests.Press(menu.moveUp);
+            HudTests.Press(menu.confirm);
+            EngineHost.Frames(2);
+
+            Assert.Equal(15, Inventory.inventoryItems.Count);
+        }
+
+        [Fact]
         public void CollectablesAreOwnedOnceAndCounted()
         {
             var coin = new GameObject("Coin").AddComponent<Coin>();

@@ -97,6 +97,20 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void QuitToMenuTakesTheMarkersOfMissionsNotStartedOffTheMaps()
+        {
+            Boot();
+            Missions.GiveMission(Mission(MissionData.MissionType.Main));
+            Missions.GiveMission(Mission(MissionData.MissionType.Side));
+            var entries = new List<Missions.MissionLogEntry>(Missions.missionLog);
+
+            Quitting.QuitToMenu();
+
+            Assert.All(entries, e => Assert.DoesNotContain(e.mapMarker, MapMarker.allMapMarkers));
+            Assert.All(entries, e => Assert.DoesNotContain(e.minimapMarker, Minimap.markers));
+        }
+
+        [Fact]
         public void TimeRunningOutFailsAndQuitResetTheMissionToNotStarted()
         {
             Boot();

@@ -31,7 +31,10 @@ namespace PRIDETIX.Tests
             Set(prefab.GetComponent<DecibelPuzzle>(), "_bpm", 120f);
             var start = ScriptableObject.CreateInstance<PositionData>();
             start.position = new Vector3(5f, 0f, 7f);
-            var door = Make<DecibelDoor>("Door", null, ("_uniqueID", "forest.1"), ("_zone", MissionData.MissionZone.Forest),
+            // The door's data asset id is the one the door checks, so it is the one the puzzle records.
+            var doorData = ScriptableObject.CreateInstance<DecibelDoorData>();
+            doorData.id = "forest.1";
+            var door = Make<DecibelDoor>("Door", null, ("_decibelDoorData", doorData), ("_zone", MissionData.MissionZone.Forest),
                 ("_puzzlePrefab", prefab), ("_puzzleStartPosition", start), ("_interactableData", ScriptableObject.CreateInstance<InteractableData>()),
                 ("_completedDoor", new GameObject("Completed")), ("_incompleteDoor", new GameObject("Incomplete")), ("_spriteAnimator", new GameObject("Sprite").AddComponent<Animator>()),
                 ("_difficultyAnimators", new RuntimeAnimatorController[3]));
@@ -170,6 +173,25 @@ namespace PRIDETIX.Tests
             Assert.False(npc.activeSelf);
             EngineHost.Frames(2);
             Assert.Equal(1, CustomValues.GetCustomValue("HelpCitizens.Forest"));
+        }
+
+        [Fact]
+        public void CitizenEncounterCountsTheWinOfALaterEncounterToo()
+        {
+            CustomValues.ClearAllValues();
+            var group = Make<EnemySpawnGroup>("Group", null, ("_enemyPrefabs", new List<GameObject> { new GameObject("Grunt") }));
+            var citizen = Make<HelpCitizen>("Citizen", null, ("_probability", 1f), ("_resetRadius", 10f), ("_enemySpawnGroup", group),
+                ("_npc", new GameObject("Townsperson")), ("_zone", MissionData.MissionZone.Forest));
+            Actor player = new GameObject("Player").AddComponent<Actor>();
+            EngineHost.Frame();
+
+            for (int i = 0; i < 2; i++)
+            {
+                citizen.Trigger(player);
+                Object.Destroy(Object.FindObjectsOfType<Transform>().Single(t => t.name == "Grunt(Clone)").gameObject);
+                EngineHost.Frames(2);
+            }
+            Assert.Equal(2, CustomValues.GetCustomValue("HelpCitizens.Forest"));
         }
     }
 }
