@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PRIDETIX.Common.GameEvents;
 using UnityEngine;
-using System.Linq;
 
 public class Interactable_PlayerBased : Interactable
 {
@@ -18,14 +17,11 @@ public class Interactable_PlayerBased : Interactable
             // The "playerIndex" entry is replaced on every interaction so it always holds the
             // index of the player who is interacting now.
             gameEventTrigger.ints.RemoveAll(i => i.id == "playerIndex");
-            if (gameEventTrigger.ints.Select(i => i.id).Where(i => i == "playerIndex").Count() == 0)
+            gameEventTrigger.ints.Add(new()
             {
-                gameEventTrigger.ints.Add(new()
-                {
-                    id = "playerIndex",
-                    value = playerIndex,
-                });
-            }
+                id = "playerIndex",
+                value = playerIndex,
+            });
         }
         GameEventManager.Execute(_gameEventsToTrigger);
     }
