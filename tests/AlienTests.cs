@@ -472,6 +472,30 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void Job16_XLR8sOldControlJumpsOnceOnAPressWhileSuperSpeedIsOff()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject go = Inactive("XLR8", typeof(Actor), typeof(Actor_Player), typeof(Actor_Input), typeof(InputSystem_Character), typeof(InputSystem_Menu),
+                typeof(InputController_Keyboard_Character), typeof(CharacterController), typeof(Actor_MovementOld), typeof(Actor_PlayerMovementControlOld_XLR8));
+            Set(go.GetComponent<InputController_Keyboard_Character>(), "_inputDevice", GlobalReferences.instance.keyboardDevice);
+            Set(go.GetComponent<InputController_Keyboard_Character>(), "_inputSystem_Character", go.GetComponent<InputSystem_Character>());
+            Set(go.GetComponent<Actor_Input>(), "_inputSystem_Character", go.GetComponent<InputSystem_Character>());
+            Set(go.GetComponent<Actor_Input>(), "_inputSystem_Menu", go.GetComponent<InputSystem_Menu>());
+            var movement = go.GetComponent<Actor_MovementOld>();
+            Set(movement, "_characterController", go.GetComponent<CharacterController>());
+            Set(movement, "_gravity", 40f);
+            Set(go.GetComponent<Actor_PlayerMovementControlOld_XLR8>(), "_jumpPower", 10f);
+            go.SetActive(true);
+            EngineHost.Frames(3);
+            Assert.True(movement.grounded);
+
+            int jumps = 0;
+            movement.jumpEvent.AddListener(() => jumps++);
+            Press(KeyCode.Space);
+            Assert.Equal(1, jumps);
+        }
+
+        [Fact]
         public void Job17_GrapplePullsToAPointAndMashingJumpOverloads()
         {
             AlienData ben = Alien("Ben"), shockRock = Alien("ShockRock", typeof(Actor_Grapple), typeof(Actor_Overload));

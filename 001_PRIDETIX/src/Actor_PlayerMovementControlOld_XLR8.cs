@@ -19,8 +19,7 @@ public class Actor_PlayerMovementControlOld_XLR8 : Actor_PlayerMovementControlOl
 
     public override void UpdateBehaviour()
     {
-        // Base update runs every frame; when super speed is inactive it runs a second time in the
-        // else branch.
+        // Base update runs once every frame; an active super speed then overrides its movement.
         base.UpdateBehaviour();
 
         if (_superSpeed != null && _superSpeed.superSpeedState != Actor_SuperSpeed.SuperSpeedState.None)
@@ -36,10 +35,6 @@ public class Actor_PlayerMovementControlOld_XLR8 : Actor_PlayerMovementControlOl
             // Overrides whatever the base lateral movement wrote this frame, at speed set via
             // SetSuperSpeedAmount.
             _userInputMovement.movement = cameraDirection * _superSpeedAmount;
-        }
-        else
-        {
-            base.UpdateBehaviour();
         }
     }
 
