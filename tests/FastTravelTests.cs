@@ -69,6 +69,38 @@ namespace PRIDETIX.Tests
         }
 
         [Fact]
+        public void TheRustBucketOpensTheMapAndRightHighlightsTheNextMarkerToTheRight()
+        {
+            PlayerBuilder.Ground(Vector3.zero, new Vector3(40f, 1f, 40f));
+            GameObject player = PlayerBuilder.Player("Player", Vector3.zero);
+            player.SetActive(true);
+            // World z maps to map x as -z: these points sit at map x -6, 0 and 6.
+            foreach (float z in new[] { 50f, 0f, -50f }) new GameObject("Point").AddComponent<FastTravelPoint>().transform.position = new Vector3(0f, 0f, z);
+            GameObject map = HudTests.Prefab("FastTravelMap", typeof(FastTravelUI));
+            GameObject marker = new GameObject("Marker", typeof(RectTransform), typeof(Image), typeof(FastTravelPointUI));
+            marker.transform.SetParent(map.transform.parent);
+            Set(marker.GetComponent<FastTravelPointUI>(), "_image", marker.GetComponent<Image>());
+            Set(marker.GetComponent<FastTravelPointUI>(), "_hoveringColor", Color.red);
+            Set(marker.GetComponent<FastTravelPointUI>(), "_notHoveringColor", Color.white);
+            Set(map.GetComponent<FastTravelUI>(), "_fastTravelPointPrefab", marker);
+            Set(map.GetComponent<FastTravelUI>(), "_fastTravelPointsParent", new GameObject("Markers").transform);
+            GlobalReferences.instance.fastTravelUIPrefab = map;
+            GameObject bucket = Inactive("RustBucket", typeof(Interactable_RustBucket), typeof(BoxCollider));
+            bucket.GetComponent<BoxCollider>().isTrigger = true;
+            Set(bucket.GetComponent<Interactable_RustBucket>(), "_interactableData", ScriptableObject.CreateInstance<InteractableData>());
+            bucket.SetActive(true);
+            EngineHost.Frames(2);
+
+            Press(KeyCode.E);
+            Press(KeyCode.RightArrow);
+            FastTravelPointUI hovered = System.Array.Find(Object.FindObjectsOfType<FastTravelPointUI>(), m => m.GetComponent<Image>().color == Color.red);
+            Assert.Equal(0f, hovered.GetComponent<RectTransform>().anchoredPosition.x, 3);
+
+            Press(KeyCode.Backspace);
+            Assert.Empty(Object.FindObjectsOfType<FastTravelUI>());
+        }
+
+        [Fact]
         public void DestroyingOnePointKeepsTheOthersOnTheMap()
         {
             var kept = new GameObject("Kept").AddComponent<FastTravelPoint>();

@@ -19,7 +19,8 @@ public class FastTravelUI : MonoBehaviour
     private Actor_Input _input;
 
     /// <summary>
-    /// Only records state; any previous UI must be closed first or the call does nothing.
+    /// Records the actor before instantiating, since Start reads it; any previous UI must be closed
+    /// first or the call does nothing.
     /// </summary>
     public static void OpenUI(Actor controlActor)
     {
@@ -27,6 +28,7 @@ public class FastTravelUI : MonoBehaviour
         {
             _uiOpen = true;
             _controlActor = controlActor;
+            _currentUI = Instantiate(ScriptableObjectSingleton<GlobalReferences>.instance.fastTravelUIPrefab).GetComponent<FastTravelUI>();
         }
     }
 
@@ -146,13 +148,13 @@ public class FastTravelUI : MonoBehaviour
             {
                 if (_input.inputSystem_Menu.moveLeft.onDown)
                 {
-                    // Left increments and right decrements, matching the sort order after the -z
-                    // mapping.
-                    _hoverIndex++;
+                    // Markers are sorted by ascending map x, so left decrements and right
+                    // increments.
+                    _hoverIndex--;
                 }
                 else if (_input.inputSystem_Menu.moveRight.onDown)
                 {
-                    _hoverIndex--;
+                    _hoverIndex++;
                 }
 
                 // Wraps past either end; with 0 points the modulus divides by zero.

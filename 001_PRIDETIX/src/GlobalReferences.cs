@@ -103,6 +103,7 @@ public class GlobalReferences : ScriptableObjectSingleton<GlobalReferences>
 
     #region Prefabs
     public GameObject fullScreenPromptUIPrefab;
+    public GameObject fastTravelUIPrefab;
     public GameObject trailerToolsPrefab;
     public GameObject secondPlayerPrefab;
     #endregion
